@@ -150,7 +150,7 @@ PostMessage(AppWindowHandle, 35000, 0, 0);
 
 
       // Active: True/False   ; RememberForDeactivate: True/False
-      public static void ShowButtonAktive(Button B, bool Activ, bool RememberForDeaktivate)
+      public static void ShowButtonAktive(Button B, bool Activ, bool RememberForDeaktivate = false)
     {
           BrushConverter bc = new BrushConverter();
         Brush BInActive=(Brush)bc.ConvertFromString(ColButtonInActive);

@@ -72,7 +72,7 @@ namespace Tools
         /// Walks the visual tree depth first. Label content that is not a string is replaced by a
         /// string once it is translated, and so are ComboBox items.
         /// </summary>
-        public static void TranslateChildControls(System.Windows.Media.Visual p_vParent, int p_nLevel)
+        public static void TranslateChildControls(System.Windows.Media.Visual p_vParent, int p_nLevel = 0)
         {
             int nChildNum = VisualTreeHelper.GetChildrenCount(p_vParent);
             string Text;

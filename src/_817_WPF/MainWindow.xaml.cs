@@ -1120,5 +1120,26 @@ namespace _817_WPF
         {
             DM.SendXKorrDataTest();
         }
+
+        /// <summary>
+        /// When true, a test mode for the battery display is on. It is static, so it is shared by
+        /// every MainWindow instance and keeps its value for the whole process.
+        /// </summary>
+        private static bool BattTest = false;
+        /// <summary>
+        /// This is the current battery reading used together with BattValMax. It starts at 100
+        /// against a maximum of 1000, which is 10 percent if read as a ratio.
+        /// </summary>
+        private static int BattValAct = 100;
+        /// <summary>
+        /// This is the full-scale reading the current value is measured against. A percentage is
+        /// BattValAct * 100 / BattValMax; for example, 100 * 100 / 1000 = 10.
+        /// </summary>
+        private static int BattValMax = 1000;
+        /// <summary>
+        /// This holds the previous help-open state so a change can be detected by comparing it with
+        /// the current state. It starts closed.
+        /// </summary>
+        private static bool HelpOpenAlt = false;
     }
 }

@@ -43,7 +43,7 @@ namespace _817_WPF
 
         private void Page_Loaded(object sender, RoutedEventArgs e)
         {
-            _817_WPF.Tools.Translate.TranslateChildControls(this, 0);
+            Tools.Translate.TranslateChildControls(this, 0);
         }
 
         private void NavigateToZKorr() {

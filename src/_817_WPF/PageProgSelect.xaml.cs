@@ -1,4 +1,4 @@
-using _817_WPF.Tools;
+using Tools;
 using SMCloudServices;
 using System;
 using System.Collections.Generic;

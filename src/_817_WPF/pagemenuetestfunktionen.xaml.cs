@@ -5,7 +5,7 @@ using System.Windows.Media;
 
 namespace _817_WPF
 {
-    using FSCBMCAPI;
+    using static FSCBMCAPI;
     using Tools;
 
     public partial class PageMenüTestfunktionen : Page
