@@ -28,8 +28,9 @@ namespace _817_WPF
         [DllImport("kernel32.dll", SetLastError = true)]
         public static extern bool SetLocalTime(ref str_Zeit Zeit);
 
-        [DllImport("user32.dll")]
-        public static extern bool PostMessage(IntPtr hWnd, int Msg, int wParam, int lParam);
+        // D.PostMessage (D.Service.cs) calls it on Windows.
+        [DllImport("user32.dll", EntryPoint = "PostMessage")]
+        static extern bool PostMessageUser32(IntPtr hWnd, int Msg, int wParam, int lParam);
 
         [DllImport("user32.dll")]
         public static extern void keybd_event(byte bVk, byte bScan, uint dwFlags, uint dwExtraInfo);
