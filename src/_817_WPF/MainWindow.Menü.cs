@@ -1,43 +1,217 @@
 using System;
+using System.Reflection;
 using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Threading;
 
 namespace _817_WPF
 {
+    /// <summary>
+    /// Menüs: Seiten im MainFrame, OK/X, Hilfe, Pfeiltasten.
+    /// </summary>
     public partial class MainWindow
     {
+        /// <summary>
+        /// Die im MainFrame gezeigte Seite (null auf dem Hauptbildschirm).
+        /// </summary>
+        public Page AktSeite = null;
+        /// <summary>
+        /// Das zuletzt mit dem Pfeil links verlassene Menü (mMain: keines), für den Pfeil rechts.
+        /// </summary>
+        D.tMenü MenüVor = D.tMenü.mMain;
+        /// <summary>
+        /// Sekundentakt für die Uhrzeit der Seiten Geräteeinstellungen und Startkonfiguration.
+        /// </summary>
+        DispatcherTimer TimerUhr;
+
+        //-------------------Navigation ANFANG--------------------------
+        /// <summary>
+        /// Zeigt das Menü Menü im MainFrame (mMain: Hauptbildschirm mit Messwertliste).
+        /// D.CallMenü wird das bisherige Menü. Ein Menü ohne Seite bleibt ohne Wirkung.
+        /// </summary>
+        public void NavigateToMenü(D.tMenü Menü, bool Vor)
+        {
+            Page Seite = NeueSeite(Menü);
+            if (Seite == null && Menü != D.tMenü.mMain)
+            {
+                // die Messwertliste bleibt, wie sie zum Menü gehört (ein Aufrufer kann sie schon ausgeblendet haben)
+                DataGrid.Visibility = D.ActMenü == D.tMenü.mMain ? Visibility.Visible : Visibility.Hidden;
+                return;
+            }
+            if (Vor) MenüVor = D.tMenü.mMain;
+            D.CallMenü = D.ActMenü;
+            D.ActMenü = Menü;
+            AktSeite = Seite;
+            ButtonOk.IsEnabled = Seite != null;
+            ButtonAbbruch.IsEnabled = true;
+            if (Seite == null)
+            {
+                MainFrame.Content = null;
+                DataGrid.Visibility = Visibility.Visible;
+            }
+            else
+            {
+                DataGrid.Visibility = Visibility.Hidden;
+                MainFrame.Navigate(Seite);
+            }
+        }
+
+        /// <summary>
+        /// Neue Seite zum Menü; null für mMain und für Menüs ohne Seite.
+        /// </summary>
+        Page NeueSeite(D.tMenü Menü)
+        {
+            switch (Menü)
+            {
+                case D.tMenü.mMenü: return new PageMenüMain();
+                case D.tMenü.mMinMax: return new PageMinMax();
+                case D.tMenü.mRechtWink: return new PageRechtWink();
+                case D.tMenü.mNullpunkte: return new PageNullpunkte();
+                case D.tMenü.mProgSelect: return new PageProgSelect();
+                case D.tMenü.mProgEdit: return new PageProgEdit();
+                case D.tMenü.mProgRun: return new PageProgRun();
+                case D.tMenü.mMenüMessparameter: return new PageMenüMessparameter();
+                case D.tMenü.mMenüGeräteeinstellungen: return new PageMenüGeräteeinstellungen();
+                case D.tMenü.mStartConfig: return new PageStartConfig();
+                case D.tMenü.mMenüKorrekturen: return new PageMenüKorrekturen();
+                case D.tMenü.mMenüTempKomp: return new PageMenüTempKomp();
+                case D.tMenü.mZKorrektur: return new PageZKorrektur();
+                case D.tMenü.mXKorrektur: return new PageXKorrektur();
+                case D.tMenü.mMenüDatentransfer: return new PageMenüDatentransfer();
+                case D.tMenü.mMenüMessdaten: return new PageMenüMessdaten();
+                case D.tMenü.mMenüDateiOptionen: return new PageMenüDateiOptionen();
+                case D.tMenü.mMenüProtokollkopf: return new PageMenüProtokoll();
+                case D.tMenü.mMenüUpdate: return new PageUpdate();
+                case D.tMenü.mMenüService: return new PageMenüService();
+                case D.tMenü.mKalibWh: return new PageKalibWh();
+                case D.tMenü.mServiceImExport: return new PageServiceImExport();
+                case D.tMenü.mMenüTestParam: return new PageMenüTestParam();
+                case D.tMenü.mServiceLog: return new PageServiceLog();
+                case D.tMenü.mServiceDauerlauf: return new PageServiceDauerlauf();
+                case D.tMenü.mServiceDauermess: return new PageServiceDauermess();
+                case D.tMenü.mMenüTestFkt: return new PageMenüTestfunktionen();
+                default: return null;
+            }
+        }
+
+        /// <summary>
+        /// Ruft die Methode Name der gezeigten Seite (HandleOk, HandleCancel, CloseOk, CloseCancel);
+        /// true, wenn die Seite sie nicht hat oder sie true zurückgibt.
+        /// </summary>
+        bool SeiteRufen(string Name)
+        {
+            MethodInfo m = AktSeite == null ? null : AktSeite.GetType().GetMethod(Name, Type.EmptyTypes);
+            if (m == null) return true;
+            try { return !(m.Invoke(AktSeite, null) is bool b) || b; }
+            catch (TargetInvocationException ex) { throw ex.InnerException; }
+        }
+
+        /// <summary>
+        /// Verlässt die Seite mit OK (Ok true) oder X, wenn sie es zulässt, zum aufrufenden Menü.
+        /// </summary>
+        bool SeiteVerlassen(bool Ok)
+        {
+            if (!SeiteRufen(Ok ? "HandleOk" : "HandleCancel")) return false;
+            SeiteRufen(Ok ? "CloseOk" : "CloseCancel");
+            if (Ok)
+            {
+                if (D.ActMenü == D.tMenü.mStartConfig) D.StartConfig = false;
+                D.SaveIni();
+            }
+            NavigateToMenü(D.Aufrufer(D.ActMenü), false);
+            return true;
+        }
+        //-------------------Navigation ENDE--------------------------
+
+        //-------------------Buttons ANFANG--------------------------
         private void ButtonMenü_Click(object sender, RoutedEventArgs e)
         {
-            throw new NotImplementedException("Settings, menus and navigation: D's settings file, the menu pages, OK/X, help and passwords");
+            if (D.ShowHelp(sender, e)) return;
+            if (D.ActMenü != D.tMenü.mMain || KonusMessung) return;
+            if (!Abl.Ready()) return;
+            NavigateToMenü(D.tMenü.mMenü, true);
         }
 
         private void ButtonOk_Click(object sender, RoutedEventArgs e)
         {
-            throw new NotImplementedException("Settings, menus and navigation: D's settings file, the menu pages, OK/X, help and passwords");
+            if (D.ShowHelp(sender, e)) return;
+            if (KonusMessung) { HandleKonusMessungOk(); return; }
+            if (D.ActMenü == D.tMenü.mMain) return;
+            SeiteVerlassen(true);
         }
 
         private void ButtonAbbruch_Click(object sender, RoutedEventArgs e)
         {
-            throw new NotImplementedException("Settings, menus and navigation: D's settings file, the menu pages, OK/X, help and passwords");
+            if (D.ShowHelp(sender, e)) return;
+            if (KonusMessung) { HandleKonusMessungCancel(); return; }
+            if (D.ActMenü == D.tMenü.mMain)
+            {
+                // laufende Messung abbrechen
+                if (!Abl.Ready())
+                {
+                    Abl.Abort();
+                    Tools.Buttons.ShowLastButtonInAktive();
+                }
+                return;
+            }
+            SeiteVerlassen(false);
         }
 
         private void ButtonHelp_Click(object sender, RoutedEventArgs e)
         {
-            throw new NotImplementedException("Settings, menus and navigation: D's settings file, the menu pages, OK/X, help and passwords");
+            D.HelpActive = !D.HelpActive;
+            Tools.Buttons.ShowButtonAktive(ButtonHelp, D.HelpActive);
         }
 
+        /// <summary>
+        /// Vor: wieder in das Menü, das zuletzt mit dem Pfeil links verlassen wurde.
+        /// </summary>
         private void ButtonPfeilRechts_Click(object sender, RoutedEventArgs e)
         {
-            throw new NotImplementedException("Settings, menus and navigation: D's settings file, the menu pages, OK/X, help and passwords");
+            if (D.ShowHelp(sender, e)) return;
+            if (MenüVor == D.tMenü.mMain || D.Aufrufer(MenüVor) != D.ActMenü || KonusMessung) return;
+            if (D.ActMenü == D.tMenü.mMain && !Abl.Ready()) return;
+            D.tMenü Menü = MenüVor;
+            NavigateToMenü(Menü, true);
         }
 
+        /// <summary>
+        /// Zurück: verlässt die Seite wie X zum aufrufenden Menü.
+        /// </summary>
         private void ButtonPfeilLinks_Click(object sender, RoutedEventArgs e)
         {
-            throw new NotImplementedException("Settings, menus and navigation: D's settings file, the menu pages, OK/X, help and passwords");
+            if (D.ShowHelp(sender, e)) return;
+            if (D.ActMenü == D.tMenü.mMain) return;
+            D.tMenü Menü = D.ActMenü;
+            if (SeiteVerlassen(false)) MenüVor = Menü;
+        }
+        //-------------------Buttons ENDE--------------------------
+
+        //-------------------Start ANFANG--------------------------
+        /// <summary>
+        /// Start der Menüs: Datenordner, Einstellungen, Sprache, Sperre, erste Startkonfiguration.
+        /// </summary>
+        void MenüStart()
+        {
+            D.DatenordnerAnlegen();
+            D.LoadIni();
+            Tools.Cfg.SetCultureInfo();
+            Tools.Buttons.Init(ImageOk, ImageAbbruch, ImageLeer);
+            Tools.Translate.Init(this, D.Sprache, false, D.TranslateContents);
+            // die Seiten hängen nicht im Verlauf des Frames (Navigation nur über die Menüs)
+            MainFrame.Navigated += (s, e) => { while (MainFrame.CanGoBack) MainFrame.RemoveBackEntry(); };
+            TimerUhr = new DispatcherTimer { Interval = TimeSpan.FromSeconds(1) };
+            TimerUhr.Tick += TimerUhr_Tick;
+            TimerUhr.Start();
+            NavigateToMenü(D.StartConfig ? D.tMenü.mStartConfig : D.tMenü.mMain, true);
+            if (D.Passwortschutz) new PwSperre { Owner = this }.ShowDialog();
         }
 
-        public void NavigateToMenü(D.tMenü Menü, bool Vor)
+        void TimerUhr_Tick(object sender, EventArgs e)
         {
-            throw new NotImplementedException("Settings, menus and navigation: D's settings file, the menu pages, OK/X, help and passwords");
+            if (AktSeite is PageMenüGeräteeinstellungen) (AktSeite as PageMenüGeräteeinstellungen).SetTime(DateTime.Now);
+            if (AktSeite is PageStartConfig) (AktSeite as PageStartConfig).SetTime(DateTime.Now);
         }
+        //-------------------Start ENDE--------------------------
     }
 }

@@ -429,25 +429,7 @@ namespace _817_WPF {
                                                                 LblMsgWerkseinstellungen.Content.ToString(), WPFMessageBox.MessageBoxButton.YesNo,
                                                                 MessageBoxImage.Question, MessageBoxResult.No, MessageBoxOptions.None);
       if(mbResult == MessageBoxResult.Yes) {
-        // Overwrites the live ini with the factory copy before reloading, so LoadIni below reads
-        // factory values; the third argument allows replacing the existing file.
-        File.Copy(D.CommonDataPath + "\\" + D.ShortPrjName + "Factory.ini", D.CommonDataPath + "\\" + D.ShortPrjName + ".ini", true);
-        // Device identity (article number, serial number, date correction, firmware-update flag)
-        // is captured before LoadIni and written back afterwards, so a factory reset keeps these
-        // values instead of taking them from the factory file.
-        D.tArticleNo dDetektorMode = D.ArticleNo;
-        uint dSerialNo = D.SerialNo;
-        string dsDateKorr = D.sDateKorr;
-        bool WasFirmwareUpdate = D.WasFirmwareUpdate;
-        D.LoadIni();
-        D.ArticleNo = dDetektorMode;
-        D.SerialNo = dSerialNo;
-        D.sDateKorr = dsDateKorr;
-        D.WasFirmwareUpdate = WasFirmwareUpdate;
-        // Set before SaveIni so the stored configuration leads into the start configuration, which
-        // is opened next.
-        D.StartConfig = true;
-        D.SaveIni();
+        D.Werkseinstellungen();
         App.AppWindow.NavigateToMenü(D.tMenü.mStartConfig, false);
       } // if(mbResult==MessageBoxResult.Yes) {
     } // private void ButtonFactoryReset_Click(object sender, RoutedEventArgs e) {
