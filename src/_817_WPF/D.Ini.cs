@@ -41,11 +41,16 @@ namespace _817_WPF
         };
 
         /// <summary>
-        /// Die Werte der Felder, bevor die Einstellungsdatei zum ersten Mal gelesen oder geschrieben
-        /// wird: sie gelten für jeden Schlüssel, der in der Datei fehlt.
+        /// Die Anfangswerte der Felder: sie gelten für jeden Schlüssel, der in der Datei fehlt.
         /// </summary>
         static Dictionary<string, object> IniStandard;
         static string DecSepStandard;
+
+        // nach allen Feldinitialisierungen von D: die Standardwerte merken
+        static D()
+        {
+            StandardMerken();
+        }
 
         public static string IniFileName()
         {
@@ -59,7 +64,6 @@ namespace _817_WPF
 
         static void StandardMerken()
         {
-            if (IniStandard != null) return;
             IniStandard = new Dictionary<string, object>();
             foreach (string[] a in aIniFelder)
                 for (int i = 1; i < a.Length; i++) IniStandard[a[i]] = Kopie(typeof(D).GetField(a[i]).GetValue(null));
@@ -94,7 +98,6 @@ namespace _817_WPF
         /// </summary>
         public static void LoadIni()
         {
-            StandardMerken();
             Tools.IniFile Ini = new Tools.IniFile(IniFileName());
             foreach (string[] a in aIniFelder)
                 for (int i = 1; i < a.Length; i++)
@@ -127,7 +130,6 @@ namespace _817_WPF
         /// </summary>
         public static void SaveIni()
         {
-            StandardMerken();
             Directory.CreateDirectory(CommonDataPath);
             Tools.IniFile Ini = new Tools.IniFile(IniFileName());
             foreach (string[] a in aIniFelder)
