@@ -207,6 +207,7 @@ namespace _817_WPF {
       D.Sprache = ComboBoxSprache.SelectedValue.ToString();
       D.PcAutoOff = (D.tPcAutoOff)ComboBoxAutoOff.SelectedIndex;
       D.DisplayAutoOff = (D.tDisplayAutoOff)ComboBoxDisplayOff.SelectedIndex;
+      D.Brightness = (byte)SliderHelligkeit.Value;
       // The culture is rebuilt only if the separator actually changed.
       if(DecSep != Tools.Cfg.DecSep) {
         Tools.Cfg.DecSep = DecSep;

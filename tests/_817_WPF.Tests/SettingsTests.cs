@@ -128,6 +128,27 @@ namespace _817_WPF.Tests
         }
 
         [Fact]
+        public void OkAndXLeadBackToTheCallingMenu()
+        {
+            D.tMenü AltCall = D.CallMenü, AltProg = D.ProgSelectCallMenü;
+            try
+            {
+                Assert.Equal(D.tMenü.mMain, D.Aufrufer(D.tMenü.mMenü));
+                Assert.Equal(D.tMenü.mMenü, D.Aufrufer(D.tMenü.mMenüGeräteeinstellungen));
+                Assert.Equal(D.tMenü.mMenüKorrekturen, D.Aufrufer(D.tMenü.mMenüTempKomp));
+                Assert.Equal(D.tMenü.mServiceLog, D.Aufrufer(D.tMenü.mServiceDauermess));
+                Assert.Equal(D.tMenü.mMain, D.Aufrufer(D.tMenü.mStartConfig));
+                // pages with several callers go back to the one they came from
+                D.CallMenü = D.tMenü.mMenüService;
+                Assert.Equal(D.tMenü.mMenüService, D.Aufrufer(D.tMenü.mXKorrektur));
+                D.ProgSelectCallMenü = D.tMenü.mMenü;
+                Assert.Equal(D.tMenü.mMenü, D.Aufrufer(D.tMenü.mProgSelect));
+                Assert.Equal(D.tMenü.mProgSelect, D.Aufrufer(D.tMenü.mProgEdit));
+            }
+            finally { D.CallMenü = AltCall; D.ProgSelectCallMenü = AltProg; }
+        }
+
+        [Fact]
         public void PasswordChecksLetOnlyTheSetPasswordsPass()
         {
             // no service password in the settings file: nothing passes, not even an empty text
