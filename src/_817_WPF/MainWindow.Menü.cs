@@ -31,19 +31,26 @@ namespace _817_WPF
         /// </summary>
         public void NavigateToMenü(D.tMenü Menü, bool Vor)
         {
+            D.tMenü CallAlt = D.CallMenü, ActAlt = D.ActMenü;
+            bool OkAlt = ButtonOk.IsEnabled, AbbruchAlt = ButtonAbbruch.IsEnabled;
+            // vor dem Anlegen der Seite: ihr Konstruktor liest D.CallMenü und kann OK sperren
+            D.CallMenü = D.ActMenü;
+            D.ActMenü = Menü;
+            ButtonOk.IsEnabled = Menü != D.tMenü.mMain;
+            ButtonAbbruch.IsEnabled = true;
             Page Seite = NeueSeite(Menü);
             if (Seite == null && Menü != D.tMenü.mMain)
             {
-                // die Messwertliste bleibt, wie sie zum Menü gehört (ein Aufrufer kann sie schon ausgeblendet haben)
-                DataGrid.Visibility = D.ActMenü == D.tMenü.mMain ? Visibility.Visible : Visibility.Hidden;
+                // Menü ohne Seite: es bleibt beim bisherigen (ein Aufrufer kann die Messwertliste schon ausgeblendet haben)
+                D.CallMenü = CallAlt;
+                D.ActMenü = ActAlt;
+                ButtonOk.IsEnabled = OkAlt;
+                ButtonAbbruch.IsEnabled = AbbruchAlt;
+                DataGrid.Visibility = ActAlt == D.tMenü.mMain ? Visibility.Visible : Visibility.Hidden;
                 return;
             }
             if (Vor) MenüVor = D.tMenü.mMain;
-            D.CallMenü = D.ActMenü;
-            D.ActMenü = Menü;
             AktSeite = Seite;
-            ButtonOk.IsEnabled = Seite != null;
-            ButtonAbbruch.IsEnabled = true;
             if (Seite == null)
             {
                 MainFrame.Content = null;
