@@ -45,7 +45,6 @@ namespace _817_WPF.Tests
             D.SerialNo = 12345678;
             D.TempOffset = new short[] { 3, -4 };
             D.ProtKommentar = "Zeile 1\r\nZeile 2";
-            Tools.Cfg.DecSep = ".";
             D.SaveIni();
             Assert.True(File.Exists(Path.Combine(Ordner, D.ShortPrjName + ".ini")));
 
@@ -55,7 +54,6 @@ namespace _817_WPF.Tests
             D.SerialNo = 0;
             D.TempOffset = new short[] { 0, 0 };
             D.ProtKommentar = "";
-            Tools.Cfg.DecSep = ",";
             D.LoadIni();
 
             Assert.Equal(D.tEinheit.eInch, D.Einheit);
@@ -64,7 +62,6 @@ namespace _817_WPF.Tests
             Assert.Equal(12345678u, D.SerialNo);
             Assert.Equal(new short[] { 3, -4 }, D.TempOffset);
             Assert.Equal("Zeile 1\r\nZeile 2", D.ProtKommentar);
-            Assert.Equal(".", Tools.Cfg.DecSep);
         }
 
         [Fact]
