@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
@@ -36,8 +37,9 @@ namespace _817_WPF
             // vor dem Anlegen der Seite: ihr Konstruktor liest D.CallMenü und kann OK sperren
             D.CallMenü = D.ActMenü;
             D.ActMenü = Menü;
+            // auf dem Hauptbildschirm gibt erst eine Messung OK und X frei (StartMessen)
             ButtonOk.IsEnabled = Menü != D.tMenü.mMain;
-            ButtonAbbruch.IsEnabled = true;
+            ButtonAbbruch.IsEnabled = Menü != D.tMenü.mMain;
             Page Seite = NeueSeite(Menü);
             if (Seite == null && Menü != D.tMenü.mMain)
             {
@@ -110,7 +112,11 @@ namespace _817_WPF
             MethodInfo m = AktSeite == null ? null : AktSeite.GetType().GetMethod(Name, Type.EmptyTypes);
             if (m == null) return true;
             try { return !(m.Invoke(AktSeite, null) is bool b) || b; }
-            catch (TargetInvocationException ex) { throw ex.InnerException; }
+            catch (TargetInvocationException ex)
+            {
+                ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
+                throw;
+            }
         }
 
         /// <summary>
