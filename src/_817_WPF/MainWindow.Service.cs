@@ -21,8 +21,6 @@ namespace _817_WPF
         void StartService()
         {
             HwndSource.FromHwnd(App.AppWindowHandle).AddHook(WndProc);
-            // Der Blinktimer postet alle 350 ms WM_BlinkTick (35000) an dieses Fenster.
-            Tools.Buttons.Init(ImageOk, ImageAbbruch, ImageLeer);
             FT260.FirmwareProgress += FT260_FirmwareProgress;
             FT260.FirmwareReady += FT260_FirmwareReady;
             FT260.Init();
@@ -78,12 +76,12 @@ namespace _817_WPF
         // Die Meldungen kommen aus dem Sendethread des Tischgeräts.
         void FT260_FirmwareProgress(int Proz)
         {
-            Dispatcher.BeginInvoke(new Action(() => (MainFrame.Content as PageUpdate)?.SetProgressBar(Proz)));
+            Dispatcher.BeginInvoke(new Action(() => (AktSeite as PageUpdate)?.SetProgressBar(Proz)));
         }
 
         void FT260_FirmwareReady(int Result, int Param)
         {
-            Dispatcher.BeginInvoke(new Action(() => (MainFrame.Content as PageUpdate)?.DeskTopReady(Result, Param)));
+            Dispatcher.BeginInvoke(new Action(() => (AktSeite as PageUpdate)?.DeskTopReady(Result, Param)));
         }
         //-------------------Firmware Tischgerät ENDE--------------------------
 
