@@ -1,13 +1,16 @@
 using System;
 using System.Collections.Generic;
+using System.IO.Ports;
+using System.Linq;
 
 namespace _817_WPF
 {
     public static partial class D
     {
+        /// <summary>Die seriellen Schnittstellen des Rechners (Diagnose: Verbindung zur Säule).</summary>
         public static List<string> GetAllComPorts()
         {
-            throw new NotImplementedException("The measuring column: DM, its simulated column in stubs/, and the diagnostics panel");
+            return SerialPort.GetPortNames().ToList();
         }
     }
 }
