@@ -80,6 +80,11 @@ namespace _817_WPF
         {
             Säule.Close();
             Connected = false;
+            Referenziert = false;
+            KorrState = false;
+            Kontakt = false;
+            MotorLäuft = false;
+            Version = "";
             lock (Queue) Queue.Clear();
             FwDaten = null;
             FirmwareProzent = -1;

@@ -15,6 +15,7 @@ namespace _817_WPF
         {
             DM.Antwort += DM_Antwort;
             DM.Log += s => { if (D.DoCmdLog) AddToDmLog(s); };
+            MessenStart();
             foreach (DM.tAction a in Enum.GetValues(typeof(DM.tAction))) CbxSendCommand.Items.Add(a.ToString());
             List<string> l = D.GetAllComPorts();
             DM.Open(l.Count > 0 ? l[0] : "COM1");
@@ -27,6 +28,7 @@ namespace _817_WPF
         {
             if (ListBoxComPorts.SelectedItem == null) return;
             DM.Open(ListBoxComPorts.SelectedItem.ToString());
+            RefGefragt = false;
             AddToDmLog(DM.Text);
             ShowKorr();
         }
@@ -76,6 +78,7 @@ namespace _817_WPF
                     break;
                 case DM.tAction.aStateReferenceDrive:
                     ShowKorr();
+                    ReferenzFragen();
                     break;
                 case DM.tAction.aFirmwareData:
                     if (!(p is PageUpdate)) break;

@@ -1,30 +1,125 @@
 using System;
 using System.Windows;
+using System.Windows.Controls;
+using MessageBox = WPFMessageBox.MessageBox;
+using MessageBoxButton = WPFMessageBox.MessageBoxButton;
 
 namespace _817_WPF
 {
     public partial class MainWindow
     {
-        /// <summary>Der Messtakt: alle DM.ZyklusMs ein Zyklus der Säule.</summary>
+        //----- Messtakt ANFANG -----
+        int SekTakte = 0;
+        bool RefGefragt = false;
+
+        /// <summary>Die Ereignisse von Abl an die Anzeige und an die Seite im MainFrame leiten.</summary>
+        void MessenStart()
+        {
+            Abl.NeuerZWert += Abl_NeuerZWert;
+            Abl.AufgabeFertig += Abl_AufgabeFertig;
+            Abl.FahrtFertig += () => (MainFrame.Content as PageServiceDauerlauf)?.DauerlaufFahrtReady();
+            Abl.StepWait += Abl_StepWait;
+            Abl.Beendet += () =>
+            {
+                if (D.ActMenü != D.tMenü.mMain) return;
+                Tools.Buttons.ResetBlinkButton();
+                Tools.Buttons.ShowLastButtonInAktive();
+            };
+        }
+
+        /// <summary>Der Messtakt: alle DM.ZyklusMs ein Schritt von Abl (und damit der Säule), einmal je Sekunde TimerSek_Tick der Seite.</summary>
         void TimerMessen_Tick(object sender, EventArgs e)
         {
-            DM.Zyklus();
+            Abl.Zyklus();
             DiagZyklus();
+            if (DemoAblauf && Abl.Ready() && D.ActMenü == D.tMenü.mMain && StartMessen(ButtonDemoAblauf, Abl.tMessaufgabe.maDemoAblauf)) DemoAblaufStep++;
+            if (++SekTakte < 1000 / DM.ZyklusMs) return;
+            SekTakte = 0;
+            object p = MainFrame.Content;
+            if (p is PageServiceDauerlauf) (p as PageServiceDauerlauf).TimerSek_Tick();
+            if (p is PageServiceDauermess) (p as PageServiceDauermess).TimerSek_Tick();
+            if (p is PageKalibWh) (p as PageKalibWh).TimerSek_Tick();
         }
+
+        void Abl_NeuerZWert()
+        {
+            D.LogMw(DM.RohPos, DM.Pos);
+            object p = MainFrame.Content;
+            if (p is PageMinMax) (p as PageMinMax).NewZVal();
+            if (p is PageServiceDauerlauf) (p as PageServiceDauerlauf).NewZVal();
+            if (p is PageServiceDauermess) (p as PageServiceDauermess).NewZVal();
+            if (p is PageKalibWh) (p as PageKalibWh).NewZVal();
+            // Live-Anzeige während der Antastung: erste Antastung oben, zweite unten
+            if (D.ActMenü == D.tMenü.mMain && Abl.AntastAblauf() && D.WertAnzeigeOben == D.tWertAnzeigeOben.waMassstab)
+            {
+                string s = DM.RohPosToUnitString(true, Abl.AktPos, Abl.FährtAufwärts, D.NullpunktTyp()) + " ";
+                if (Abl.AntastungNr == 0) LblInValOben.Content = s;
+                else LblInValUnten.Content = s;
+            }
+        }
+
+        void Abl_AufgabeFertig()
+        {
+            object p = MainFrame.Content;
+            if (p is PageKalibWh) (p as PageKalibWh).NeuMesswert(Abl.AntastPos);
+            else if (p is PageServiceDauermess) (p as PageServiceDauermess).NeuMesswert(Abl.AntastPos);
+            else if (D.ActMenü == D.tMenü.mMain) Abl.MesswerteÜbergeben(AddMesswert);
+        }
+
+        void Abl_StepWait()
+        {
+            if (MainFrame.Content is PageKalibWh) (MainFrame.Content as PageKalibWh).SetBlinkButtonWelle();
+            else if (D.ActMenü == D.tMenü.mMain) Tools.Buttons.SetBlinkButton(Abl.AktMessaufgabe == Abl.tMessaufgabe.maSteg ? ButtonSteg : ButtonWelle);
+        }
+
+        /// <summary>Säule nicht referenziert: einmal je Verbindung fragen, ob die Referenzfahrt starten soll.</summary>
+        void ReferenzFragen()
+        {
+            if (DM.Referenziert || RefGefragt) return;
+            RefGefragt = true;
+            if (MessageBox.Show(Tools.Translate.ButtonContents, LblMsgRefStart.Content.ToString(), LblMsgArbeitsbereichFrei.Content.ToString(), MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.Yes) == MessageBoxResult.Yes)
+                DM.AddNextAction(DM.tAction.aStartReferenceDrive);
+        }
+
+        /// <summary>OK des Hauptfensters während einer Messung: der Kontaktwert gilt sofort. false, wenn keine Messung läuft.</summary>
+        public bool MessenOk()
+        {
+            if (Abl.Ready()) return false;
+            Abl.Übernehmen();
+            return true;
+        }
+
+        /// <summary>X des Hauptfensters während einer Messung: Abbruch ohne Wert. false, wenn keine Messung läuft.</summary>
+        public bool MessenAbbruch()
+        {
+            if (Abl.Ready()) return false;
+            Abl.Abort();
+            Tools.Buttons.ResetBlinkButton();
+            Tools.Buttons.ShowLastButtonInAktive();
+            ResetWertAnzeigen();
+            return true;
+        }
+        //----- Messtakt ENDE -----
 
         private void ButtonQuick_Click(object sender, RoutedEventArgs e)
         {
-            throw new NotImplementedException("Measuring: Abl's sequences, the main window's measuring loop, Min/Max, endurance run and continuous measuring");
+            if (D.ShowHelp(sender, e)) return;
+            Abl.Quick = !Abl.Quick;
+            ButtonQuick.Background = (Abl.Quick ? ImgQuickAktiv : ImgQuickInaktiv).OpacityMask;
         }
 
         private void ButtonDoppeltasterOben_Click(object sender, RoutedEventArgs e)
         {
-            throw new NotImplementedException("Measuring: Abl's sequences, the main window's measuring loop, Min/Max, endurance run and continuous measuring");
+            if (D.ShowHelp(sender, e)) return;
+            D.DoppeltasterOben = true;
+            TasterAnzeigen();
         }
 
         private void ButtonDoppeltasterUnten_Click(object sender, RoutedEventArgs e)
         {
-            throw new NotImplementedException("Measuring: Abl's sequences, the main window's measuring loop, Min/Max, endurance run and continuous measuring");
+            if (D.ShowHelp(sender, e)) return;
+            D.DoppeltasterOben = false;
+            TasterAnzeigen();
         }
     }
 }

@@ -80,8 +80,8 @@ namespace _817_WPF
         public static Element Welle(double ZMitte, double Durchm) { return Dazu(tArt.Welle, ZMitte, Durchm, 0, 0); }
         /// <summary>Nut: untere Fläche (nach oben) bei Z1, obere Fläche (nach unten) bei Z2.</summary>
         public static void Nut(double Z1, double Z2) { Ebene(Z1, true); Ebene(Z2, false); }
-        /// <summary>Steg: Unterseite (nach unten) bei Z1, Oberseite (nach oben) bei Z2.</summary>
-        public static void Steg(double Z1, double Z2) { Ebene(Z1, false); Ebene(Z2, true); }
+        /// <summary>Steg der Breite Breite (seitlich um X 0): Unterseite (nach unten) bei Z1, Oberseite (nach oben) bei Z2.</summary>
+        public static void Steg(double Z1, double Z2, double Breite) { Dazu(tArt.FlächeNachUnten, Z1, 0, -Breite / 2, Breite / 2); Dazu(tArt.FlächeNachOben, Z2, 0, -Breite / 2, Breite / 2); }
         static Element Dazu(tArt Art, double Z, double Durchm, double X0, double X1)
         {
             Element e = new Element { Art = Art, Z = Z, Durchm = Durchm, X0 = X0, X1 = X1 };
