@@ -14,7 +14,8 @@ namespace _817_WPF
         void SäuleStart()
         {
             DM.Antwort += DM_Antwort;
-            DM.Log += s => { if (D.DoCmdLog) AddToDmLog(s); };
+            // AddNextAction kommt auch aus Hintergrund-Threads (PageUpdate), das Protokoll schreibt der Oberflächen-Thread
+            DM.Log += s => { if (D.DoCmdLog) Dispatcher.BeginInvoke(new Action(() => AddToDmLog(s))); };
             MessenStart();
             foreach (DM.tAction a in Enum.GetValues(typeof(DM.tAction))) CbxSendCommand.Items.Add(a.ToString());
             List<string> l = D.GetAllComPorts();
@@ -83,7 +84,11 @@ namespace _817_WPF
                 case DM.tAction.aFirmwareData:
                     if (!(p is PageUpdate)) break;
                     if (DM.FirmwareProzent >= 0) (p as PageUpdate).SetProgressBar(DM.FirmwareProzent);
-                    else (p as PageUpdate).PillarReady(DM.FirmwareErgebnis, 0);
+                    else
+                    {
+                        RefGefragt = false;     // die neue Firmware ist nicht referenziert
+                        (p as PageUpdate).PillarReady(DM.FirmwareErgebnis, 0);
+                    }
                     break;
             }
         }

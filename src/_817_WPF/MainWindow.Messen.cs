@@ -81,7 +81,7 @@ namespace _817_WPF
                 DM.AddNextAction(DM.tAction.aStartReferenceDrive);
         }
 
-        /// <summary>OK des Hauptfensters während einer Messung: der Kontaktwert gilt sofort. false, wenn keine Messung läuft.</summary>
+        /// <summary>OK des Hauptfensters während einer Messung (ButtonOk_Click auf dem Hauptbildschirm): der Kontaktwert gilt sofort. false, wenn keine Messung läuft.</summary>
         public bool MessenOk()
         {
             if (Abl.Ready()) return false;
@@ -89,16 +89,6 @@ namespace _817_WPF
             return true;
         }
 
-        /// <summary>X des Hauptfensters während einer Messung: Abbruch ohne Wert. false, wenn keine Messung läuft.</summary>
-        public bool MessenAbbruch()
-        {
-            if (Abl.Ready()) return false;
-            Abl.Abort();
-            Tools.Buttons.ResetBlinkButton();
-            Tools.Buttons.ShowLastButtonInAktive();
-            ResetWertAnzeigen();
-            return true;
-        }
         //----- Messtakt ENDE -----
 
         private void ButtonQuick_Click(object sender, RoutedEventArgs e)
