@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Windows;
 using System.Windows.Threading;
 
@@ -56,39 +58,47 @@ namespace _817_WPF
             if (DM.NeuePos && CanvasCurve.Visibility == Visibility.Visible) AddValToCurve(DM.RohPos);
         }
 
+        /// <summary>
+        /// Ruft die Methode Name der Seite im MainFrame mit den Argumenten a, wenn sie eine hat (so warten die Seiten
+        /// auf die Säule und den Messtakt: NewZVal, NeuMesswert, TimerSek_Tick, ZCorrFactsReaded ...); true, wenn ja.
+        /// </summary>
+        bool SeiteMelden(string Name, params object[] a)
+        {
+            object p = MainFrame.Content;
+            MethodInfo m = p == null ? null : p.GetType().GetMethod(Name, Array.ConvertAll(a, o => o.GetType()));
+            if (m == null) return false;
+            try { m.Invoke(p, a); }
+            catch (TargetInvocationException ex) { ExceptionDispatchInfo.Capture(ex.InnerException).Throw(); }
+            return true;
+        }
+
         /// <summary>Gibt eine ausgewertete Antwort der Säule an die Seite im MainFrame weiter, die darauf wartet.</summary>
         void DM_Antwort(DM.tAction a)
         {
-            object p = MainFrame.Content;
             switch (a)
             {
                 case DM.tAction.aGetAllZCorrFacts:
                     ShowKorr();
-                    if (p is PageMenüService) (p as PageMenüService).ZCorrFactsReaded();
-                    if (p is PageUpdate) (p as PageUpdate).ZCorrFactsReaded();
+                    SeiteMelden("ZCorrFactsReaded");
                     break;
                 case DM.tAction.aGetAllXCorrFacts:
-                    if (p is PageUpdate) (p as PageUpdate).XCorrFactsReaded();
-                    if (p is PageXKorrektur) (p as PageXKorrektur).ListReadedXKorrFacts();
+                    SeiteMelden("XCorrFactsReaded");
+                    SeiteMelden("ListReadedXKorrFacts");
                     break;
                 case DM.tAction.aSetAllXCorrFacts:
-                    if (p is PageUpdate) (p as PageUpdate).XCorrFactsSended();
+                    SeiteMelden("XCorrFactsSended");
                     break;
                 case DM.tAction.aGetFirmwareId:
-                    if (p is PageUpdate) (p as PageUpdate).ShowFirmwareVersions();
+                    SeiteMelden("ShowFirmwareVersions");
                     break;
                 case DM.tAction.aStateReferenceDrive:
                     ShowKorr();
                     ReferenzFragen();
                     break;
                 case DM.tAction.aFirmwareData:
-                    if (!(p is PageUpdate)) break;
-                    if (DM.FirmwareProzent >= 0) (p as PageUpdate).SetProgressBar(DM.FirmwareProzent);
-                    else
-                    {
-                        RefGefragt = false;     // die neue Firmware ist nicht referenziert
-                        (p as PageUpdate).PillarReady(DM.FirmwareErgebnis, 0);
-                    }
+                    if (DM.FirmwareProzent >= 0) { SeiteMelden("SetProgressBar", DM.FirmwareProzent); break; }
+                    RefGefragt = false;     // die neue Firmware ist nicht referenziert
+                    SeiteMelden("PillarReady", DM.FirmwareErgebnis, 0);
                     break;
             }
         }

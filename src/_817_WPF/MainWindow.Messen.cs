@@ -17,7 +17,7 @@ namespace _817_WPF
         {
             Abl.NeuerZWert += Abl_NeuerZWert;
             Abl.AufgabeFertig += Abl_AufgabeFertig;
-            Abl.FahrtFertig += () => (MainFrame.Content as PageServiceDauerlauf)?.DauerlaufFahrtReady();
+            Abl.FahrtFertig += () => SeiteMelden("DauerlaufFahrtReady");
             Abl.StepWait += Abl_StepWait;
             Abl.Beendet += () =>
             {
@@ -35,20 +35,13 @@ namespace _817_WPF
             if (DemoAblauf && Abl.Ready() && D.ActMenü == D.tMenü.mMain && StartMessen(ButtonDemoAblauf, Abl.tMessaufgabe.maDemoAblauf)) DemoAblaufStep++;
             if (++SekTakte < 1000 / DM.ZyklusMs) return;
             SekTakte = 0;
-            object p = MainFrame.Content;
-            if (p is PageServiceDauerlauf) (p as PageServiceDauerlauf).TimerSek_Tick();
-            if (p is PageServiceDauermess) (p as PageServiceDauermess).TimerSek_Tick();
-            if (p is PageKalibWh) (p as PageKalibWh).TimerSek_Tick();
+            SeiteMelden("TimerSek_Tick");
         }
 
         void Abl_NeuerZWert()
         {
             D.LogMw(DM.RohPos, DM.Pos);
-            object p = MainFrame.Content;
-            if (p is PageMinMax) (p as PageMinMax).NewZVal();
-            if (p is PageServiceDauerlauf) (p as PageServiceDauerlauf).NewZVal();
-            if (p is PageServiceDauermess) (p as PageServiceDauermess).NewZVal();
-            if (p is PageKalibWh) (p as PageKalibWh).NewZVal();
+            SeiteMelden("NewZVal");
             // Live-Anzeige während der Antastung: erste Antastung oben, zweite unten
             if (D.ActMenü == D.tMenü.mMain && Abl.AntastAblauf() && D.WertAnzeigeOben == D.tWertAnzeigeOben.waMassstab)
             {
@@ -60,16 +53,13 @@ namespace _817_WPF
 
         void Abl_AufgabeFertig()
         {
-            object p = MainFrame.Content;
-            if (p is PageKalibWh) (p as PageKalibWh).NeuMesswert(Abl.AntastPos);
-            else if (p is PageServiceDauermess) (p as PageServiceDauermess).NeuMesswert(Abl.AntastPos);
-            else if (D.ActMenü == D.tMenü.mMain) Abl.MesswerteÜbergeben(AddMesswert);
+            // Seiten mit eigener Auswertung (Wiederholmessung, Dauermessung, Tasterkalibrierung) bekommen die Antastposition
+            if (!SeiteMelden("NeuMesswert", Abl.AntastPos) && D.ActMenü == D.tMenü.mMain) Abl.MesswerteÜbergeben(AddMesswert);
         }
 
         void Abl_StepWait()
         {
-            if (MainFrame.Content is PageKalibWh) (MainFrame.Content as PageKalibWh).SetBlinkButtonWelle();
-            else if (D.ActMenü == D.tMenü.mMain) Tools.Buttons.SetBlinkButton(Abl.AktMessaufgabe == Abl.tMessaufgabe.maSteg ? ButtonSteg : ButtonWelle);
+            if (!SeiteMelden("SetBlinkButtonWelle") && D.ActMenü == D.tMenü.mMain) Tools.Buttons.SetBlinkButton(Abl.AktMessaufgabe == Abl.tMessaufgabe.maSteg ? ButtonSteg : ButtonWelle);
         }
 
         /// <summary>Säule nicht referenziert: einmal je Verbindung fragen, ob die Referenzfahrt starten soll.</summary>
