@@ -101,7 +101,9 @@ namespace _817_WPF
                 AllesGeschlossen = true;
                 TimerBatt.Stop();
                 BMC.StopTimerRead();
+                TimerMessen?.Stop();
                 D.SaveIni();
+                DM.Close();
                 FT260.Close();
             }
             if (Beenden) Application.Current.Shutdown();

@@ -52,6 +52,7 @@ namespace _817_WPF
             App.AppWindowHandle = new WindowInteropHelper(this).Handle;
             Tools.Buttons.AppWindowHandle = App.AppWindowHandle;
             MenüStart();
+            SäuleStart();
             StartService();
         }
 

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Threading;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -160,6 +162,144 @@ namespace _817_WPF.Tests
             {
                 D.CommonDataPath = Common; D.LogPath = Log; D.ZKorrFactBinFileName = Z; D.XKorrFactBinFileName = X; D.XKorrCustBinFileName = XC; D.KalibBinFileName = K;
                 if (Directory.Exists(Tmp)) Directory.Delete(Tmp, true);
+            }
+        }
+
+        static void Takte(int n) { for (int i = 0; i < n; i++) DM.Zyklus(); }
+
+        static bool TakteBis(Func<bool> Bis)
+        {
+            for (int i = 0; i < 2000 && !Bis(); i++) { DM.Zyklus(); Thread.Sleep(1); }
+            return Bis();
+        }
+
+        static List<int[]> Tab(params int[] v)
+        {
+            List<int[]> l = new List<int[]>();
+            for (int i = 0; i < v.Length; i += 2) l.Add(new int[] { v[i], v[i + 1] });
+            return l;
+        }
+
+        static bool Gemeldet(List<DM.tAction> L, DM.tAction a) { lock (L) return L.Contains(a); }
+
+        [Fact]
+        public void FirmwareUpdate_ColumnThenDesktopUnit_RunsToReadyAndKeepsTheZAndXTables()
+        {
+            string Tmp = Path.Combine(Path.GetTempPath(), "817fw" + Guid.NewGuid().ToString("N"));
+            string Datum = D.sDateKorr; uint Serial = D.SerialNo; D.tArticleNo Art = D.ArticleNo; ushort Fakt = D.TempFaktor; short[] Offs = (short[])D.TempOffset.Clone();
+            string DtVersion = FT260.Version;
+            List<DM.tAction> Antworten = new List<DM.tAction>();
+            Action<DM.tAction> Merken = a => { lock (Antworten) Antworten.Add(a); };
+            try
+            {
+                Directory.CreateDirectory(Tmp);
+                Säule.Einschalten(100);
+                Säule.ZTab[0] = Tab(0, 0, 1000000, 12, 2000000, -7);
+                Säule.XTab[0] = Tab(0, 0, 3000000, 25);
+                Säule.SerialNo = 12345678; Säule.ArticleNo = 8170600; Säule.KalibDatum = "2026-01-02";
+                Assert.True(DM.Open("COM7"));
+                DM.Antwort += Merken;
+                Takte(2);
+                lock (Antworten) Antworten.Clear();
+
+                // the page's UpdPillar: parameters, measuring off, X and Z tables read
+                DM.GetAllParams();
+                DM.AddNextAction(DM.tAction.aMeasureOff);
+                DM.AddNextParamAction(DM.tAction.aGetAllXCorrFacts, new byte[2], 2);
+                DM.AddNextParamAction(DM.tAction.aGetAllZCorrFacts, new byte[1], 1);
+                Assert.True(TakteBis(() => Gemeldet(Antworten, DM.tAction.aGetAllZCorrFacts)));
+
+                // ZCorrFactsReaded: the column's firmware goes; its memory is lost
+                string Pillar = Path.Combine(Tmp, "Pillar.817P");
+                File.WriteAllText(Pillar, "817 Pillar 2.00\r\n" + new string('x', 5000));
+                Assert.Equal(0, DM.StartFirmwareUpdate(Pillar));
+                Assert.True(TakteBis(() => DM.FirmwareProzent < 0));
+                Assert.Equal(0, DM.FirmwareErgebnis);
+                Assert.Empty(Säule.ZTab[0]);
+
+                // PillarReady and DoSendAllLostFirmwareData: new firmware id, parameters and tables back
+                DM.Version = "";
+                DM.AddNextAction(DM.tAction.aGetFirmwareId);
+                Assert.True(TakteBis(() => DM.Version != ""));
+                Assert.Equal("817 Pillar 2.00", DM.Version);
+                DM.SetAllParams();
+                DM.SendZKorrData(false);
+                DM.SendXKorrData(false);
+                Assert.True(TakteBis(() => Gemeldet(Antworten, DM.tAction.aSetAllXCorrFacts)));
+                Assert.Equal(new[] { 0, 0, 1000000, 12, 2000000, -7 }, Säule.ZTab[0].SelectMany(z => z).ToArray());
+                Assert.Equal(new[] { 0, 0, 3000000, 25 }, Säule.XTab[0].SelectMany(z => z).ToArray());
+                Assert.Equal(12345678u, Säule.SerialNo);
+                Assert.Equal("2026-01-02", Säule.KalibDatum);
+
+                // XCorrFactsSended: the desktop unit's firmware, progress up to 100 %, then ready
+                string Dt = Path.Combine(Tmp, "Desk.DT");
+                Assert.Equal(-2, FT260.FirmwareUpdate(Dt));
+                File.WriteAllText(Dt, "no firmware");
+                Assert.Equal(-3, FT260.FirmwareUpdate(Dt));
+                File.WriteAllText(Dt, "817DTDT 2.00 " + new string('y', 3000));
+                int Proz = -1, Result = 99;
+                ManualResetEventSlim Ready = new ManualResetEventSlim();
+                Action<int> P = p => Proz = p;
+                Action<int, int> R = (r, b) => { Result = r; Ready.Set(); };
+                FT260.FirmwareProgress += P; FT260.FirmwareReady += R;
+                try
+                {
+                    Assert.Equal(0, FT260.FirmwareUpdate(Dt));
+                    Assert.True(Ready.Wait(10000));
+                }
+                finally { FT260.FirmwareProgress -= P; FT260.FirmwareReady -= R; }
+                Assert.Equal(0, Result);
+                Assert.Equal(100, Proz);
+                Assert.Equal("DT 2.00", FT260.Version);
+            }
+            finally
+            {
+                DM.Antwort -= Merken;
+                DM.Close();
+                D.sDateKorr = Datum; D.SerialNo = Serial; D.ArticleNo = Art; D.TempFaktor = Fakt; D.TempOffset[0] = Offs[0]; D.TempOffset[1] = Offs[1];
+                DM.LstZKorr[0].Clear(); DM.LstXKorrektur[0].Clear(); DM.Version = ""; FT260.Version = DtVersion;
+                if (Directory.Exists(Tmp)) Directory.Delete(Tmp, true);
+            }
+        }
+
+        [Fact]
+        public void TestParamsAndSerialNo_AsThePageSendsThem_ReachTheColumn()
+        {
+            uint Serial = D.SerialNo; D.tArticleNo Art = D.ArticleNo; D.tMwRate Rate = D.MwRateLeerlauf; ushort Fakt = D.TempFaktor; short[] Offs = (short[])D.TempOffset.Clone();
+            try
+            {
+                Säule.Einschalten(100);
+                Assert.True(DM.Open("COM7"));
+                Takte(2);
+                // PageMenüTestParam.HandleOk
+                D.SerialNo = 87654321;
+                DM.AddNextUIntAction(DM.tAction.aSetSerialNo, D.SerialNo);
+                D.ArticleNo = D.tArticleNo.an1000;
+                DM.AddNextUIntAction(DM.tAction.aSetArticleNo, D.aArticleNo[(int)D.ArticleNo].uiNumber);
+                // PageMenüTestParam.CloseOk
+                D.MwRateLeerlauf = D.tMwRate.mr50;
+                DM.AddNextParamAction(DM.tAction.aMeasure, new byte[] { D.aMwRate[(int)D.MwRateLeerlauf].Rate }, 1);
+                D.TempFaktor = 0x1234;
+                DM.AddNextParamAction(DM.tAction.aSetHeatCorrFact, new byte[] { (byte)(D.TempFaktor & 0xff), (byte)((D.TempFaktor & 0xff00) >> 8) }, 2);
+                D.TempOffset[0] = -16;
+                DM.AddNextParamAction(DM.tAction.aSetHeatCorrOffs, new byte[] { 1, (byte)(D.TempOffset[0] & 0xff), (byte)((D.TempOffset[0] & 0xff00) >> 8) }, 3);
+                Takte(2);
+                Assert.Equal(87654321u, Säule.SerialNo);
+                Assert.Equal(8171000u, Säule.ArticleNo);
+                Assert.Equal(50, Säule.MwRate);
+                Assert.Equal(0x1234, Säule.HeatFact);
+                Assert.Equal(-16, Säule.HeatOffs[0]);
+                // read back as the update page does before a firmware update
+                D.SerialNo = 0; D.ArticleNo = D.tArticleNo.an350;
+                DM.GetAllParams();
+                Takte(2);
+                Assert.Equal(87654321u, D.SerialNo);
+                Assert.Equal(D.tArticleNo.an1000, D.ArticleNo);
+            }
+            finally
+            {
+                DM.Close();
+                D.SerialNo = Serial; D.ArticleNo = Art; D.MwRateLeerlauf = Rate; D.TempFaktor = Fakt; D.TempOffset[0] = Offs[0]; D.TempOffset[1] = Offs[1];
             }
         }
     }
