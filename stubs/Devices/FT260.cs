@@ -1,8 +1,8 @@
 // Stand-in for the desktop unit (battery, power adapter, brightness sensor, beeper, UART commands,
 // boot loader, firmware update), which the program reaches over an FT260 USB-HID bridge. The device
 // is not available here; this class keeps its state in memory. The battery, adapter and sensor
-// fields are what the unit reports; a test sets them as the outside world would. Every UART
-// command sent is kept in LstUartCmds. A firmware update sends the file in blocks on a worker
+// fields are what the unit reports (the battery starts full); a test sets them as the outside
+// world would. Every UART command sent is kept in LstUartCmds. A firmware update sends the file in blocks on a worker
 // thread and reports its progress and its end through FirmwareProgress and FirmwareReady.
 using System;
 using System.Collections.Generic;
@@ -20,8 +20,8 @@ namespace _817_WPF
         public static string Version = "";
         public static bool BatteryPresent = true;
         public static bool PowerAdapterPresent = true;
-        public static int BattValAct = 0;
-        public static int BattValMax = 0;
+        public static int BattValAct = 1000;
+        public static int BattValMax = 1000;
         public static int ReadBattError = 0;
         public static bool SensorBrightnessExists = true;
         public static uint Information2 = 0;
