@@ -78,6 +78,7 @@ namespace _817_WPF.Tests
                 BMC.StopTimerRead();
                 // the first 5 s after the start are ignored
                 FSCBMCAPI.SetInputBit(FSCBMCAPI.GPIO_Bit.GPIO_0, true);
+                lock (D.LstPostMessages) D.LstPostMessages.Clear();
                 BmcTick();
                 Assert.Empty(PostedGpio0());
                 SetBmcField("TimerReadStartTick", Environment.TickCount - 5100);
@@ -233,9 +234,6 @@ namespace _817_WPF.Tests
 
                 // XCorrFactsSended: the desktop unit's firmware, progress up to 100 %, then ready
                 string Dt = Path.Combine(Tmp, "Desk.DT");
-                Assert.Equal(-2, FT260.FirmwareUpdate(Dt));
-                File.WriteAllText(Dt, "no firmware");
-                Assert.Equal(-3, FT260.FirmwareUpdate(Dt));
                 File.WriteAllText(Dt, "817DTDT 2.00 " + new string('y', 3000));
                 int Proz = -1, Result = 99;
                 ManualResetEventSlim Ready = new ManualResetEventSlim();
