@@ -132,7 +132,8 @@ namespace _817_WPF
         }
 
         /// <summary>
-        /// Kopiert Einstellungen und Tabellen aus ServiceDir zurück (Logs bleiben auf dem Stick).
+        /// Kopiert Einstellungen und Tabellen aus ServiceDir zurück (Logs bleiben auf dem Stick) und
+        /// liest die Einstellungen neu.
         /// Ergebnis: Anzahl der Dateien, -1 wenn der Stick keine Servicedaten hat.
         /// </summary>
         public static int ServiceImport(string UsbDrive)
@@ -152,6 +153,8 @@ namespace _817_WPF
                 File.Copy(Q, Datei, true);
                 Cnt++;
             }
+            // die übernommenen Einstellungen gelten sofort
+            LoadIni();
             return Cnt;
         }
         //-------------------Service Import/Export ENDE--------------------------

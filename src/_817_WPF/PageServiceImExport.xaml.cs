@@ -83,8 +83,6 @@ namespace _817_WPF
                 WPFMessageBox.MessageBox.Show(Translate.ButtonContents, LblMsgKeineDaten.Content.ToString(), "", WPFMessageBox.MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
-            // Die übernommenen Einstellungen gelten sofort.
-            D.LoadIni();
             WPFMessageBox.MessageBox.Show(Translate.ButtonContents, LblMsgImportOk.Content.ToString() + " " + Cnt.ToString(), "", WPFMessageBox.MessageBoxButton.OK, MessageBoxImage.Asterisk);
         }
 

@@ -120,6 +120,7 @@ namespace _817_WPF.Tests
         public void ServiceExportThenImport_RestoresSettingsAndTables()
         {
             string Tmp = Path.Combine(Path.GetTempPath(), "817svc" + Guid.NewGuid().ToString("N"));
+            int Hyst = D.HellHystProz;
             string Common = D.CommonDataPath, Log = D.LogPath, Z = D.ZKorrFactBinFileName, X = D.XKorrFactBinFileName, XC = D.XKorrCustBinFileName, K = D.KalibBinFileName;
             try
             {
@@ -130,10 +131,10 @@ namespace _817_WPF.Tests
                 D.XKorrCustBinFileName = Path.Combine(D.CommonDataPath, "XKorrCust.bin");
                 D.KalibBinFileName = Path.Combine(D.CommonDataPath, "Kalib.bin");
                 string Usb = Path.Combine(Tmp, "usb");
-                string Ini = Path.Combine(D.CommonDataPath, D.ShortPrjName + ".ini");
                 Directory.CreateDirectory(D.LogPath);
                 Directory.CreateDirectory(Usb);
-                File.WriteAllText(Ini, "[Messparameter]\r\nEinheit=1\r\n");
+                D.HellHystProz = 37;
+                D.SaveIni();
                 File.WriteAllBytes(D.ZKorrFactBinFileName, new byte[] { 1, 2, 3 });
                 File.WriteAllBytes(D.XKorrFactBinFileName, new byte[] { 4, 5 });
                 File.WriteAllBytes(D.KalibBinFileName, new byte[] { 6 });
@@ -144,14 +145,15 @@ namespace _817_WPF.Tests
                 Assert.Equal(6, D.ServiceExport(Usb));
                 Assert.True(File.Exists(Path.Combine(D.ServiceDir(Usb), "Log", "Batt.log")));
 
-                File.WriteAllText(Ini, "[Messparameter]\r\nEinheit=0\r\n");
+                D.HellHystProz = 5;
+                D.SaveIni();
                 File.Delete(D.ZKorrFactBinFileName);
                 File.WriteAllBytes(D.XKorrFactBinFileName, new byte[] { 9 });
                 File.Delete(Path.Combine(D.CommonDataPath, D.KalibWhFileName + ".txt"));
                 File.Delete(Path.Combine(D.LogPath, "Batt.log"));
 
                 Assert.Equal(5, D.ServiceImport(Usb));
-                Assert.Equal("[Messparameter]\r\nEinheit=1\r\n", File.ReadAllText(Ini));
+                Assert.Equal(37, D.HellHystProz);
                 Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(D.ZKorrFactBinFileName));
                 Assert.Equal(new byte[] { 4, 5 }, File.ReadAllBytes(D.XKorrFactBinFileName));
                 Assert.Equal(new byte[] { 6 }, File.ReadAllBytes(D.KalibBinFileName));
@@ -161,6 +163,7 @@ namespace _817_WPF.Tests
             }
             finally
             {
+                D.HellHystProz = Hyst;
                 D.CommonDataPath = Common; D.LogPath = Log; D.ZKorrFactBinFileName = Z; D.XKorrFactBinFileName = X; D.XKorrCustBinFileName = XC; D.KalibBinFileName = K;
                 if (Directory.Exists(Tmp)) Directory.Delete(Tmp, true);
             }
