@@ -51,6 +51,10 @@ namespace _817_WPF
         {
             App.AppWindowHandle = new WindowInteropHelper(this).Handle;
             Tools.Buttons.AppWindowHandle = App.AppWindowHandle;
+            // Messwertliste und Nullpunkte vom letzten Lauf
+            D.LoadLstMesswerte();
+            DataGridRefreshAndPosItem0();
+            NullpunktAnzeigen();
         }
 
         private void MainWin_PreviewLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
