@@ -2,6 +2,7 @@ using Xunit;
 
 namespace _817_WPF.Tests
 {
+    [Collection("D")]
     public class ToolsTests
     {
         [Fact]
