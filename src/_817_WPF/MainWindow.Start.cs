@@ -55,6 +55,7 @@ namespace _817_WPF
             D.LoadLstMesswerte();
             DataGridRefreshAndPosItem0();
             NullpunktAnzeigen();
+            MenüStart();
         }
 
         private void MainWin_PreviewLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
