@@ -1,7 +1,7 @@
 // Stands in for PdfFileWriter (Uzi Granot's PDF library; not available as a package, and
 // Windows-only inside). Only what the program uses: TextJustify, a document, the contents of one
 // page, a font and images, drawn as PdfFileWriter draws them (millimetres, origin bottom-left,
-// text on its baseline, font sizes in points). The work is handed on to PDFsharp 6.2.4 (MIT),
+// text on its baseline, font sizes in points, Unicode text). The work is handed on to PDFsharp 6.2.4 (MIT),
 // with a font resolver that takes Arial on Windows and DejaVu Sans on Linux.
 
 using System;
@@ -118,7 +118,7 @@ namespace PdfFileWriter
 
         internal XFont XFont(double SizePt)
         {
-            return new XFont(Family, SizePt, Bold ? XFontStyleEx.Bold : XFontStyleEx.Regular);
+            return new XFont(Family, SizePt, Bold ? XFontStyleEx.Bold : XFontStyleEx.Regular, new XPdfFontOptions(PdfSharp.Pdf.PdfFontEncoding.Unicode));
         }
     }
 
