@@ -128,6 +128,8 @@ namespace _817_WPF
             if (Tools.Edit.NumTastActive)
             {
                 Tools.Edit.NT.HandleAndClearEnterDelegate();
+                // ein ungültiger Wert beendet die Eingabe ohne Preset
+                if (TextBoxPreset.Visibility == Visibility.Visible) PresetCancelDelegate();
                 return false;
             }
             return true;
