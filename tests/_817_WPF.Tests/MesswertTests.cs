@@ -60,14 +60,14 @@ namespace _817_WPF.Tests
         [Fact]
         public void ValuesOfSeveralTypes_GiveDisplayStringsAndTxtLinesInMmAndInch()
         {
-            Position(10);
-            D.NullpunktLetzterMesswert();                       // W01 at 10 mm
-            Messwert Bohrung = Position(35.4, D.tMesswertTyp.mtBohrungDurchm, 12.7);
+            Position(12.7);
+            D.NullpunktLetzterMesswert();                       // W01 at 12.7 mm
+            Messwert Bohrung = Position(38.1, D.tMesswertTyp.mtBohrungDurchm, 12.7);
             D.MesswertSpeichernUndSenden(new Messwert { MesswertTyp = D.tMesswertTyp.mtDistanz, NullpunktTyp = -5, iId = D.NextMesswertId(), iValueZ1 = Roh(-2.54), iValueExt1 = int.MaxValue, Comment = "[001/002]" });
             D.MesswertSpeichernUndSenden(new Messwert { MesswertTyp = D.tMesswertTyp.mtKegelWinkel_, NullpunktTyp = -5, iId = D.NextMesswertId(), iValueZ1 = 571059, iValueExt1 = int.MaxValue, Comment = "" });
 
             Assert.Equal("25.400 mm", Bohrung.sValue1Func(true, D.tSendDest.PDF, true, false));
-            Assert.Equal("W01 10.000 mm", Bohrung.sValue1Func(true, D.tSendDest.PDF, false, true));
+            Assert.Equal("W01 12.700 mm", Bohrung.sValue1Func(true, D.tSendDest.PDF, false, true));
             Assert.Equal(D.PrintPath + "Bohrung.bmp", Bohrung.Image1);
             List<Messwert> Lst = D.LstMesswerte.ToList();
             Lst.Sort();
@@ -76,8 +76,8 @@ namespace _817_WPF.Tests
             D.ExportLstMesswerte(f, Lst, false);
             Assert.Equal(new[]
             {
-                "001\tAntastenOben\t10.000 mm\t\t\t",
-                "002\tBohrung\t25.400 mm\t12.700 mm\tW01 10.000 mm\t",
+                "001\tAntastenOben\t12.700 mm\t\t\t",
+                "002\tBohrung\t25.400 mm\t12.700 mm\tW01 12.700 mm\t",
                 "003\tDistanz\t-2.540 mm\t\t\t[001/002]",
                 "004\tKegelWinkel\t5.7106°\t\t\t",
             }, File.ReadAllLines(f));
@@ -87,7 +87,7 @@ namespace _817_WPF.Tests
             D.ExportLstMesswerte(f, Lst.Skip(1).ToList(), false);
             Assert.Equal(new[]
             {
-                "002\tBohrung\t1.00000 inch\t0.50000 inch\tW01 0.39370 inch\t",
+                "002\tBohrung\t1.00000 inch\t0.50000 inch\tW01 0.50000 inch\t",
                 "003\tDistanz\t-0.10000 inch\t\t\t[001/002]",
                 "004\tKegelWinkel\t5°42'38\"\t\t\t",
             }, File.ReadAllLines(f));
