@@ -54,7 +54,7 @@ namespace _817_WPF
         // Antastungen der Aufgabe: Vorzeichen die Richtung (+ aufwärts), 1 Fläche, 2 Scheitel (Maximum), 3 Scheitel (Minimum), 0 warten auf den zweiten Druck
         static int[] Folge = new int[0];
         static List<int> Werte = new List<int>();
-        static Messwert Bezug, Vorgänger;
+        static Messwert Bezug;
         static List<Action> Ereignisse = new List<Action>();
 
         public static bool Ready()
@@ -279,33 +279,24 @@ namespace _817_WPF
 
         /// <summary>
         /// Übergibt LetzterMesswert mit Id und aktivem Nullpunkt an Add (das Hauptfenster: AddMesswert), dann bei
-        /// D.AutoKette die Distanz zum vorigen Messwert und bei D.AutoDistanz die Distanz zum Bezug (erster Wert,
-        /// seit AutoDistanz an ist).
+        /// D.AutoKette die Distanz zur vorigen gemessenen Position der Liste und bei D.AutoDistanz die Distanz zum
+        /// Bezug (der erste Wert, seit AutoDistanz an ist, solange er in der Liste steht).
         /// </summary>
         public static void MesswerteÜbergeben(Action<Messwert, D.tWertAnzeigeOben, D.tWertAnzeigeUnten> Add)
         {
             Messwert mw = LetzterMesswert;
             if (mw == null) return;
             LetzterMesswert = null;
+            Messwert Vor = null;
+            foreach (Messwert m in D.LstMesswerte) if (m.IstPosition && (Vor == null || m.iId > Vor.iId)) Vor = m;
+            if (!D.AutoDistanz || !D.LstMesswerte.Contains(Bezug)) Bezug = null;
             mw.iId = D.NextMesswertId();
             mw.NullpunktTyp = D.NullpunktTyp();
             mw.ImageNull = D.ImageNull();
             Add(mw, D.tWertAnzeigeOben.waMassstab, LetzteAnzeigeUnten);
-            if (!D.AutoDistanz) Bezug = null;
-            if (D.AutoKette && Vorgänger != null) Add(Distanz(Vorgänger, mw), D.tWertAnzeigeOben.waMassstab, D.tWertAnzeigeUnten.waDistanz);
-            if (D.AutoDistanz && Bezug != null) Add(Distanz(Bezug, mw), D.tWertAnzeigeOben.waMassstab, D.tWertAnzeigeUnten.waDistanz);
+            if (D.AutoKette && Vor != null) Add(D.DistanzMesswert(Vor, mw), D.tWertAnzeigeOben.waMassstab, D.tWertAnzeigeUnten.waDistanz);
+            if (D.AutoDistanz && Bezug != null) Add(D.DistanzMesswert(Bezug, mw), D.tWertAnzeigeOben.waMassstab, D.tWertAnzeigeUnten.waDistanz);
             if (D.AutoDistanz && Bezug == null) Bezug = mw;
-            Vorgänger = mw;
-        }
-
-        static Messwert Distanz(Messwert a, Messwert b)
-        {
-            return new Messwert
-            {
-                MesswertTyp = D.tMesswertTyp.mtDistanz, NullpunktTyp = -5, ImageNull = "", iId = D.NextMesswertId(),
-                iValueZ1 = b.iValueZ1 - a.iValueZ1, iValueExt1 = int.MaxValue, Image1 = D.aMesswertTypImage1[(int)D.tMesswertTyp.mtDistanz],
-                Comment = "[" + D.IdString(a.iId) + "/" + D.IdString(b.iId) + "]"
-            };
         }
 
         static void QuickSchritt()

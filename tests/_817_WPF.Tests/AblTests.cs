@@ -78,6 +78,44 @@ namespace _817_WPF.Tests
         }
 
         [Fact]
+        public void FinishedTask_HandsOverItsValue_WithAutoChainAndAutoDistance()
+        {
+            string Pfad = D.CommonDataPath; List<Messwert> Lst = D.LstMesswerte; bool Kette = D.AutoKette, Distanz = D.AutoDistanz;
+            string Tmp = Path.Combine(Path.GetTempPath(), "817Mw" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                D.CommonDataPath = Tmp; D.LstMesswerte = new List<Messwert>(); D.AutoKette = true; D.AutoDistanz = true;
+                Action<Messwert, D.tWertAnzeigeOben, D.tWertAnzeigeUnten> Add = (mw, o, u) => D.MesswertSpeichernUndSenden(mw);   // wie AddMesswert
+                Säule.Element e = Säule.Ebene(10, true);
+                foreach (double z in new double[] { 10, 11, 10.5 })
+                {
+                    e.Z = z;
+                    Messen(Abl.tMessaufgabe.maAntastenUnten);
+                    Abl.MesswerteÜbergeben(Add);
+                }
+                // neuester zuerst: Distanz zum Bezug (10), Kette zum vorigen (11), der Messwert selbst
+                List<Messwert> l = D.LstMesswerte;
+                Assert.Equal(7, l.Count);
+                Assert.Equal(105000, l[2].iValueZ1);
+                Assert.Equal(D.tMesswertTyp.mtAntastenUnten, l[2].MesswertTyp);
+                Assert.Equal(D.NullpunktTyp(), l[2].NullpunktTyp);
+                Assert.Equal(-5000, l[1].iValueZ1);
+                Assert.Equal("[" + l[5].sId + "/" + l[2].sId + "]", l[1].Comment);     // Kette: 11 -> 10,5
+                Assert.Equal(5000, l[0].iValueZ1);
+                Assert.Equal("[" + l[6].sId + "/" + l[2].sId + "]", l[0].Comment);     // Distanz: 10 -> 10,5
+                D.AutoKette = false; D.AutoDistanz = false;
+                Messen(Abl.tMessaufgabe.maAntastenUnten);
+                Abl.MesswerteÜbergeben(Add);
+                Assert.Equal(8, l.Count);
+            }
+            finally
+            {
+                D.CommonDataPath = Pfad; D.LstMesswerte = Lst; D.AutoKette = Kette; D.AutoDistanz = Distanz;
+                if (Directory.Exists(Tmp)) Directory.Delete(Tmp, true);
+            }
+        }
+
+        [Fact]
         public void Bore_DiameterAndCentre()
         {
             Säule.Bohrung(20, 30);
