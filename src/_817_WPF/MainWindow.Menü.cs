@@ -150,7 +150,7 @@ namespace _817_WPF
         {
             if (D.ShowHelp(sender, e)) return;
             if (KonusMessung) { HandleKonusMessungOk(); return; }
-            if (D.ActMenü == D.tMenü.mMain) return;
+            if (D.ActMenü == D.tMenü.mMain) { MessenOk(); return; }
             SeiteVerlassen(true);
         }
 
