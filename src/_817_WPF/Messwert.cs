@@ -79,17 +79,10 @@ namespace _817_WPF
 
         static string LängeString(int Roh, bool MitEinheit, D.tSendDest Dest)
         {
-            string s = RohToUnitString(Roh);
+            string s = DM.RohToUnitString(Roh);
             if (Dest == D.tSendDest.Funk) s = s.Replace(',', '.');
             if (MitEinheit) s += " " + D.aLabelEinheit[(int)D.Einheit];
             return s;
-        }
-
-        // wie DM.RohToUnitString (10000 Roh je mm), bis DM auf main ist
-        static string RohToUnitString(int Roh)
-        {
-            double v = Roh / 10000.0 / (D.Einheit == D.tEinheit.eInch ? 25.4 : 1);
-            return v.ToString(D.aAuflösung[(int)D.Auflösung].aAuflösungUnit[(int)D.Einheit].Format, new NumberFormatInfo { NumberDecimalSeparator = Tools.Cfg.DecSep });
         }
 
         static string WinkelString(double Grad, D.tSendDest Dest)

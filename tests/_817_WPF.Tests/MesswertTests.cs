@@ -43,15 +43,12 @@ namespace _817_WPF.Tests
             D.NullpunktWählen(0);
         }
 
-        // 10000 raw increments per mm (DM.RohProMm)
-        static int Roh(double mm) { return (int)Math.Round(mm * 10000); }
-
         static Messwert Position(double mm, D.tMesswertTyp Typ = D.tMesswertTyp.mtAntastenOben, double Ext_mm = double.NaN)
         {
             Messwert mw = new Messwert
             {
-                MesswertTyp = Typ, NullpunktTyp = D.NullpunktTyp(), ImageNull = D.ImageNull(), iId = D.NextMesswertId(), iValueZ1 = Roh(mm),
-                iValueExt1 = double.IsNaN(Ext_mm) ? int.MaxValue : Roh(Ext_mm), Image1 = D.aMesswertTypImage1[(int)Typ], Comment = ""
+                MesswertTyp = Typ, NullpunktTyp = D.NullpunktTyp(), ImageNull = D.ImageNull(), iId = D.NextMesswertId(), iValueZ1 = DM.mmToRoh(mm),
+                iValueExt1 = double.IsNaN(Ext_mm) ? int.MaxValue : DM.mmToRoh(Ext_mm), Image1 = D.aMesswertTypImage1[(int)Typ], Comment = ""
             };
             Assert.True(D.MesswertSpeichernUndSenden(mw));
             return mw;
@@ -63,7 +60,7 @@ namespace _817_WPF.Tests
             Position(12.7);
             D.NullpunktLetzterMesswert();                       // W01 at 12.7 mm
             Messwert Bohrung = Position(38.1, D.tMesswertTyp.mtBohrungDurchm, 12.7);
-            D.MesswertSpeichernUndSenden(new Messwert { MesswertTyp = D.tMesswertTyp.mtDistanz, NullpunktTyp = -5, iId = D.NextMesswertId(), iValueZ1 = Roh(-2.54), iValueExt1 = int.MaxValue, Comment = "[001/002]" });
+            D.MesswertSpeichernUndSenden(new Messwert { MesswertTyp = D.tMesswertTyp.mtDistanz, NullpunktTyp = -5, iId = D.NextMesswertId(), iValueZ1 = DM.mmToRoh(-2.54), iValueExt1 = int.MaxValue, Comment = "[001/002]" });
             D.MesswertSpeichernUndSenden(new Messwert { MesswertTyp = D.tMesswertTyp.mtKegelWinkel_, NullpunktTyp = -5, iId = D.NextMesswertId(), iValueZ1 = 571059, iValueExt1 = int.MaxValue, Comment = "" });
 
             Assert.Equal("25.400 mm", Bohrung.sValue1Func(true, D.tSendDest.PDF, true, false));
@@ -111,14 +108,14 @@ namespace _817_WPF.Tests
             Assert.False(D.BezugswertInListe(new List<Messwert> { a }));
             Assert.True(D.NullpunktLetzterMesswert());          // machine zero active: W01 is set
             Assert.Equal(1, D.NullpunktTyp());
-            Assert.Equal(Roh(50), D.Nullpunkt);
+            Assert.Equal(DM.mmToRoh(50), D.Nullpunkt);
             Assert.True(D.BezugswertInListe(new List<Messwert> { a }));
             Messwert b = Position(62.5);
             Assert.Equal("12.500 mm", b.sValue1);
             Assert.Equal(D.PrintPath + "NullpunktW01.bmp", b.ImageNull);
 
             // preset: value b shows 100 from now on; b itself keeps W01
-            D.NullpunktSetzen(4, b, Roh(100));
+            D.NullpunktSetzen(4, b, DM.mmToRoh(100));
             Messwert c = Position(70);
             Assert.Equal("107.500 mm", c.sValue1);
             Assert.Equal("Pr -37.500 mm", c.sNullwert);
@@ -134,7 +131,7 @@ namespace _817_WPF.Tests
             Assert.Equal(new[] { 3, 2, 1 }, D.LstMesswerte.Select(m => m.iId));
             Assert.Equal("12.500 mm", D.LstMesswerte[1].sValue1);
             Assert.Equal(1, D.NullpunktTyp());
-            Assert.Equal(Roh(70), D.Nullpunkt);
+            Assert.Equal(DM.mmToRoh(70), D.Nullpunkt);
 
             // deleting a reference value keeps the zero but not the reference
             Assert.True(D.BezugswertInListe(D.LstMesswerte));
@@ -148,7 +145,7 @@ namespace _817_WPF.Tests
         [Fact]
         public void TwoSelectedValues_GiveDistanceSymmetryAndConeValues()
         {
-            D.NullpunktSetzen(2, new Messwert { iId = 0, iValueZ1 = Roh(10) }, 0);
+            D.NullpunktSetzen(2, new Messwert { iId = 0, iValueZ1 = DM.mmToRoh(10) }, 0);
             Messwert a = Position(20), b = Position(23);
             Messwert Nut = Position(5, D.tMesswertTyp.mtNut, 4);
             D.MesswertSpeichernUndSenden(D.DistanzMesswert(a, b));
@@ -156,9 +153,9 @@ namespace _817_WPF.Tests
             int Idx1, Idx2, W1, W2;
             string s1, s2;
             Assert.True(D.MesswertBerechnungsWerte(new List<Messwert> { b, a }, out Idx1, out Idx2, out s1, out s2, out W1, out W2));
-            Assert.Equal(new object[] { 3, 2, "001", "002", Roh(20), Roh(23) }, new object[] { Idx1, Idx2, s1, s2, W1, W2 });
+            Assert.Equal(new object[] { 3, 2, "001", "002", DM.mmToRoh(20), DM.mmToRoh(23) }, new object[] { Idx1, Idx2, s1, s2, W1, W2 });
             // the cone angle as the main window stores it: 3 mm over 30 mm
-            Messwert Konus = new Messwert { MesswertTyp = D.tMesswertTyp.mtKegelWinkel_, NullpunktTyp = -5, iValueZ1 = (int)(Math.Atan((W2 - W1) / 10000.0 / 30) * 180 / Math.PI * 100000) };
+            Messwert Konus = new Messwert { MesswertTyp = D.tMesswertTyp.mtKegelWinkel_, NullpunktTyp = -5, iValueZ1 = (int)(Math.Atan(DM.RohToUnit(W2 - W1) / 30) * 180 / Math.PI * 100000) };
             Assert.Equal("5.7106°", Konus.sValue1);
             Assert.False(D.MesswertBerechnungsWerte(new List<Messwert> { a }, out Idx1, out Idx2, out s1, out s2, out W1, out W2));
             Assert.False(D.MesswertBerechnungsWerte(new List<Messwert> { a, b, Nut }, out Idx1, out Idx2, out s1, out s2, out W1, out W2));
