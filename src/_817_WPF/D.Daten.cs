@@ -26,13 +26,14 @@ namespace _817_WPF
         }
 
         /// <summary>
-        /// Takes a bore centre (mtBohrungMitte, its height in iValueZ1) into the list of the current
-        /// position; other values are not taken (false).
+        /// Takes a bore centre (mtBohrungMitte, its machine position in iValueZ1) into the list of the
+        /// current position, as height over the active zero point (after turning, the user may set a
+        /// new one); other values are not taken (false).
         /// </summary>
         public static bool Add2DMesswert(Messwert mw)
         {
             if (mw.MesswertTyp != tMesswertTyp.mtBohrungMitte) return false;
-            if (Lage2D == 1) Lst2DZ.Add(mw.iValueZ1); else Lst2DX.Add(mw.iValueZ1);
+            if (Lage2D == 1) Lst2DZ.Add(mw.iValueZ1 - Nullpunkt); else Lst2DX.Add(mw.iValueZ1 - Nullpunkt);
             return true;
         }
 

@@ -54,10 +54,15 @@ namespace _817_WPF
             ZählerLöschen();
         }
 
-        /// <summary>A measured value arrives: a bore centre is taken into the current position.</summary>
-        public void NeuMesswert(Messwert mw)
+        /// <summary>
+        /// A measuring task is done (the main window's loop calls this instead of adding the value to
+        /// the list): its value, if a bore centre, is taken into the current position.
+        /// </summary>
+        public void NeuMesswert(int AntastPos)
         {
-            if (D.Add2DMesswert(mw)) Show2D();
+            Messwert mw = Abl.LetzterMesswert;
+            Abl.LetzterMesswert = null;
+            if (mw != null && D.Add2DMesswert(mw)) Show2D();
         }
 
         //----- Anzeige ANFANG -----

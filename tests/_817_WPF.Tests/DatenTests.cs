@@ -16,7 +16,10 @@ namespace _817_WPF.Tests
         readonly D.tDataVerbindung DataVerbindung = D.DataVerbindung;
         readonly D.tDataModus DataModus = D.DataModus;
         readonly bool EinheitSenden = D.EinheitSenden, AntPairing = D.AntPairing;
-        readonly int AntDeviceNr = D.AntDeviceNr;
+        readonly int AntDeviceNr = D.AntDeviceNr, Nullpunkt = D.Nullpunkt;
+        readonly D.tEinheit Einheit = D.Einheit;
+        readonly D.tAuflösung Auflösung = D.Auflösung;
+        readonly string DecSep = Tools.Cfg.DecSep;
 
         public DatenTests()
         {
@@ -26,6 +29,7 @@ namespace _817_WPF.Tests
             Directory.CreateDirectory(D.MessDataPath);
             Directory.CreateDirectory(D.UsbDrive);
             Star.DruckDatei = Path.Combine(Tmp, "Druck.txt");
+            D.Einheit = D.tEinheit.eMm; D.Auflösung = D.tAuflösung.a001; Tools.Cfg.DecSep = ".";
         }
 
         public void Dispose()
@@ -33,16 +37,51 @@ namespace _817_WPF.Tests
             DataSend.ClosePort();
             D.MessDataPath = MessDataPath; D.UsbDrive = UsbDrive; Star.DruckDatei = DruckDatei;
             D.DataVerbindung = DataVerbindung; D.DataModus = DataModus; D.EinheitSenden = EinheitSenden;
-            D.AntPairing = AntPairing; D.AntDeviceNr = AntDeviceNr;
+            D.AntPairing = AntPairing; D.AntDeviceNr = AntDeviceNr; D.Nullpunkt = Nullpunkt;
+            D.Einheit = Einheit; D.Auflösung = Auflösung; Tools.Cfg.DecSep = DecSep;
             ANT.EmpfängerDeviceNr = 0; ANT.LstEmpfangen.Clear();
             Star.DruckerInReichweite = ""; Star.Connected = Star.Found = Star.BluetoothActive = false;
             D.Reset2D();
             Directory.Delete(Tmp, true);
         }
 
-        static Messwert Mw(D.tMesswertTyp Typ, int Z)
+        static Messwert Mw(D.tMesswertTyp Typ, int Z, int Ext = int.MaxValue, int Id = 1)
         {
-            return new Messwert { MesswertTyp = Typ, iValueZ1 = Z, iValueExt1 = int.MaxValue };
+            return new Messwert { iId = Id, MesswertTyp = Typ, iValueZ1 = Z, iValueExt1 = Ext, NullpunktTyp = 0, iNullpunktRoh = 0 };
+        }
+
+        // 12.3456 mm; a bore at 20 mm with 10 mm diameter
+        static readonly Messwert Ebene = Mw(D.tMesswertTyp.mtAntastenOben, 123456, Id: 7);
+        static readonly Messwert Bohrung = Mw(D.tMesswertTyp.mtBohrungDurchm, 200000, 100000, 8);
+
+        [Fact]
+        public void UsbStick_GetsTheValueLines_InBothDataModes_WithAndWithoutUnits()
+        {
+            string Stick = Path.Combine(D.UsbDrive, DataSend.UsbDateiName);
+            string Gespeichert = Path.Combine(D.MessDataPath, DataSend.SpeicherDateiName(DateTime.Now));
+            D.DataVerbindung = D.tDataVerbindung.dvUSB;
+
+            D.DataModus = D.tDataModus.dmSenden; D.EinheitSenden = false;
+            DataSend.MesswertSenden(Ebene, false);
+            DataSend.MesswertSenden(Bohrung, true);
+            Assert.Equal(new[] { "12.35", "008\t20.00\t10.00" }, File.ReadAllLines(Stick));
+            Assert.False(File.Exists(Gespeichert));
+
+            File.Delete(Stick);
+            D.DataModus = D.tDataModus.dmSendenUndSpeichern; D.EinheitSenden = true;
+            DataSend.MesswertSenden(Ebene, false);
+            DataSend.MesswertSenden(Bohrung, false);
+            Assert.Equal(new[] { "12.35 mm", "20.00 mm\t10.00 mm" }, File.ReadAllLines(Stick));
+            Assert.Equal(File.ReadAllLines(Stick), File.ReadAllLines(Gespeichert));
+
+            File.Delete(Stick);
+            D.DataVerbindung = D.tDataVerbindung.dvOff;
+            DataSend.MesswertSenden(Ebene, false);
+            D.DataVerbindung = D.tDataVerbindung.dvUSB;
+            D.UsbDrive = Path.Combine(Tmp, "abgezogen");
+            DataSend.MesswertSenden(Ebene, false);
+            Assert.False(File.Exists(Stick));
+            Assert.False(File.Exists(Path.Combine(D.UsbDrive, DataSend.UsbDateiName)));
         }
 
         [Fact]
@@ -59,9 +98,11 @@ namespace _817_WPF.Tests
                 Assert.Equal(4711, Gemeldet);
                 Assert.True(ANT.Connected);
 
+                // the radio's receiver gets a decimal point whatever the display uses
                 D.DataVerbindung = D.tDataVerbindung.dvMarComFunk;
-                Assert.True(DataSend.TextSenden("12.345"));
-                Assert.Equal(new[] { "12.345" }, ANT.LstEmpfangen);
+                Tools.Cfg.DecSep = ",";
+                DataSend.MesswertSenden(Ebene, false);
+                Assert.Equal(new[] { "12.35" }, ANT.LstEmpfangen);
 
                 DataSend.ClosePort();
                 D.AntPairing = false; D.AntDeviceNr = 4711;
@@ -95,9 +136,9 @@ namespace _817_WPF.Tests
             WarteAufDrucker();
             Assert.True(Star.Connected);
             Assert.Equal("Star SM-L200 /00:11:62:00:00:01", Star.PrinterName);
-            Assert.True(DataSend.TextSenden("1.000"));
-            Assert.True(DataSend.TextSenden("2.500"));
-            Assert.Equal(new[] { "1.000", "2.500" }, File.ReadAllLines(Star.DruckDatei));
+            DataSend.MesswertSenden(Ebene, true);
+            DataSend.MesswertSenden(Bohrung, true);
+            Assert.Equal(new[] { "007\t12.35", "008\t20.00\t10.00" }, File.ReadAllLines(Star.DruckDatei));
         }
 
         [Fact]
@@ -126,15 +167,18 @@ namespace _817_WPF.Tests
         public void TwoPassesOfBoreCentres_GiveXZPoints_OtherValuesAreNotTaken()
         {
             D.Reset2D();
+            D.Nullpunkt = 0;
             Assert.True(D.Add2DMesswert(Mw(D.tMesswertTyp.mtBohrungMitte, 1000)));
             Assert.False(D.Add2DMesswert(Mw(D.tMesswertTyp.mtAntastenOben, 5)));
             Assert.True(D.Add2DMesswert(Mw(D.tMesswertTyp.mtBohrungMitte, 3000)));
             Assert.True(D.Add2DMesswert(Mw(D.tMesswertTyp.mtBohrungMitte, 5000)));
             Assert.Empty(D.Punkte2D());
 
+            // turned by 90°, the new zero point set 500 higher
             D.Lage2D = 2;
-            D.Add2DMesswert(Mw(D.tMesswertTyp.mtBohrungMitte, 2000));
-            D.Add2DMesswert(Mw(D.tMesswertTyp.mtBohrungMitte, 4000));
+            D.Nullpunkt = 500;
+            D.Add2DMesswert(Mw(D.tMesswertTyp.mtBohrungMitte, 2500));
+            D.Add2DMesswert(Mw(D.tMesswertTyp.mtBohrungMitte, 4500));
             Assert.Equal(3, D.Lst2DZ.Count);
             Assert.Equal(2, D.Lst2DX.Count);
             Assert.Equal(new[] { (2000, 1000), (4000, 3000) }, D.Punkte2D().Select(p => (p.X, p.Z)));
