@@ -108,10 +108,10 @@ namespace _817_WPF
             return Ok;
         }
 
-        /// <summary>One file of sent values per day, e.g. "Data_260801.txt".</summary>
+        /// <summary>One result file of sent values per day, named as the other results: "817_Data_260801-000000.txt".</summary>
         public static string SpeicherDateiName(DateTime dt)
         {
-            return "Data_" + dt.ToString("yyMMdd") + ".txt";
+            return D.FileNamePrj("Data", dt.Date) + ".txt";
         }
         //----- Senden ENDE -----
     }
