@@ -75,6 +75,7 @@ namespace _817_WPF
                 case D.tMenü.mMenü: return new PageMenüMain();
                 case D.tMenü.mMinMax: return new PageMinMax();
                 case D.tMenü.mRechtWink: return new PageRechtWink();
+                case D.tMenü.m2D: return new Page2D();
                 case D.tMenü.mNullpunkte: return new PageNullpunkte();
                 case D.tMenü.mProgSelect: return new PageProgSelect();
                 case D.tMenü.mProgEdit: return new PageProgEdit();

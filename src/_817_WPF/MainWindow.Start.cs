@@ -57,6 +57,7 @@ namespace _817_WPF
             NullpunktAnzeigen();
             MenüStart();
             SäuleStart();
+            DatenübertragungStart();
         }
 
         private void MainWin_PreviewLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
