@@ -24,7 +24,7 @@ namespace _817_WPF
             new[] { "Messparameter", "Einheit", "EinheitAllowed", "Entprellzeit", "AntastGeschw", "Auflösung", "Abhebung", "Signalton", "WinkelDezimal" },
             new[] { "Geräteeinstellungen", "Sprache", "Passwortschutz", "Passwort", "PcAutoOff", "DisplayAutoOff", "Brightness", "BrightnessAuto", "StartConfig", "Schnelltasten" },
             new[] { "Korrekturen", "AnwenderKorrektur", "TempAnzeigeCelsius", "TempKomp", "AlphaWrkst", "TempWrkst", "sDateKorr" },
-            new[] { "Datenübertragung", "DataVerbindung", "DataModus", "EinheitSenden", "AntChannel", "AntECO", "AntDeviceNr", "AntPairing", "LogDataTransfer", "UsbDrive" },
+            new[] { "Datenübertragung", "DataVerbindung", "DataModus", "EinheitSenden", "DataComPort", "AntChannel", "AntECO", "AntDeviceNr", "AntPairing", "LogDataTransfer", "UsbDrive" },
             new[] { "Protokoll", "ProtHeader1", "ProtHeader2", "ProtHeader3", "ProtArtikel", "ProtBezeichnung", "ProtKommentar", "ProtText1", "ProtText2", "ProtLogo" },
             new[] { "Programme", "ProgVerfahrGeschw", "ProgVerweilzeit" },
             new[] { "MinMax", "SaveMin", "SaveMax", "SaveMid", "SaveMinMax", "MinMaxAbsolut" },
