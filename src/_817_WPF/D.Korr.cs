@@ -1,13 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace _817_WPF
 {
     public static partial class D
     {
+        // Datum und Uhrzeit in Berichtsdateien
         public static string DateStrInFile(DateTime dt)
         {
-            throw new NotImplementedException("Corrections and calibration: Z and X tables, perpendicularity, probe calibration, calibration check");
+            return dt.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
         }
     }
 }

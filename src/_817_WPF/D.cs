@@ -157,6 +157,7 @@ namespace _817_WPF
         public static string XKorrCustBinFileName = Path.Combine(CommonDataPath, "XKorrCust.bin");
         public static string KalibBinFileName = Path.Combine(CommonDataPath, "Kalib.bin");
         public static string KalibWhFileName = "KalibWh";
+        public static string ZKorrCustBinFileName = Path.Combine(CommonDataPath, "ZKorrCust.bin");
         //-------------------Pfade ENDE--------------------------
 
         //-------------------Einstellungen ANFANG--------------------------
