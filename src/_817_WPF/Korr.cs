@@ -72,3 +72,27 @@ namespace _817_WPF
         }
     }
 }
+
+namespace _817_WPF
+{
+    /// <summary>
+    /// Tasterkalibrierung am Kalibriernormal: die Bohrung des Normals (D.KalibDurchmBohrung) wird
+    /// von oben (unterer Scheitel) und von unten (oberer Scheitel) angetastet. Der Abstand der
+    /// beiden Tastermittelpunkte ist die Bohrung weniger den Tasterdurchmesser.
+    /// </summary>
+    public class TasterKalibrierung
+    {
+        public int PosVonObenRoh = Int32.MaxValue;
+        public int PosVonUntenRoh = Int32.MaxValue;
+
+        public bool Fertig { get { return PosVonObenRoh != Int32.MaxValue && PosVonUntenRoh != Int32.MaxValue; } }
+
+        public int TasterDurchmesserRoh { get { return D.KalibDurchmBohrung - (PosVonUntenRoh - PosVonObenRoh); } }
+
+        // Ergebnis für die Messabläufe übernehmen
+        public void Übernehmen()
+        {
+            D.TasterDurchmesser = TasterDurchmesserRoh;
+        }
+    }
+}

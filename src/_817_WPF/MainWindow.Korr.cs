@@ -5,9 +5,17 @@ namespace _817_WPF
 {
     public partial class MainWindow
     {
+        //-------------------Mausclick Tasterkalibrierung ANFANG--------------------------
         private void ButtonTasterkalibrierung_Click(object sender, RoutedEventArgs e)
         {
-            throw new NotImplementedException("Corrections and calibration: Z and X tables, perpendicularity, probe calibration, calibration check");
+            if (D.ShowHelp(sender, e)) return;
+
+            if (!Abl.Ready()) return;
+
+            DataGrid.Visibility = Visibility.Hidden;
+
+            NavigateToMenü(D.tMenü.mTasterKalib, true);
         }
+        //-------------------Mausclick Tasterkalibrierung ENDE--------------------------
     }
 }

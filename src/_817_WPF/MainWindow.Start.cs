@@ -51,6 +51,9 @@ namespace _817_WPF
         {
             App.AppWindowHandle = new WindowInteropHelper(this).Handle;
             Tools.Buttons.AppWindowHandle = App.AppWindowHandle;
+            // Korrekturtabellen des Anwenders
+            F.LoadLstZKorrBinData(1, D.ZKorrCustBinFileName);
+            F.LoadLstXKorrBinData(1, D.XKorrCustBinFileName);
         }
 
         private void MainWin_PreviewLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
