@@ -54,7 +54,6 @@ namespace _817_WPF
                 Aufnahme.NullPosRoh = Lst[0].iMaschinenPosRoh;
                 XKorrZeile Letzte = Lst[Lst.Count - 1];
                 Aufnahme.SollRoh = Letzte.iMaschinenPosRoh - Letzte.iAbweichungRoh - Aufnahme.NullPosRoh + SchrittRoh;
-                if (AlteLöschen) KorrEdited = true;
             }
             if (Kalib) LblHeader.Content = LblTxtKalib.Content;
             else if (FactCust == 0) LblHeader.Content = LblTxtZKorrWerk.Content + " (" + D.sDateKorr + ")";
