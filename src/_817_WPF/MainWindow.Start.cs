@@ -54,6 +54,7 @@ namespace _817_WPF
             // Korrekturtabellen des Anwenders
             F.LoadLstZKorrBinData(1, D.ZKorrCustBinFileName);
             F.LoadLstXKorrBinData(1, D.XKorrCustBinFileName);
+            MenüStart();
         }
 
         private void MainWin_PreviewLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)

@@ -46,7 +46,6 @@ namespace _817_WPF
                 Tools.Edit.NT.HandleAndClearEnterDelegate();
                 return false;
             }
-            D.CallMenü = CallMenü;
             return true;
         }
 
@@ -58,7 +57,6 @@ namespace _817_WPF
                 Tools.Edit.NT.HandleAndClearCancelDelegate();
                 return false;
             }
-            D.CallMenü = CallMenü;
             return true;
         }
 

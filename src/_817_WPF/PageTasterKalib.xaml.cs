@@ -10,7 +10,6 @@ namespace _817_WPF
     /// </summary>
     public partial class PageTasterKalib : Page
     {
-        private D.tMenü CallMenü = D.CallMenü;
         public TasterKalibrierung Kalib = new TasterKalibrierung();
         public Abl.tMessaufgabe Messaufgabe = Abl.tMessaufgabe.maNone;
 
@@ -29,7 +28,6 @@ namespace _817_WPF
 
         public bool HandleOk()
         {
-            D.CallMenü = D.tMenü.mTasterKalib;
             return true;
         }
 
@@ -41,7 +39,6 @@ namespace _817_WPF
                 Messaufgabe = Abl.tMessaufgabe.maNone;
                 return false;
             }
-            D.CallMenü = D.tMenü.mTasterKalib;
             return true;
         }
 

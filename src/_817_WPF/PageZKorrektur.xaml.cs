@@ -86,7 +86,6 @@ namespace _817_WPF
                 Tools.Edit.NT.HandleAndClearEnterDelegate();
                 return false;
             }
-            D.CallMenü = D.tMenü.mZKorrektur;
             return true;
         }
 
@@ -104,7 +103,6 @@ namespace _817_WPF
                 Measuring = false;
                 return false;
             }
-            D.CallMenü = D.tMenü.mZKorrektur;
             return true;
         }
 
