@@ -77,22 +77,36 @@ namespace _817_WPF
 {
     /// <summary>
     /// Tasterkalibrierung am Kalibriernormal: die Bohrung des Normals (D.KalibDurchmBohrung) wird
-    /// von oben (unterer Scheitel) und von unten (oberer Scheitel) angetastet. Der Abstand der
-    /// beiden Tastermittelpunkte ist die Bohrung weniger den Tasterdurchmesser.
+    /// von oben (unterer Scheitel) und von unten (oberer Scheitel) angetastet; die Positionen sind
+    /// die der Kugelmitte (Abl.AntastPos). Ihr Abstand ist die Bohrung weniger den Durchmesser des
+    /// Tasters, ihre Mitte die Mitte der Bohrung. Taster [0]: Einfach- bzw. oberer Doppeltaster,
+    /// [1]: unterer Doppeltaster, dessen Versatz die Mitte der Bohrung auf die des oberen legt.
     /// </summary>
     public class TasterKalibrierung
     {
-        public int PosVonObenRoh = Int32.MaxValue;
-        public int PosVonUntenRoh = Int32.MaxValue;
+        // [Taster, 0 von oben / 1 von unten]
+        public int[,] PosRoh = { { Int32.MaxValue, Int32.MaxValue }, { Int32.MaxValue, Int32.MaxValue } };
 
-        public bool Fertig { get { return PosVonObenRoh != Int32.MaxValue && PosVonUntenRoh != Int32.MaxValue; } }
+        public static int Taster { get { return D.DoppeltasterAktiv && !D.DoppeltasterOben ? 1 : 0; } }
 
-        public int TasterDurchmesserRoh { get { return D.KalibDurchmBohrung - (PosVonUntenRoh - PosVonObenRoh); } }
+        public void NeuMesswert(bool VonOben, int AntastPos)
+        {
+            PosRoh[Taster, VonOben ? 0 : 1] = AntastPos;
+        }
 
-        // Ergebnis für die Messabläufe übernehmen
+        public bool Fertig(int T) { return PosRoh[T, 0] != Int32.MaxValue && PosRoh[T, 1] != Int32.MaxValue; }
+
+        public int DurchmesserRoh(int T) { return D.KalibDurchmBohrung - (PosRoh[T, 1] - PosRoh[T, 0]); }
+
+        public int MitteRoh(int T) { return (PosRoh[T, 0] + PosRoh[T, 1]) / 2; }
+
+        // Ergebnis für die Messabläufe übernehmen (D.TasterOffsetPlusDurchmesser)
         public void Übernehmen()
         {
-            D.TasterDurchmesser = TasterDurchmesserRoh;
+            if (Fertig(0)) D.TasterDurchmesser = DurchmesserRoh(0);
+            if (!D.DoppeltasterAktiv || !Fertig(1)) return;
+            D.TasterDurchmesserUnten = DurchmesserRoh(1);
+            if (Fertig(0)) D.TasterOffset[1] = D.TasterOffset[0] + MitteRoh(0) - MitteRoh(1);
         }
     }
 }

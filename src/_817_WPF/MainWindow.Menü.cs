@@ -92,6 +92,7 @@ namespace _817_WPF
                 case D.tMenü.mMenüMessdaten: return new PageMenüMessdaten();
                 case D.tMenü.mMenüDateiOptionen: return new PageMenüDateiOptionen();
                 case D.tMenü.mMenüProtokollkopf: return new PageMenüProtokoll();
+                case D.tMenü.mMenüLogo: return new PageMenüLogo();
                 case D.tMenü.mMenüUpdate: return new PageUpdate();
                 case D.tMenü.mMenüService: return new PageMenüService();
                 case D.tMenü.mKalibWh: return new PageKalibWh();
@@ -169,6 +170,7 @@ namespace _817_WPF
                     Abl.Abort();
                     Tools.Buttons.ShowLastButtonInAktive();
                 }
+                else MesswerteLöschen();
                 return;
             }
             SeiteVerlassen(false);

@@ -54,7 +54,12 @@ namespace _817_WPF
             // Korrekturtabellen des Anwenders
             F.LoadLstZKorrBinData(1, D.ZKorrCustBinFileName);
             F.LoadLstXKorrBinData(1, D.XKorrCustBinFileName);
+            // Messwertliste und Nullpunkte vom letzten Lauf
+            D.LoadLstMesswerte();
+            DataGridRefreshAndPosItem0();
+            NullpunktAnzeigen();
             MenüStart();
+            SäuleStart();
         }
 
         private void MainWin_PreviewLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)

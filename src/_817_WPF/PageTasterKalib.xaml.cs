@@ -50,7 +50,7 @@ namespace _817_WPF
         public void CloseOk()
         {
             Tools.Buttons.ResetBlinkButton();
-            if (Kalib.Fertig) Kalib.Übernehmen();
+            Kalib.Übernehmen();
         }
 
         //----- Messen ANFANG -----
@@ -77,25 +77,28 @@ namespace _817_WPF
         public void NewZVal()
         {
             LblInVal.Content = DM.RohToUnitString(Abl.AktPos);
+            ShowWerte();
         }
 
         public void NeuMesswert(int AntastPos)
         {
-            if (Messaufgabe == Abl.tMessaufgabe.maBohrungUnten)
-            {
-                Kalib.PosVonObenRoh = AntastPos;
-                LblValOben.Content = DM.RohToUnitString(AntastPos);
-            }
-            if (Messaufgabe == Abl.tMessaufgabe.maBohrungOben)
-            {
-                Kalib.PosVonUntenRoh = AntastPos;
-                LblValUnten.Content = DM.RohToUnitString(AntastPos);
-            }
+            if (Messaufgabe == Abl.tMessaufgabe.maNone) return;
+            Kalib.NeuMesswert(Messaufgabe == Abl.tMessaufgabe.maBohrungUnten, AntastPos);
             Messaufgabe = Abl.tMessaufgabe.maNone;
-            if (Kalib.Fertig) LblTaster.Content = DM.RohToUnitString(Kalib.TasterDurchmesserRoh);
-            else if (Kalib.PosVonObenRoh == int.MaxValue) Tools.Buttons.SetBlinkButton(ButtonBohrungUnten);
-            else Tools.Buttons.SetBlinkButton(ButtonBohrungOben);
-            App.AppWindow.ButtonOk.IsEnabled = Kalib.Fertig;
+            ShowWerte();
+            int T = TasterKalibrierung.Taster;
+            if (Kalib.PosRoh[T, 0] == int.MaxValue) Tools.Buttons.SetBlinkButton(ButtonBohrungUnten);
+            else if (Kalib.PosRoh[T, 1] == int.MaxValue) Tools.Buttons.SetBlinkButton(ButtonBohrungOben);
+        }
+
+        // Werte des gewählten Tasters (beim Doppeltaster im Hauptfenster umschaltbar)
+        void ShowWerte()
+        {
+            int T = TasterKalibrierung.Taster;
+            LblValOben.Content = DM.RohToUnitString(Kalib.PosRoh[T, 0]);
+            LblValUnten.Content = DM.RohToUnitString(Kalib.PosRoh[T, 1]);
+            LblTaster.Content = Kalib.Fertig(T) ? DM.RohToUnitString(Kalib.DurchmesserRoh(T)) : "";
+            App.AppWindow.ButtonOk.IsEnabled = Kalib.Fertig(0) || Kalib.Fertig(1);
         }
         //----- Messen ENDE -----
 
