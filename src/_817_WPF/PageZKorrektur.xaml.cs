@@ -149,7 +149,8 @@ namespace _817_WPF
 
         public void NewZVal()
         {
-            LblInVal.Content = DM.RohToUnitString(Abl.AktPos - Aufnahme.NullPosRoh);
+            // vor Init (der Aufrufer wartet auf die Seite) gibt es noch keine Aufnahme
+            if (Aufnahme != null) LblInVal.Content = DM.RohToUnitString(Abl.AktPos - Aufnahme.NullPosRoh);
         }
 
         public void NeuMesswert(int AntastPos)
