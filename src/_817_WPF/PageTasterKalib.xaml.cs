@@ -50,6 +50,7 @@ namespace _817_WPF
         public void CloseOk()
         {
             Tools.Buttons.ResetBlinkButton();
+            if (Messaufgabe != Abl.tMessaufgabe.maNone) Abl.Abort();
             Kalib.Übernehmen();
         }
 

@@ -131,6 +131,7 @@ namespace _817_WPF
 
         void Restore()
         {
+            if (Measuring) Abl.Abort();
             Tools.Buttons.ResetBlinkButton();
             D.Auflösung = AuflösungMem;
             D.AnwenderKorrektur = AnwenderKorrekturMem;
