@@ -192,10 +192,11 @@ namespace _817_WPF
                 case tMenü.mMenüTempKomp: case tMenü.mMenüKalibNormal: return tMenü.mMenüKorrekturen;
                 case tMenü.mMenüProtokollkopf: case tMenü.mMenüLogo: return tMenü.mMenüDateiOptionen;
                 case tMenü.mServiceImExport: case tMenü.mMenüTestParam: case tMenü.mServiceLog: case tMenü.mMenüTestFkt:
+                case tMenü.mKalibWh:
                     return tMenü.mMenüService;
                 case tMenü.mServiceDauerlauf: case tMenü.mServiceDauermess: return tMenü.mServiceLog;
                 // Korrekturtabellen, Rechtwinkligkeit und Kalibrierprüfung: aus Korrekturen, Service oder Hauptbildschirm
-                case tMenü.mZKorrektur: case tMenü.mXKorrektur: case tMenü.mRechtWink: case tMenü.mKalibWh:
+                case tMenü.mZKorrektur: case tMenü.mXKorrektur: case tMenü.mRechtWink: case tMenü.mTasterKalib:
                     return CallMenü;
                 default: return tMenü.mMain;
             }

@@ -62,6 +62,8 @@ namespace _817_WPF
             {
                 DataGrid.Visibility = Visibility.Hidden;
                 MainFrame.Navigate(Seite);
+                // zurück von der Tasterkalibrierung beginnt die Kalibrierprüfung neu
+                if (Seite is PageKalibWh && D.CallMenü == D.tMenü.mTasterKalib) (Seite as PageKalibWh).Init(true);
             }
         }
 
@@ -101,6 +103,8 @@ namespace _817_WPF
                 case D.tMenü.mServiceDauerlauf: return new PageServiceDauerlauf();
                 case D.tMenü.mServiceDauermess: return new PageServiceDauermess();
                 case D.tMenü.mMenüTestFkt: return new PageMenüTestfunktionen();
+                case D.tMenü.mMenüKalibNormal: return new PageKalibNormal();
+                case D.tMenü.mTasterKalib: return new PageTasterKalib();
                 default: return null;
             }
         }
