@@ -9,8 +9,8 @@ namespace _817_WPF
     /// Jede Messaufgabe ist eine Folge von Antastungen der Säule mit D.AntastGeschw: bis zum Kontakt fahren, die
     /// Entprellzeit lang im Kontakt bleiben (bei Scheitelpunkten von Bohrung und Welle gilt der Extremwert, der die
     /// Entprellzeit lang nicht überboten wurde), dann abheben (D.Abhebung, D.Abheben_mm). Positionen sind Rohwerte
-    /// der Kugelmitte (AktPos, AntastPos, aAntastPos); die Werte der Messwerte sind Antastflächen (Rohwert plus
-    /// D.TasterOffsetPlusDurchmesser der Antastrichtung).
+    /// der Kugelmitte (AktPos, AntastPos); aAntastPos und die Werte der Messwerte sind Antastflächen (Rohwert plus
+    /// D.TasterOffsetPlusDurchmesser der Antastrichtung), so ist der Abstand der beiden aAntastPos ein Durchmesser.
     /// </summary>
     public static class Abl
     {
@@ -194,7 +194,7 @@ namespace _817_WPF
         static void Angetastet()
         {
             AntastPos = Extrem;
-            if (Werte.Count < 2) aAntastPos[Werte.Count] = Extrem;
+            if (Werte.Count < 2) aAntastPos[Werte.Count] = Extrem + D.TasterOffsetPlusDurchmesser(FährtAufwärts, false);
             Werte.Add(Extrem + D.TasterOffsetPlusDurchmesser(FährtAufwärts, false));
             if (Quick && Folge.Length == 1 && Math.Abs(Folge[0]) == 1 && !Dauermessen)
             {

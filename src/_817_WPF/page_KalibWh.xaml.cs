@@ -359,9 +359,9 @@ namespace _817_WPF
       {
         // For the diameter steps no row is inserted here. The row at index 0 is the one
         // EnterDelegate created or updated with the entered reference diameter, and iValue2
-        // receives the measured diameter: the distance between the two probed surfaces, that is
-        // the ball-centre positions Abl.aAntastPos with the probe constant.
-        D.LstKalibWh[0].iValue2 = Abl.LetzterMesswert.iValueExt1;
+        // receives the absolute distance between the two probe positions. For example, positions
+        // 12000 and 2000 give 10000 in raw units.
+        D.LstKalibWh[0].iValue2 = Math.Abs(Abl.aAntastPos[1] - Abl.aAntastPos[0]);
       }
       DataGridRefresh();
       MessIdx++;

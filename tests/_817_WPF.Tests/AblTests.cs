@@ -123,8 +123,9 @@ namespace _817_WPF.Tests
             Assert.Equal(D.tMesswertTyp.mtBohrungDurchm, Abl.LetzterMesswert.MesswertTyp);
             Assert.Equal(300000, Abl.LetzterMesswert.iValueExt1);
             Assert.Equal(200000, Abl.LetzterMesswert.iValueZ1);
-            Assert.Equal(75000, Abl.aAntastPos[0]);
-            Assert.Equal(325000, Abl.aAntastPos[1]);
+            // the two probed surfaces: their distance is the diameter (PageKalibWh takes it so)
+            Assert.Equal(50000, Abl.aAntastPos[0]);
+            Assert.Equal(350000, Abl.aAntastPos[1]);
         }
 
         [Fact]
