@@ -62,6 +62,8 @@ namespace _817_WPF
             {
                 DataGrid.Visibility = Visibility.Hidden;
                 MainFrame.Navigate(Seite);
+                // zurück von der Tasterkalibrierung beginnt die Kalibrierprüfung neu
+                if (Seite is PageKalibWh && D.CallMenü == D.tMenü.mTasterKalib) (Seite as PageKalibWh).Init(true);
             }
         }
 
@@ -75,6 +77,7 @@ namespace _817_WPF
                 case D.tMenü.mMenü: return new PageMenüMain();
                 case D.tMenü.mMinMax: return new PageMinMax();
                 case D.tMenü.mRechtWink: return new PageRechtWink();
+                case D.tMenü.m2D: return new Page2D();
                 case D.tMenü.mNullpunkte: return new PageNullpunkte();
                 case D.tMenü.mProgSelect: return new PageProgSelect();
                 case D.tMenü.mProgEdit: return new PageProgEdit();
@@ -100,6 +103,8 @@ namespace _817_WPF
                 case D.tMenü.mServiceDauerlauf: return new PageServiceDauerlauf();
                 case D.tMenü.mServiceDauermess: return new PageServiceDauermess();
                 case D.tMenü.mMenüTestFkt: return new PageMenüTestfunktionen();
+                case D.tMenü.mMenüKalibNormal: return new PageKalibNormal();
+                case D.tMenü.mTasterKalib: return new PageTasterKalib();
                 default: return null;
             }
         }
@@ -150,7 +155,7 @@ namespace _817_WPF
         {
             if (D.ShowHelp(sender, e)) return;
             if (KonusMessung) { HandleKonusMessungOk(); return; }
-            if (D.ActMenü == D.tMenü.mMain) return;
+            if (D.ActMenü == D.tMenü.mMain) { MessenOk(); return; }
             SeiteVerlassen(true);
         }
 
