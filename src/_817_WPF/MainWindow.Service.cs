@@ -104,6 +104,7 @@ namespace _817_WPF
                 TimerMessen?.Stop();
                 D.SaveIni();
                 DM.Close();
+                DataSend.ClosePort();
                 FT260.Close();
             }
             if (Beenden) Application.Current.Shutdown();

@@ -191,7 +191,7 @@ namespace _817_WPF.Tests
         {
             string Tmp = Path.Combine(Path.GetTempPath(), "817fw" + Guid.NewGuid().ToString("N"));
             string Datum = D.sDateKorr; uint Serial = D.SerialNo; D.tArticleNo Art = D.ArticleNo; ushort Fakt = D.TempFaktor; short[] Offs = (short[])D.TempOffset.Clone();
-            string DtVersion = FT260.Version;
+            string DtVersion = FT260.Version, XDatei = D.XKorrFactBinFileName, ZDatei = D.ZKorrFactBinFileName;
             List<DM.tAction> Antworten = new List<DM.tAction>();
             Action<DM.tAction> Merken = a => { lock (Antworten) Antworten.Add(a); };
             try
@@ -212,6 +212,11 @@ namespace _817_WPF.Tests
                 DM.AddNextParamAction(DM.tAction.aGetAllXCorrFacts, new byte[2], 2);
                 DM.AddNextParamAction(DM.tAction.aGetAllZCorrFacts, new byte[1], 1);
                 Assert.True(TakteBis(() => Gemeldet(Antworten, DM.tAction.aGetAllZCorrFacts)));
+                // XCorrFactsReaded, ZCorrFactsReaded: the tables as read are kept in their files
+                D.XKorrFactBinFileName = Path.Combine(Tmp, "XKorrFact.bin");
+                D.ZKorrFactBinFileName = Path.Combine(Tmp, "ZKorrFact.bin");
+                F.SaveLstXKorrBinData(0, D.XKorrFactBinFileName);
+                F.SaveLstZKorrBinData_(0, D.ZKorrFactBinFileName);
 
                 // ZCorrFactsReaded: the column's firmware goes; its memory is lost
                 string Pillar = Path.Combine(Tmp, "Pillar.817P");
@@ -234,6 +239,8 @@ namespace _817_WPF.Tests
                 Assert.Equal(new[] { 0, 0, 3000000, 25 }, Säule.XTab[0].SelectMany(z => z).ToArray());
                 Assert.Equal(12345678u, Säule.SerialNo);
                 Assert.Equal("2026-01-02", Säule.KalibDatum);
+                Assert.Equal(new[] { 0, 0, 1000000, 12, 2000000, -7 }, F.LoadLstBinData(D.ZKorrFactBinFileName).SelectMany(z => new[] { z.iMaschinenPosRoh, z.iAbweichungRoh }).ToArray());
+                Assert.Equal(new[] { 0, 0, 3000000, 25 }, F.LoadLstBinData(D.XKorrFactBinFileName).SelectMany(z => new[] { z.iMaschinenPosRoh, z.iAbweichungRoh }).ToArray());
 
                 // XCorrFactsSended: the desktop unit's firmware, progress up to 100 %, then ready
                 string Dt = Path.Combine(Tmp, "Desk.DT");
@@ -259,6 +266,7 @@ namespace _817_WPF.Tests
                 DM.Close();
                 D.sDateKorr = Datum; D.SerialNo = Serial; D.ArticleNo = Art; D.TempFaktor = Fakt; D.TempOffset[0] = Offs[0]; D.TempOffset[1] = Offs[1];
                 DM.LstZKorr[0].Clear(); DM.LstXKorrektur[0].Clear(); DM.Version = ""; FT260.Version = DtVersion;
+                D.XKorrFactBinFileName = XDatei; D.ZKorrFactBinFileName = ZDatei;
                 if (Directory.Exists(Tmp)) Directory.Delete(Tmp, true);
             }
         }
