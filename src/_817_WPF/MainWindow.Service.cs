@@ -16,7 +16,7 @@ namespace _817_WPF
 
         //-------------------Start Service ANFANG--------------------------
         /// <summary>
-        /// Aus MainWin_Loaded: Nachrichten des Fensters, Blinktakt, Tischgerät, BMC und Akkutimer.
+        /// Aus MainWin_Loaded: Nachrichten des Fensters (auch der Blinktakt von Tools.Buttons), Tischgerät, BMC und Akkutimer.
         /// </summary>
         void StartService()
         {
