@@ -1,29 +1,91 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Windows;
 using System.Windows.Controls;
 
 namespace _817_WPF
 {
     public static partial class D
     {
+        //----- USB ANFANG -----
+        static System.Windows.Threading.DispatcherTimer TimerUsb;
+
+        /// <summary>
+        /// Kopiert die Dateien zu Pattern aus SourceDir nach DestDir (vorhandene werden überschrieben)
+        /// und gibt ihre Anzahl zurück.
+        /// </summary>
         public static int CopyFiles(string Pattern, string SourceDir, string DestDir)
         {
-            throw new NotImplementedException("Measuring programs: select, create, edit, run, results, USB import and export");
+            int Cnt = 0;
+            Directory.CreateDirectory(DestDir);
+            foreach (string s in Directory.GetFiles(SourceDir, Pattern))
+            {
+                File.Copy(s, Path.Combine(DestDir, Path.GetFileName(s)), true);
+                Cnt++;
+            }
+            return Cnt;
         }
 
+        /// <summary>
+        /// Liest die Wechsellaufwerke sofort und danach jede Sekunde; ändert sich die Liste, erfährt es
+        /// die angezeigte Seite über UsbCountChanged().
+        /// </summary>
         public static void StartUsbDriveControl()
         {
-            throw new NotImplementedException("Measuring programs: select, create, edit, run, results, USB import and export");
+            GetUsbDrives();
+            if (TimerUsb == null)
+            {
+                TimerUsb = new System.Windows.Threading.DispatcherTimer { Interval = TimeSpan.FromSeconds(1) };
+                TimerUsb.Tick += TimerUsb_Tick;
+            }
+            TimerUsb.Start();
         }
 
         public static void EndUsbDriveControl()
         {
-            throw new NotImplementedException("Measuring programs: select, create, edit, run, results, USB import and export");
+            if (TimerUsb != null) TimerUsb.Stop();
         }
 
+        static void TimerUsb_Tick(object sender, EventArgs e)
+        {
+            if (!GetUsbDrives()) return;
+            object P = App.AppWindow?.MainFrame.Content;
+            if (P is PageProgSelect) (P as PageProgSelect).UsbCountChanged();
+            else if (P is PageMenüDatentransfer) (P as PageMenüDatentransfer).UsbCountChanged();
+            else if (P is PageUpdate) (P as PageUpdate).UsbCountChanged();
+        }
+
+        /// <summary>
+        /// Füllt LstUsbDrives (Stammverzeichnis, z. B. "E:\") und LstUsbDriveNames (z. B. "E: STICK")
+        /// mit den bereiten Wechsellaufwerken; true, wenn sich die Liste geändert hat.
+        /// </summary>
+        static bool GetUsbDrives()
+        {
+            List<string> Drives = new List<string>();
+            List<string> Names = new List<string>();
+            foreach (DriveInfo di in DriveInfo.GetDrives())
+            {
+                if (di.DriveType != DriveType.Removable || !di.IsReady) continue;
+                Drives.Add(di.Name);
+                Names.Add((di.Name.TrimEnd('\\') + " " + di.VolumeLabel).Trim());
+            }
+            bool Changed = string.Join("|", Drives) != string.Join("|", LstUsbDrives);
+            LstUsbDrives.Clear(); LstUsbDrives.AddRange(Drives);
+            LstUsbDriveNames.Clear(); LstUsbDriveNames.AddRange(Names);
+            return Changed;
+        }
+        //----- USB ENDE -----
+
+        /// <summary>
+        /// true, wenn die Zeile Index des DataGrid ganz im sichtbaren Bereich liegt.
+        /// </summary>
         public static bool DataGridRowVisble(DataGrid Grid, int Index)
         {
-            throw new NotImplementedException("Measuring programs: select, create, edit, run, results, USB import and export");
+            DataGridRow Row = Index < 0 ? null : Grid.ItemContainerGenerator.ContainerFromIndex(Index) as DataGridRow;
+            if (Row == null || !Row.IsVisible) return false;
+            Rect R = Row.TransformToAncestor(Grid).TransformBounds(new Rect(0, 0, Row.ActualWidth, Row.ActualHeight));
+            return R.Top >= 0 && R.Bottom <= Grid.ActualHeight;
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace _817_WPF
 {
@@ -11,11 +12,17 @@ namespace _817_WPF
         public string FileName { get; set; }
         public DateTime DT { get; set; }
         public bool FNameHasDT { get; set; }
-        public string ProgName { get; set; }
+        // Programmname = Dateiname ohne Endung
+        public string ProgName { get { return Path.GetFileNameWithoutExtension(FileName); } }
 
+        /// <summary>
+        /// Ergebnisse mit Datum im Namen zuerst, das neueste oben; sonst (Programme) nach Namen.
+        /// </summary>
         public int CompareTo(ProgZeile other)
         {
-            throw new NotImplementedException("Measuring programs: select, create, edit, run, results, USB import and export");
+            if (FNameHasDT != other.FNameHasDT) return FNameHasDT ? -1 : 1;
+            if (FNameHasDT && DT != other.DT) return other.DT.CompareTo(DT);
+            return string.Compare(FileName, other.FileName, StringComparison.CurrentCultureIgnoreCase);
         }
     }
 }
