@@ -51,6 +51,8 @@ namespace _817_WPF
         {
             App.AppWindowHandle = new WindowInteropHelper(this).Handle;
             Tools.Buttons.AppWindowHandle = App.AppWindowHandle;
+            System.IO.Directory.CreateDirectory(D.ProgDataPath);
+            System.IO.Directory.CreateDirectory(D.ProgResultPath);
         }
 
         private void MainWin_PreviewLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)

@@ -72,7 +72,7 @@ namespace _817_WPF
                 case ProgAblauf.tZustand.zAbbruch: s = LblTxtAbbruch.Content.ToString(); break;
             }
             LblSchritt.Content = s;
-            App.AppWindow.ButtonOk.IsEnabled = Ablauf.Zustand == ProgAblauf.tZustand.zStop || Ablauf.Zustand == ProgAblauf.tZustand.zFertig || Ablauf.Zustand == ProgAblauf.tZustand.zAbbruch;
+            App.AppWindow.ButtonOk.IsEnabled = Ablauf.Zustand == ProgAblauf.tZustand.zStop || (Ablauf.Zustand == ProgAblauf.tZustand.zMessen && Abl.MessaufgabeStepWait) || Ablauf.Zustand == ProgAblauf.tZustand.zFertig || Ablauf.Zustand == ProgAblauf.tZustand.zAbbruch;
             if (Ablauf.LstErgebnis.Count > 0) LblGesamt.Content = Ablauf.Ok ? LblTxtIO.Content : LblTxtNIO.Content;
         }
 
@@ -82,7 +82,7 @@ namespace _817_WPF
         public bool HandleOk()
         {
             if (Ablauf == null) return true;
-            if (Ablauf.Zustand == ProgAblauf.tZustand.zStop) { Ablauf.Quittieren(); return false; }
+            if (Ablauf.Zustand == ProgAblauf.tZustand.zStop || (Ablauf.Zustand == ProgAblauf.tZustand.zMessen && Abl.MessaufgabeStepWait)) { Ablauf.Quittieren(); return false; }
             return Ablauf.Zustand == ProgAblauf.tZustand.zFertig || Ablauf.Zustand == ProgAblauf.tZustand.zAbbruch;
         }
 

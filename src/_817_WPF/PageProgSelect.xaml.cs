@@ -322,7 +322,7 @@ namespace _817_WPF
             int Anz = D.FileCount(D.ProgDataPath);
             // Same limit of 100 programs as ProgFromMwList.
             if (Anz >= 100) { Result = WPFMessageBox.MessageBox.Show(Translate.ButtonContents, LblMsgProgVoll.Content.ToString(), "", WPFMessageBox.MessageBoxButton.Ok, MessageBoxImage.Asterisk, MessageBoxResult.OK); }
-            else StartInputFileName(true);
+            else { IsProgFromMwList = false; StartInputFileName(true); }
         }
 
         public bool CancelDelegate()

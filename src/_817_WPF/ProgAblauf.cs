@@ -80,11 +80,12 @@ namespace _817_WPF
         }
 
         /// <summary>
-        /// OK des Bedieners: setzt einen Stop-Schritt fort.
+        /// OK des Bedieners: setzt einen Stop-Schritt fort, bei zwei Antastungen die zweite.
         /// </summary>
         public void Quittieren()
         {
             if (Zustand == tZustand.zStop) Weiter();
+            else if (Zustand == tZustand.zMessen && Abl.MessaufgabeStepWait) Abl.MessaufgabeStepWait = false;
         }
 
         public void Abbrechen()
@@ -309,14 +310,29 @@ namespace _817_WPF
             return Abl.tMessaufgabe.maNone;
         }
 
+        bool Gestartet = false;
+
         void MessungStarten(Abl.tMessaufgabe MA)
         {
-            throw new NotImplementedException("Measuring programs: select, create, edit, run, results, USB import and export");
+            Gestartet = false;
+            Abl.NextMessaufgabe = MA;
         }
 
+        /// <summary>
+        /// true, wenn Abl die Messaufgabe übernommen und beendet hat: Pos = Position (bei zwei Antastungen
+        /// die Mitte), Pos2 = Abstand der beiden Antastungen (sonst int.MaxValue).
+        /// </summary>
         bool MessungFertig(out int Pos, out int Pos2)
         {
-            throw new NotImplementedException("Measuring programs: select, create, edit, run, results, USB import and export");
+            Pos = Abl.AntastPos; Pos2 = int.MaxValue;
+            if (!Gestartet) { Gestartet = !Abl.Ready(); return false; }
+            if (!Abl.Ready()) return false;
+            if (AktSchritt is Prog.sZweiMesspunkte)
+            {
+                Pos = (int)Math.Round((Abl.aAntastPos[0] + (double)Abl.aAntastPos[1]) / 2);
+                Pos2 = Math.Abs(Abl.aAntastPos[1] - Abl.aAntastPos[0]);
+            }
+            return true;
         }
         //----- Messung ENDE -----
     }
