@@ -51,8 +51,7 @@ namespace _817_WPF
         {
             App.AppWindowHandle = new WindowInteropHelper(this).Handle;
             Tools.Buttons.AppWindowHandle = App.AppWindowHandle;
-            System.IO.Directory.CreateDirectory(D.ProgDataPath);
-            System.IO.Directory.CreateDirectory(D.ProgResultPath);
+            MenüStart();
         }
 
         private void MainWin_PreviewLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
