@@ -72,7 +72,6 @@ namespace _817_WPF
                 case ProgAblauf.tZustand.zAbbruch: s = LblTxtAbbruch.Content.ToString(); break;
             }
             LblSchritt.Content = s;
-            App.AppWindow.ButtonOk.IsEnabled = Ablauf.Zustand == ProgAblauf.tZustand.zStop || (Ablauf.Zustand == ProgAblauf.tZustand.zMessen && Abl.MessaufgabeStepWait) || Ablauf.Zustand == ProgAblauf.tZustand.zFertig || Ablauf.Zustand == ProgAblauf.tZustand.zAbbruch;
             if (Ablauf.LstErgebnis.Count > 0) LblGesamt.Content = Ablauf.Ok ? LblTxtIO.Content : LblTxtNIO.Content;
         }
 
