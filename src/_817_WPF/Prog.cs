@@ -103,7 +103,7 @@ namespace _817_WPF
 
         /// <summary>
         /// Ein Schritt je Messwert in der Reihenfolge der Messung (iId), der Messwert wird Sollwert
-        /// (Toleranz aus). Distanz/Symmetrie beziehen sich über ihren Kommentar "[Id1/Id2]" auf die
+        /// (Toleranz aus, Toleranzfelder leer). Distanz/Symmetrie beziehen sich über ihren Kommentar "[Id1/Id2]" auf die
         /// Schritte der beiden Messwerte, sofern diese mit ausgewählt sind. Werte ohne Programmschritt
         /// (Min/Max, Winkel) werden übergangen.
         /// </summary>
@@ -120,8 +120,7 @@ namespace _817_WPF
                 D.tMesswertTyp MT = mw.MesswertTyp;
                 if (MesswertTypIsCalc(MT))
                 {
-                    sEinMesspunktNeu P = new sEinMesspunktNeu { MesswertTyp = MT };
-                    P.Pos.Soll = mw.iValueZ1;
+                    sEinMesspunktNeu P = new sEinMesspunktNeu { MesswertTyp = MT, Pos = Soll(mw.iValueZ1, null) };
                     string c = mw.Comment ?? "";
                     int i1 = c.IndexOf('['), i2 = c.IndexOf('/'), i3 = c.IndexOf(']');
                     if (i1 >= 0 && i2 > i1 && i3 > i2)
@@ -137,16 +136,11 @@ namespace _817_WPF
                 }
                 else if (MT == D.tMesswertTyp.mtBohrungDurchm || MT == D.tMesswertTyp.mtWelle || MT == D.tMesswertTyp.mtNut || MT == D.tMesswertTyp.mtSteg)
                 {
-                    sZweiMesspunkte P = new sZweiMesspunkte { MesswertTyp = MT };
-                    P.Pos.Soll = mw.iValueZ1;
-                    P.Abstand.Soll = mw.iValueExt1;
-                    LstProg.Add(P);
+                    LstProg.Add(new sZweiMesspunkte { MesswertTyp = MT, Pos = Soll(mw.iValueZ1, null), Abstand = Soll(mw.iValueExt1, "") });
                 }
                 else if (MesswertTypForCalc(MT))
                 {
-                    sEinMesspunktNeu P = new sEinMesspunktNeu { MesswertTyp = MT };
-                    P.Pos.Soll = mw.iValueZ1;
-                    LstProg.Add(P);
+                    LstProg.Add(new sEinMesspunktNeu { MesswertTyp = MT, Pos = Soll(mw.iValueZ1, null) });
                 }
                 else if (MT == D.tMesswertTyp.mtNullpunkt)
                 {
@@ -160,6 +154,12 @@ namespace _817_WPF
                     if (MesswertTypForCalc(MT)) { Mws.Add(mw); Idxs.Add(Idx); }
                 }
             }
+        }
+
+        // Sollwert ohne Toleranz, die Toleranzfelder leer (int.MaxValue) wie bei einem neuen Schritt im Editor
+        static sToleranz Soll(int Wert, string ISO)
+        {
+            return new sToleranz { TolArt = D.tTolArt.taOff, Soll = Wert, Tol1 = int.MaxValue, Tol2 = int.MaxValue, TolPM = int.MaxValue, ISO = ISO };
         }
 
         public static void Load(string Name)

@@ -206,19 +206,23 @@ namespace _817_WPF
 
         //----- Auswertung ANFANG -----
         /// <summary>
-        /// Grenzen einer Toleranz (roh); false, wenn nicht geprüft wird (aus, oder ISO-Passung unbekannt).
+        /// Grenzen einer Toleranz (roh); false, wenn nicht geprüft wird (aus, Feld leer, ISO-Passung unbekannt).
         /// ±: Soll ± TolPM; A/B: Soll + Tol1 und Soll + Tol2 (Abmaße, in beliebiger Reihenfolge);
         /// ISO: Soll + Abmaße nach ISO 286 (Bohrung/Nut als Bohrung, Welle/Steg als Welle).
         /// </summary>
         public static bool Grenzen(Prog.sToleranz T, D.tMesswertTyp MT, out int Min, out int Max)
         {
             Min = int.MinValue; Max = int.MaxValue;
+            // ein leeres Feld (int.MaxValue) prüft nicht
+            if (T.Soll == int.MaxValue) return false;
             switch (T.TolArt)
             {
                 case D.tTolArt.taPlusMinus:
+                    if (T.TolPM == int.MaxValue) return false;
                     Min = T.Soll - Math.Abs(T.TolPM); Max = T.Soll + Math.Abs(T.TolPM);
                     return true;
                 case D.tTolArt.taAB:
+                    if (T.Tol1 == int.MaxValue || T.Tol2 == int.MaxValue) return false;
                     Min = T.Soll + Math.Min(T.Tol1, T.Tol2); Max = T.Soll + Math.Max(T.Tol1, T.Tol2);
                     return true;
                 case D.tTolArt.taISO:

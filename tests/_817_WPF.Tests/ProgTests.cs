@@ -25,6 +25,8 @@ namespace _817_WPF.Tests
             if (Directory.Exists(Tmp)) Directory.Delete(Tmp, true);
         }
 
+        const int Leer = int.MaxValue;
+
         static Prog.sToleranz Tol(D.tTolArt A, int Soll, int T1, int T2, int PM, string Iso)
         {
             return new Prog.sToleranz { TolArt = A, Soll = Soll, Tol1 = T1, Tol2 = T2, TolPM = PM, ISO = Iso };
@@ -88,9 +90,9 @@ namespace _817_WPF.Tests
             Assert.Equal(new List<object>
             {
                 new Prog.sHeader { SaveInMwList = false, SaveAs = Prog.tSave.sNone },
-                new Prog.sEinMesspunktNeu { MesswertTyp = D.tMesswertTyp.mtAntastenUnten, Pos = Tol(D.tTolArt.taOff, 1000, 0, 0, 0, null) },
-                new Prog.sZweiMesspunkte { MesswertTyp = D.tMesswertTyp.mtBohrungDurchm, Pos = Tol(D.tTolArt.taOff, 40000, 0, 0, 0, null), Abstand = Tol(D.tTolArt.taOff, 12000, 0, 0, 0, null) },
-                new Prog.sEinMesspunktNeu { MesswertTyp = D.tMesswertTyp.mtDistanz, Pos = Tol(D.tTolArt.taOff, 39000, 0, 0, 0, null) },
+                new Prog.sEinMesspunktNeu { MesswertTyp = D.tMesswertTyp.mtAntastenUnten, Pos = Tol(D.tTolArt.taOff, 1000, Leer, Leer, Leer, null) },
+                new Prog.sZweiMesspunkte { MesswertTyp = D.tMesswertTyp.mtBohrungDurchm, Pos = Tol(D.tTolArt.taOff, 40000, Leer, Leer, Leer, null), Abstand = Tol(D.tTolArt.taOff, 12000, Leer, Leer, Leer, "") },
+                new Prog.sEinMesspunktNeu { MesswertTyp = D.tMesswertTyp.mtDistanz, Pos = Tol(D.tTolArt.taOff, 39000, Leer, Leer, Leer, null) },
             }, Prog.LstProg);
         }
 
@@ -205,6 +207,9 @@ namespace _817_WPF.Tests
             Assert.True(ProgAblauf.Grenzen(Tol(D.tTolArt.taAB, 1000, 30, -10, 0, null), D.tMesswertTyp.mtAntastenOben, out Min, out Max));
             Assert.Equal(990, Min); Assert.Equal(1030, Max);
             Assert.False(ProgAblauf.Grenzen(Tol(D.tTolArt.taOff, 1000, 30, -10, 5, null), D.tMesswertTyp.mtAntastenOben, out Min, out Max));
+            // leere Felder (nicht eingegeben) prüfen nicht
+            Assert.False(ProgAblauf.Grenzen(Tol(D.tTolArt.taPlusMinus, 1000, 0, 0, Leer, null), D.tMesswertTyp.mtAntastenOben, out Min, out Max));
+            Assert.False(ProgAblauf.Grenzen(Tol(D.tTolArt.taAB, Leer, 30, -10, 0, null), D.tMesswertTyp.mtAntastenOben, out Min, out Max));
         }
     }
 }
