@@ -51,7 +51,12 @@ namespace _817_WPF
         {
             App.AppWindowHandle = new WindowInteropHelper(this).Handle;
             Tools.Buttons.AppWindowHandle = App.AppWindowHandle;
+            // Messwertliste und Nullpunkte vom letzten Lauf
+            D.LoadLstMesswerte();
+            DataGridRefreshAndPosItem0();
+            NullpunktAnzeigen();
             MenüStart();
+            SäuleStart();
         }
 
         private void MainWin_PreviewLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
