@@ -62,6 +62,7 @@ namespace _817_WPF
             D.tMesswertTyp MT = ProgAblauf.SchrittTyp(Ablauf.AktSchritt);
             switch (Ablauf.Zustand)
             {
+                case ProgAblauf.tZustand.zFahren:
                 case ProgAblauf.tZustand.zMessen:
                     s = MT == D.tMesswertTyp.mtNullpunktFahrt ? LblTxtNullpunktFahrt.Content.ToString() : LblTxtMessen.Content + " " + MT.ToString().Substring(2);
                     break;

@@ -102,7 +102,7 @@ namespace _817_WPF
         }
 
         /// <summary>
-        /// Ein Schritt je Messwert in der Reihenfolge der Messung (iId), der Messwert wird Sollwert
+        /// Ein Schritt je Messwert in der Reihenfolge der Messung (iId), der angezeigte Wert wird Sollwert
         /// (Toleranz aus, Toleranzfelder leer). Distanz/Symmetrie beziehen sich über ihren Kommentar "[Id1/Id2]" auf die
         /// Schritte der beiden Messwerte, sofern diese mit ausgewählt sind. Werte ohne Programmschritt
         /// (Min/Max, Winkel) werden übergangen.
@@ -118,9 +118,12 @@ namespace _817_WPF
             foreach (Messwert mw in Lst)
             {
                 D.tMesswertTyp MT = mw.MesswertTyp;
+                // Sollwert ist der angezeigte Wert: eine Position gegen den Nullpunkt, gegen den sie gemessen wurde
+                int Wert = mw.iValueZ1;
+                if (mw.IstPosition) Wert -= mw.iNullpunktRoh != int.MaxValue ? mw.iNullpunktRoh : D.aNullpunktRoh[mw.NullpunktTyp];
                 if (MesswertTypIsCalc(MT))
                 {
-                    sEinMesspunktNeu P = new sEinMesspunktNeu { MesswertTyp = MT, Pos = Soll(mw.iValueZ1, null) };
+                    sEinMesspunktNeu P = new sEinMesspunktNeu { MesswertTyp = MT, Pos = Soll(Wert, null) };
                     string c = mw.Comment ?? "";
                     int i1 = c.IndexOf('['), i2 = c.IndexOf('/'), i3 = c.IndexOf(']');
                     if (i1 >= 0 && i2 > i1 && i3 > i2)
@@ -136,11 +139,11 @@ namespace _817_WPF
                 }
                 else if (MT == D.tMesswertTyp.mtBohrungDurchm || MT == D.tMesswertTyp.mtWelle || MT == D.tMesswertTyp.mtNut || MT == D.tMesswertTyp.mtSteg)
                 {
-                    LstProg.Add(new sZweiMesspunkte { MesswertTyp = MT, Pos = Soll(mw.iValueZ1, null), Abstand = Soll(mw.iValueExt1, "") });
+                    LstProg.Add(new sZweiMesspunkte { MesswertTyp = MT, Pos = Soll(Wert, null), Abstand = Soll(mw.iValueExt1, "") });
                 }
                 else if (MesswertTypForCalc(MT))
                 {
-                    LstProg.Add(new sEinMesspunktNeu { MesswertTyp = MT, Pos = Soll(mw.iValueZ1, null) });
+                    LstProg.Add(new sEinMesspunktNeu { MesswertTyp = MT, Pos = Soll(Wert, null) });
                 }
                 else if (MT == D.tMesswertTyp.mtNullpunkt)
                 {

@@ -8,13 +8,16 @@ using PdfFileWriter;
 namespace _817_WPF
 {
     /// <summary>
-    /// Ablauf eines Messprogramms (von PageProgRun über Tick() getaktet): misst die Schritte über Abl,
-    /// setzt Nullpunkte, rechnet Distanz/Symmetrie, prüft die Toleranzen, trägt die Werte auf Wunsch in
-    /// die Messwertliste ein und schreibt die Ergebnisdatei D.ProgResultPath\&lt;Programm&gt;_yyMMdd-HHmmss.
+    /// Ablauf eines Messprogramms (von PageProgRun über Tick() getaktet, Abl.Zyklus läuft im Messtakt des
+    /// Hauptfensters): fährt vor jeder Messung mit D.ProgVerfahrGeschw vor den Sollwert, misst über Abl,
+    /// verweilt D.ProgVerweilzeit, setzt Nullpunkte (Werkstücknullpunkt wie D.NullpunktLetzterMesswert),
+    /// rechnet Distanz/Symmetrie aus den genannten Schritten, prüft die Toleranzen, trägt die Werte auf
+    /// Wunsch in die Messwertliste ein und schreibt die Ergebnisdatei D.ProgResultPath\&lt;Programm&gt;_yyMMdd-HHmmss.
+    /// Positionen sind Rohwerte gegen den aktiven Nullpunkt D.Nullpunkt, wie sie die Messwertliste zeigt.
     /// </summary>
     public class ProgAblauf
     {
-        public enum tZustand { zBereit, zMessen, zVerweilen, zPause, zStop, zFertig, zAbbruch }
+        public enum tZustand { zBereit, zFahren, zMessen, zVerweilen, zPause, zStop, zFertig, zAbbruch }
 
         /// <summary>
         /// Ergebnis eines Schritts mit Messwert (Werte roh, Position relativ zum Programmnullpunkt).
@@ -37,13 +40,14 @@ namespace _817_WPF
         public List<Ergebnis> LstErgebnis = new List<Ergebnis>();
         public int SchrittIdx = 0;
         public tZustand Zustand = tZustand.zBereit;
-        public int Nullpunkt = 0;
         public bool Speichern = true;
         public DateTime StartZeit = DateTime.Now;
         public List<string> LstResultFiles = new List<string>();
         int Nr = 0;
-        int LetztePos = 0;
+        Messwert LetzterMw;
         DateTime WartenBis;
+        int Ziel;
+        bool FahrtLief;
 
         public ProgAblauf(string Name)
         {
@@ -68,9 +72,16 @@ namespace _817_WPF
                 case tZustand.zBereit:
                     SchrittBeginnen();
                     break;
+                case tZustand.zFahren:
+                    if (DM.MotorLäuft) FahrtLief = true;
+                    else if (FahrtLief || Math.Abs(DM.RohPos - Ziel) <= DM.mmToRoh(0.05)) MessungStarten();
+                    break;
                 case tZustand.zMessen:
-                    int Pos, Pos2;
-                    if (MessungFertig(out Pos, out Pos2)) MessungAuswerten(Pos, Pos2);
+                    if (!Abl.Ready()) break;
+                    Messwert mw = Abl.LetzterMesswert;
+                    Abl.LetzterMesswert = null;
+                    if (mw == null) Zustand = tZustand.zAbbruch;
+                    else MessungAuswerten(mw);
                     break;
                 case tZustand.zVerweilen:
                 case tZustand.zPause:
@@ -91,6 +102,7 @@ namespace _817_WPF
         public void Abbrechen()
         {
             if (Zustand == tZustand.zMessen && !Abl.Ready()) Abl.Abort();
+            if (Zustand == tZustand.zFahren) DM.AddNextAction(DM.tAction.aStopMotor);
             Zustand = tZustand.zAbbruch;
         }
 
@@ -116,7 +128,7 @@ namespace _817_WPF
             else if (MT == D.tMesswertTyp.mtNullpunkt)
             {
                 // Nullpunkt auf die zuletzt gemessene Position
-                Nullpunkt = LetztePos;
+                if (LetzterMw != null) NullpunktSetzen(LetzterMw);
                 Weiter();
             }
             else if (Prog.MesswertTypIsCalc(MT))
@@ -124,45 +136,57 @@ namespace _817_WPF
                 Prog.sEinMesspunktNeu P = (Prog.sEinMesspunktNeu)o;
                 Ergebnis E1 = LstErgebnis.Find(e => e.Nr == P.CalcIdx1);
                 Ergebnis E2 = LstErgebnis.Find(e => e.Nr == P.CalcIdx2);
-                int Wert = 0;
+                int Wert = int.MaxValue;
+                // Distanz: späterer minus früherer Wert wie D.DistanzMesswert, Symmetrie: die Mitte
                 if (E1 != null && E2 != null)
-                    Wert = MT == D.tMesswertTyp.mtDistanz ? Math.Abs(E2.Wert - E1.Wert) : (int)Math.Round((E1.Wert + (double)E2.Wert) / 2);
+                    Wert = MT == D.tMesswertTyp.mtDistanz ? E2.Wert - E1.Wert : (int)((E1.Wert + (long)E2.Wert) / 2);
                 Ergebnis E = NeuesErgebnis(MT, Wert, int.MaxValue, P.Pos, new Prog.sToleranz());
-                if (E.Mw != null && E1 != null && E2 != null && E1.Mw != null && E2.Mw != null) E.Mw.Comment = "[" + E1.Mw.sId + "/" + E2.Mw.sId + "]";
-                MesswertEintragen(E);
+                if (Header.SaveInMwList && E1 != null && E2 != null && E1.Mw != null && E2.Mw != null)
+                {
+                    E.Mw = MT == D.tMesswertTyp.mtDistanz ? D.DistanzMesswert(E1.Mw, E2.Mw) : D.SymmetrieMesswert(E1.Mw, E2.Mw);
+                    D.MesswertSpeichernUndSenden(E.Mw);
+                }
                 Weiter();
             }
-            else
-            {
-                MessungStarten(Messaufgabe(MT));
-                Zustand = tZustand.zMessen;
-            }
+            else Anfahren(o, MT);
         }
 
-        void MessungAuswerten(int Pos, int Pos2)
+        void MessungAuswerten(Messwert mw)
         {
             object o = AktSchritt;
             D.tMesswertTyp MT = SchrittTyp(o);
-            LetztePos = Pos;
-            if (MT == D.tMesswertTyp.mtNullpunktFahrt) Nullpunkt = Pos;
-            else if (o is Prog.sZweiMesspunkte)
-            {
-                Prog.sZweiMesspunkte P2 = (Prog.sZweiMesspunkte)o;
-                MesswertEintragen(NeuesErgebnis(MT, Pos - Nullpunkt, Pos2, P2.Pos, P2.Abstand));
-            }
+            mw.NullpunktTyp = D.NullpunktTyp();
+            mw.ImageNull = D.ImageNull();
+            LetzterMw = mw;
+            if (MT == D.tMesswertTyp.mtNullpunktFahrt) NullpunktSetzen(mw);
             else
             {
-                Prog.sToleranz T = o is Prog.sEinMesspunktNeu ? ((Prog.sEinMesspunktNeu)o).Pos : ((Prog.sEinMesspunkt)o).Pos;
-                MesswertEintragen(NeuesErgebnis(MT, Pos - Nullpunkt, int.MaxValue, T, new Prog.sToleranz()));
+                Prog.sToleranz T, T2 = new Prog.sToleranz();
+                if (o is Prog.sZweiMesspunkte) { T = ((Prog.sZweiMesspunkte)o).Pos; T2 = ((Prog.sZweiMesspunkte)o).Abstand; }
+                else T = o is Prog.sEinMesspunktNeu ? ((Prog.sEinMesspunktNeu)o).Pos : ((Prog.sEinMesspunkt)o).Pos;
+                Ergebnis E = NeuesErgebnis(MT, mw.iValueZ1 - D.Nullpunkt, mw.iValueExt1, T, T2);
+                if (Header.SaveInMwList)
+                {
+                    mw.iId = D.NextMesswertId();
+                    E.Mw = mw;
+                    D.MesswertSpeichernUndSenden(mw);
+                }
             }
             WartenBis = DateTime.Now.AddSeconds(D.aProgVerweilzeit[(int)D.ProgVerweilzeit].Wert);
             Zustand = tZustand.zVerweilen;
         }
 
+        // Werkstücknullpunkt auf die Position des Messwerts: der aktive, beim Maschinennullpunkt W01
+        static void NullpunktSetzen(Messwert mw)
+        {
+            D.NullpunktSetzen(D.NullpunktAktiv == 0 ? 1 : D.NullpunktAktiv, mw, 0);
+            D.SaveLstMesswerte(false);
+        }
+
         Ergebnis NeuesErgebnis(D.tMesswertTyp MT, int Wert, int Wert2, Prog.sToleranz T, Prog.sToleranz T2)
         {
             Ergebnis E = new Ergebnis { Nr = ++Nr, MesswertTyp = MT, Wert = Wert, Wert2 = Wert2 };
-            E.Geprüft = Grenzen(T, MT, out E.Min, out E.Max);
+            E.Geprüft = Wert != int.MaxValue && Grenzen(T, MT, out E.Min, out E.Max);
             E.Ok = !E.Geprüft || (Wert >= E.Min && Wert <= E.Max);
             if (Wert2 != int.MaxValue)
             {
@@ -171,17 +195,6 @@ namespace _817_WPF
             }
             LstErgebnis.Add(E);
             return E;
-        }
-
-        void MesswertEintragen(Ergebnis E)
-        {
-            if (!Header.SaveInMwList) return;
-            E.Mw = new Messwert
-            {
-                iId = D.NextMesswertId(), MesswertTyp = E.MesswertTyp, iValueZ1 = E.Wert, iValueExt1 = E.Wert2,
-                NullpunktTyp = D.NullpunktTyp(), ImageNull = D.ImageNull(), Image1 = D.aMesswertTypImage1[(int)E.MesswertTyp], Comment = ""
-            };
-            D.MesswertSpeichernUndSenden(E.Mw);
         }
 
         void Beenden()
@@ -314,30 +327,50 @@ namespace _817_WPF
             return Abl.tMessaufgabe.maNone;
         }
 
-        bool Gestartet = false;
-
-        void MessungStarten(Abl.tMessaufgabe MA)
-        {
-            Gestartet = false;
-            Abl.NextMessaufgabe = MA;
-        }
-
         /// <summary>
-        /// true, wenn Abl die Messaufgabe übernommen und beendet hat: Pos = Position (bei zwei Antastungen
-        /// die Mitte), Pos2 = Abstand der beiden Antastungen (sonst int.MaxValue).
+        /// Fährt mit D.ProgVerfahrGeschw vor die erste Antastung des Schritts: um D.Abheben_mm vor die
+        /// Sollfläche (Bohrung, Nut, Bohrungsmitte: in die Mitte; Welle, Steg: über die obere Fläche).
+        /// Ohne Sollwert (Nullpunktfahrt, leeres Feld) wird gleich gemessen.
         /// </summary>
-        bool MessungFertig(out int Pos, out int Pos2)
+        void Anfahren(object o, D.tMesswertTyp MT)
         {
-            Pos = Abl.AntastPos; Pos2 = int.MaxValue;
-            if (!Gestartet) { Gestartet = !Abl.Ready(); return false; }
-            if (!Abl.Ready()) return false;
-            if (AktSchritt is Prog.sZweiMesspunkte)
+            int Soll = int.MaxValue, Abstand = 0;
+            if (o is Prog.sEinMesspunktNeu) Soll = ((Prog.sEinMesspunktNeu)o).Pos.Soll;
+            else if (o is Prog.sEinMesspunkt) Soll = ((Prog.sEinMesspunkt)o).Pos.Soll;
+            else if (o is Prog.sZweiMesspunkte) { Soll = ((Prog.sZweiMesspunkte)o).Pos.Soll; Abstand = ((Prog.sZweiMesspunkte)o).Abstand.Soll; }
+            if (Soll == int.MaxValue || Abstand == int.MaxValue || MT == D.tMesswertTyp.mtNullpunktFahrt) { MessungStarten(); return; }
+
+            int Fläche = Soll + D.Nullpunkt;
+            int Frei = DM.mmToRoh(D.aAbheben_mm[(int)D.Abheben_mm].Wert);
+            switch (MT)
             {
-                Pos = (int)Math.Round((Abl.aAntastPos[0] + (double)Abl.aAntastPos[1]) / 2);
-                Pos2 = Math.Abs(Abl.aAntastPos[1] - Abl.aAntastPos[0]);
+                case D.tMesswertTyp.mtBohrungDurchm:
+                case D.tMesswertTyp.mtBohrungMitte:
+                case D.tMesswertTyp.mtNut:
+                    Ziel = Fläche;
+                    break;
+                case D.tMesswertTyp.mtAntastenOben:
+                case D.tMesswertTyp.mtBohrungOben:
+                case D.tMesswertTyp.mtWelleVonUnten:
+                    Ziel = Fläche - D.TasterOffsetPlusDurchmesser(true, false) - Frei;
+                    break;
+                default:
+                    Ziel = Fläche + Abstand / 2 - D.TasterOffsetPlusDurchmesser(false, false) + Frei;
+                    break;
             }
-            return true;
+            List<byte> p = new List<byte>(BitConverter.GetBytes(Ziel));
+            p.AddRange(BitConverter.GetBytes((ushort)(D.aProgVerfahrGeschw[(int)D.ProgVerfahrGeschw].Wert * 10)));
+            DM.AddNextParamAction(DM.tAction.aFahren, p.ToArray(), 6);
+            FahrtLief = false;
+            Zustand = tZustand.zFahren;
         }
+
+        void MessungStarten()
+        {
+            Abl.NextMessaufgabe = Messaufgabe(SchrittTyp(AktSchritt));
+            Zustand = tZustand.zMessen;
+        }
+
         //----- Messung ENDE -----
     }
 }

@@ -80,19 +80,20 @@ namespace _817_WPF.Tests
         {
             List<Messwert> Sel = new List<Messwert>
             {
-                new Messwert { iId = 3, MesswertTyp = D.tMesswertTyp.mtBohrungDurchm, iValueZ1 = 40000, iValueExt1 = 12000 },
-                new Messwert { iId = 1, MesswertTyp = D.tMesswertTyp.mtAntastenUnten, iValueZ1 = 1000, iValueExt1 = int.MaxValue },
-                new Messwert { iId = 2, MesswertTyp = D.tMesswertTyp.mtMax, iValueZ1 = 5, iValueExt1 = int.MaxValue },
-                new Messwert { iId = 4, MesswertTyp = D.tMesswertTyp.mtDistanz, iValueZ1 = 39000, iValueExt1 = int.MaxValue, Comment = "" },
+                new Messwert { iId = 3, MesswertTyp = D.tMesswertTyp.mtBohrungDurchm, iValueZ1 = 40000, iValueExt1 = 12000, NullpunktTyp = 1, iNullpunktRoh = 500 },
+                new Messwert { iId = 1, MesswertTyp = D.tMesswertTyp.mtAntastenUnten, iValueZ1 = 1000, iValueExt1 = int.MaxValue, NullpunktTyp = 1, iNullpunktRoh = 500 },
+                new Messwert { iId = 2, MesswertTyp = D.tMesswertTyp.mtMax, iValueZ1 = 5, iValueExt1 = int.MaxValue, NullpunktTyp = -5 },
+                new Messwert { iId = 4, MesswertTyp = D.tMesswertTyp.mtDistanz, iValueZ1 = 39000, iValueExt1 = int.MaxValue, NullpunktTyp = -5, Comment = "[001/003]" },
             };
             Prog.CreateFromMwList(Sel);
 
+            // Positionen gegen ihren Nullpunkt (500), die Distanz bezieht sich auf die Schritte 1 und 2
             Assert.Equal(new List<object>
             {
                 new Prog.sHeader { SaveInMwList = false, SaveAs = Prog.tSave.sNone },
-                new Prog.sEinMesspunktNeu { MesswertTyp = D.tMesswertTyp.mtAntastenUnten, Pos = Tol(D.tTolArt.taOff, 1000, Leer, Leer, Leer, null) },
-                new Prog.sZweiMesspunkte { MesswertTyp = D.tMesswertTyp.mtBohrungDurchm, Pos = Tol(D.tTolArt.taOff, 40000, Leer, Leer, Leer, null), Abstand = Tol(D.tTolArt.taOff, 12000, Leer, Leer, Leer, "") },
-                new Prog.sEinMesspunktNeu { MesswertTyp = D.tMesswertTyp.mtDistanz, Pos = Tol(D.tTolArt.taOff, 39000, Leer, Leer, Leer, null) },
+                new Prog.sEinMesspunktNeu { MesswertTyp = D.tMesswertTyp.mtAntastenUnten, Pos = Tol(D.tTolArt.taOff, 500, Leer, Leer, Leer, null) },
+                new Prog.sZweiMesspunkte { MesswertTyp = D.tMesswertTyp.mtBohrungDurchm, Pos = Tol(D.tTolArt.taOff, 39500, Leer, Leer, Leer, null), Abstand = Tol(D.tTolArt.taOff, 12000, Leer, Leer, Leer, "") },
+                new Prog.sEinMesspunktNeu { MesswertTyp = D.tMesswertTyp.mtDistanz, Pos = Tol(D.tTolArt.taOff, 39000, Leer, Leer, Leer, null), CalcIdx1 = 1, CalcIdx2 = 2 },
             }, Prog.LstProg);
         }
 
