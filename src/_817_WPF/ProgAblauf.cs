@@ -74,7 +74,7 @@ namespace _817_WPF
                     break;
                 case tZustand.zFahren:
                     if (DM.MotorLäuft) FahrtLief = true;
-                    else if (FahrtLief || Math.Abs(DM.RohPos - Ziel) <= DM.mmToRoh(0.05)) MessungStarten();
+                    else if (FahrtLief || Math.Abs((long)DM.RohPos - Ziel) <= DM.mmToRoh(0.05)) MessungStarten();
                     break;
                 case tZustand.zMessen:
                     if (!Abl.Ready()) break;

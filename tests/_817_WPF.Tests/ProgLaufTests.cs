@@ -63,7 +63,7 @@ namespace _817_WPF.Tests
             Prog.LstProg.Clear();
             Prog.LstProg.AddRange(new object[]
             {
-                new Prog.sHeader { SaveInMwList = true, SaveAs = Prog.tSave.sTXT },
+                new Prog.sHeader { SaveInMwList = true, SaveAs = Prog.tSave.sTXTundPDF },
                 new Prog.sOhneWert { MesswertTyp = D.tMesswertTyp.mtNullpunktFahrt },
                 new Prog.sEinMesspunktNeu { MesswertTyp = D.tMesswertTyp.mtAntastenOben, Pos = PlusMinus(30, 0.01) },             // 30.000: i.O.
                 new Prog.sDelay { MesswertTyp = D.tMesswertTyp.mtDelay, Stop = true, DelaySek = 10 },
@@ -104,9 +104,10 @@ namespace _817_WPF.Tests
             Assert.Equal(new[] { "-30.000 mm", "0.000 mm", "30.000 mm" }, D.LstMesswerte.ConvertAll(m => m.sValue1));
             Assert.Equal("[001/002]", D.LstMesswerte[0].Comment);
 
-            // Ergebnisdatei Lauf_yyMMdd-HHmm..., wie PageProgSelect den Zeitpunkt liest
-            string[] Dateien = Directory.GetFiles(D.ProgResultPath);
+            // Ergebnisdateien (TXT und PDF) Lauf_yyMMdd-HHmm..., wie PageProgSelect den Zeitpunkt liest
+            string[] Dateien = Directory.GetFiles(D.ProgResultPath, "*.txt");
             Assert.Single(Dateien);
+            Assert.True(File.Exists(Path.ChangeExtension(Dateien[0], ".pdf")));
             string Name = Path.GetFileName(Dateien[0]);
             Assert.StartsWith("Lauf_", Name);
             DateTime dt;
