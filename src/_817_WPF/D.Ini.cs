@@ -24,7 +24,7 @@ namespace _817_WPF
             new[] { "Messparameter", "Einheit", "EinheitAllowed", "Entprellzeit", "AntastGeschw", "Auflösung", "Abhebung", "Signalton", "WinkelDezimal" },
             new[] { "Geräteeinstellungen", "Sprache", "Passwortschutz", "Passwort", "PcAutoOff", "DisplayAutoOff", "Brightness", "BrightnessAuto", "StartConfig", "Schnelltasten" },
             new[] { "Korrekturen", "AnwenderKorrektur", "TempAnzeigeCelsius", "TempKomp", "AlphaWrkst", "TempWrkst", "sDateKorr" },
-            new[] { "Datenübertragung", "DataVerbindung", "DataModus", "EinheitSenden", "AntChannel", "AntECO", "AntDeviceNr", "AntPairing", "LogDataTransfer", "UsbDrive" },
+            new[] { "Datenübertragung", "DataVerbindung", "DataModus", "EinheitSenden", "DataComPort", "AntChannel", "AntECO", "AntDeviceNr", "AntPairing", "LogDataTransfer", "UsbDrive" },
             new[] { "Protokoll", "ProtHeader1", "ProtHeader2", "ProtHeader3", "ProtArtikel", "ProtBezeichnung", "ProtKommentar", "ProtText1", "ProtText2", "ProtLogo" },
             new[] { "Programme", "ProgVerfahrGeschw", "ProgVerweilzeit" },
             new[] { "MinMax", "SaveMin", "SaveMax", "SaveMid", "SaveMinMax", "MinMaxAbsolut" },
@@ -192,10 +192,11 @@ namespace _817_WPF
                 case tMenü.mMenüTempKomp: case tMenü.mMenüKalibNormal: return tMenü.mMenüKorrekturen;
                 case tMenü.mMenüProtokollkopf: case tMenü.mMenüLogo: return tMenü.mMenüDateiOptionen;
                 case tMenü.mServiceImExport: case tMenü.mMenüTestParam: case tMenü.mServiceLog: case tMenü.mMenüTestFkt:
+                case tMenü.mKalibWh:
                     return tMenü.mMenüService;
                 case tMenü.mServiceDauerlauf: case tMenü.mServiceDauermess: return tMenü.mServiceLog;
                 // Korrekturtabellen, Rechtwinkligkeit und Kalibrierprüfung: aus Korrekturen, Service oder Hauptbildschirm
-                case tMenü.mZKorrektur: case tMenü.mXKorrektur: case tMenü.mRechtWink: case tMenü.mKalibWh:
+                case tMenü.mZKorrektur: case tMenü.mXKorrektur: case tMenü.mRechtWink: case tMenü.mTasterKalib:
                     return CallMenü;
                 default: return tMenü.mMain;
             }
