@@ -50,10 +50,10 @@ namespace _817_WPF
         static void TimerUsb_Tick(object sender, EventArgs e)
         {
             if (!GetUsbDrives()) return;
+            // die gezeigte Seite, die eine USB-Auswahl hat (Programme, Messdaten, Datentransfer, Update)
             object P = App.AppWindow?.MainFrame.Content;
-            if (P is PageProgSelect) (P as PageProgSelect).UsbCountChanged();
-            else if (P is PageMenüDatentransfer) (P as PageMenüDatentransfer).UsbCountChanged();
-            else if (P is PageUpdate) (P as PageUpdate).UsbCountChanged();
+            System.Reflection.MethodInfo m = P?.GetType().GetMethod("UsbCountChanged", Type.EmptyTypes);
+            if (m != null) m.Invoke(P, null);
         }
 
         /// <summary>
