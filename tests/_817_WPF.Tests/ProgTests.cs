@@ -200,7 +200,7 @@ namespace _817_WPF.Tests
         }
 
         [Fact]
-        public void Tolerance_PlusMinusAndLimits()
+        public void Tolerance_PlusMinusLimitsAndFit()
         {
             int Min, Max;
             Assert.True(ProgAblauf.Grenzen(Tol(D.tTolArt.taPlusMinus, 1000, 0, 0, -20, null), D.tMesswertTyp.mtAntastenOben, out Min, out Max));
@@ -208,6 +208,12 @@ namespace _817_WPF.Tests
             Assert.True(ProgAblauf.Grenzen(Tol(D.tTolArt.taAB, 1000, 30, -10, 0, null), D.tMesswertTyp.mtAntastenOben, out Min, out Max));
             Assert.Equal(990, Min); Assert.Equal(1030, Max);
             Assert.False(ProgAblauf.Grenzen(Tol(D.tTolArt.taOff, 1000, 30, -10, 5, null), D.tMesswertTyp.mtAntastenOben, out Min, out Max));
+            // ISO: Bohrung/Nut als Bohrung (Großbuchstaben), Welle/Steg als Welle; 25 mm, IT7 = 21 µm
+            Assert.True(ProgAblauf.Grenzen(Tol(D.tTolArt.taISO, 250000, 0, 0, 0, "h7"), D.tMesswertTyp.mtWelle, out Min, out Max));
+            Assert.Equal(249790, Min); Assert.Equal(250000, Max);
+            Assert.True(ProgAblauf.Grenzen(Tol(D.tTolArt.taISO, 250000, 0, 0, 0, "h7"), D.tMesswertTyp.mtBohrungDurchm, out Min, out Max));
+            Assert.Equal(250000, Min); Assert.Equal(250210, Max);
+            Assert.False(ProgAblauf.Grenzen(Tol(D.tTolArt.taISO, 250000, 0, 0, 0, "i7"), D.tMesswertTyp.mtWelle, out Min, out Max));
             // leere Felder (nicht eingegeben) prüfen nicht
             Assert.False(ProgAblauf.Grenzen(Tol(D.tTolArt.taPlusMinus, 1000, 0, 0, Leer, null), D.tMesswertTyp.mtAntastenOben, out Min, out Max));
             Assert.False(ProgAblauf.Grenzen(Tol(D.tTolArt.taAB, Leer, 30, -10, 0, null), D.tMesswertTyp.mtAntastenOben, out Min, out Max));
