@@ -62,6 +62,7 @@ namespace _817_WPF
             SäuleStart();
             DatenübertragungStart();
             StartService();
+            AnzeigeStart();
         }
 
         private void MainWin_PreviewLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)

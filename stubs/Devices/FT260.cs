@@ -24,6 +24,8 @@ namespace _817_WPF
         public static int BattValMax = 1000;
         public static int ReadBattError = 0;
         public static bool SensorBrightnessExists = true;
+        /// <summary>Ambient brightness the unit's sensor reads (0..100 %).</summary>
+        public static int SensorBrightness = 50;
         public static uint Information2 = 0;
 
         /// <summary>Last brightness sent to the display (0..100).</summary>
