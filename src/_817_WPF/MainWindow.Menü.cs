@@ -136,6 +136,7 @@ namespace _817_WPF
             {
                 if (D.ActMenü == D.tMenü.mStartConfig) D.StartConfig = false;
                 D.SaveIni();
+                KopfzeileAnzeigen();
             }
             NavigateToMenü(D.Aufrufer(D.ActMenü), false);
             return true;
@@ -223,12 +224,33 @@ namespace _817_WPF
             TimerUhr = new DispatcherTimer { Interval = TimeSpan.FromSeconds(1) };
             TimerUhr.Tick += TimerUhr_Tick;
             TimerUhr.Start();
+            KopfzeileAnzeigen();
             NavigateToMenü(D.StartConfig ? D.tMenü.mStartConfig : D.tMenü.mMain, true);
             if (D.Passwortschutz) new PwSperre { Owner = this }.ShowDialog();
         }
 
+        /// <summary>
+        /// Titelleiste und Tasterbuttons nach den Einstellungen: Temperaturkompensation, Korrektur,
+        /// Taster, Schnelltasten, Datum und Uhrzeit.
+        /// </summary>
+        void KopfzeileAnzeigen()
+        {
+            ShowTK();
+            ShowKorr();
+            TasterAnzeigen();
+            SchnelltastenAnzeigen();
+            UhrAnzeigen();
+        }
+
+        void UhrAnzeigen()
+        {
+            LblDate.Content = DateTime.Now.ToString("d", Tools.Cfg.ci);
+            LblTime.Content = DateTime.Now.ToString("HH:mm", Tools.Cfg.ci);
+        }
+
         void TimerUhr_Tick(object sender, EventArgs e)
         {
+            UhrAnzeigen();
             if (AktSeite is PageMenüGeräteeinstellungen) (AktSeite as PageMenüGeräteeinstellungen).SetTime(DateTime.Now);
             if (AktSeite is PageStartConfig) (AktSeite as PageStartConfig).SetTime(DateTime.Now);
         }

@@ -12,6 +12,7 @@ namespace _817_WPF
     {
         public TasterKalibrierung Kalib = new TasterKalibrierung();
         public Abl.tMessaufgabe Messaufgabe = Abl.tMessaufgabe.maNone;
+        bool DoppeltasterAktivAlt = D.DoppeltasterAktiv;
 
         public PageTasterKalib()
         {
@@ -19,6 +20,7 @@ namespace _817_WPF
             LblNormal.Content = DM.RohToUnitString(D.KalibDurchmBohrung);
             App.AppWindow.ButtonOk.IsEnabled = false;
             Tools.Buttons.SetBlinkButton(ButtonBohrungUnten);
+            ShowTasterTyp();
         }
 
         private void Page_Loaded(object sender, RoutedEventArgs e)
@@ -45,6 +47,8 @@ namespace _817_WPF
         public void CloseCancel()
         {
             Tools.Buttons.ResetBlinkButton();
+            D.DoppeltasterAktiv = DoppeltasterAktivAlt;
+            App.AppWindow.TasterAnzeigen();
         }
 
         public void CloseOk()
@@ -102,6 +106,22 @@ namespace _817_WPF
             App.AppWindow.ButtonOk.IsEnabled = Kalib.Fertig(0) || Kalib.Fertig(1);
         }
         //----- Messen ENDE -----
+
+        // Einfach- oder Doppeltaster; beim Doppeltaster wird die Spitze im Hauptfenster gewählt
+        private void ButtonTasterTyp_Click(object sender, RoutedEventArgs e)
+        {
+            if (D.ShowHelp(sender, e)) return;
+            if (Messaufgabe != Abl.tMessaufgabe.maNone) return;
+            D.DoppeltasterAktiv = !D.DoppeltasterAktiv;
+            App.AppWindow.TasterAnzeigen();
+            ShowTasterTyp();
+            ShowWerte();
+        }
+
+        void ShowTasterTyp()
+        {
+            ButtonTasterTyp.Content = Tools.Translate.TranslateString(D.DoppeltasterAktiv ? "S~Doppeltaster" : "S~Einfachtaster");
+        }
 
         private void Grid_MouseDown(object sender, MouseButtonEventArgs e)
         {
