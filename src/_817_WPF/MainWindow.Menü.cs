@@ -230,11 +230,12 @@ namespace _817_WPF
         }
 
         /// <summary>
-        /// Titelleiste und Tasterbuttons nach den Einstellungen: Temperaturkompensation, Korrektur,
-        /// Taster, Schnelltasten, Datum und Uhrzeit.
+        /// Titelleiste und Buttons nach den Einstellungen: Temperaturkompensation, Korrektur,
+        /// Taster, Schnelltasten, Demo-Ablauf (Testparameter), Datum und Uhrzeit.
         /// </summary>
         void KopfzeileAnzeigen()
         {
+            ButtonDemoAblauf.Visibility = D.DemoAblauf ? Visibility.Visible : Visibility.Hidden;
             ShowTK();
             ShowKorr();
             TasterAnzeigen();
