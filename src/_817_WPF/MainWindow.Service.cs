@@ -24,6 +24,8 @@ namespace _817_WPF
             FT260.FirmwareProgress += FT260_FirmwareProgress;
             FT260.FirmwareReady += FT260_FirmwareReady;
             FT260.Init();
+            // die eingestellte Helligkeit (Geräteeinstellungen) gilt auch nach dem Start
+            FT260.SetBrightness(D.Brightness);
             BMC.Init();
             TimerBatt.Tick += TimerBatt_Tick;
             TimerBatt.Interval = new TimeSpan(0, 0, 2);
