@@ -205,15 +205,6 @@ namespace _817_WPF
 
         //-------------------Passwörter ANFANG--------------------------
         /// <summary>
-        /// Prüfung des Service-Passworts: nur eines der beiden Passwörter aus der Einstellungsdatei
-        /// passt; ist keines eingetragen, passt kein Text.
-        /// </summary>
-        public static bool ServicePasswortRichtig(string s)
-        {
-            return s != null && (s == ServicePasswortBrineren || s == ServicePasswortJalrelix);
-        }
-
-        /// <summary>
         /// Prüfung des Passworts der Sperre beim Start (Passwortschutz der Geräteeinstellungen).
         /// </summary>
         public static bool PasswortRichtig(string s)

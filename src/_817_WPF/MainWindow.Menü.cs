@@ -62,8 +62,8 @@ namespace _817_WPF
             {
                 DataGrid.Visibility = Visibility.Hidden;
                 MainFrame.Navigate(Seite);
-                // zurück von der Tasterkalibrierung beginnt die Kalibrierprüfung neu
-                if (Seite is PageKalibWh && D.CallMenü == D.tMenü.mTasterKalib) (Seite as PageKalibWh).Init(true);
+                // die Kalibrierprüfung beginnt mit Init(true), auch zurück von der Tasterkalibrierung
+                if (Seite is PageKalibWh) (Seite as PageKalibWh).Init(true);
             }
         }
 

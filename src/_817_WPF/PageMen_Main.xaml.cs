@@ -184,7 +184,7 @@ namespace _817_WPF
         {
             // Either of the two service passwords is accepted. The comparison is exact and case
             // sensitive.
-            if (D.ServicePasswortRichtig(D.PS.TextBoxPw.Text))
+            if (D.PS.TextBoxPw.Text == D.ServicePasswortBrineren || D.PS.TextBoxPw.Text == D.ServicePasswortJalrelix)
             {
                 return true;
             }

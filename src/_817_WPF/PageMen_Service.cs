@@ -132,8 +132,6 @@ namespace _817_WPF
         private void ButtonKalibWH_Click(object sender, RoutedEventArgs e)
         {
             App.AppWindow.NavigateToMenü(D.tMenü.mKalibWh, true);
-            do D.DoEvents(); while ((App.AppWindow.MainFrame.Content as PageKalibWh) == null);
-            (App.AppWindow.MainFrame.Content as PageKalibWh).Init(true);
         }
 
         private void ButtonKalibShow_Click(object sender, RoutedEventArgs e) {

@@ -448,11 +448,6 @@ namespace _817_WPF
                 ProgressBar.Visibility = Visibility.Visible;
                 ProgressBar.Value = 0;
             }
-            else
-            {
-                ShowFirmwareItems(Visibility.Visible);
-                MessageFirmware(result, 0);
-            }
             return result;
         }
         public void XCorrFactsReaded()

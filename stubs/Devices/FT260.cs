@@ -93,6 +93,14 @@ namespace _817_WPF
         /// </summary>
         public static int FirmwareUpdate(string FileName)
         {
+            int Result = FirmwareStart(FileName);
+            // a failed start is reported like the end of a transfer
+            if (Result < 0) FirmwareReady?.Invoke(Result, 0);
+            return Result;
+        }
+
+        static int FirmwareStart(string FileName)
+        {
             if (State != tState.fsOk || FirmwareBusy) return -1;
             if (!File.Exists(FileName)) return -2;
             byte[] Daten;

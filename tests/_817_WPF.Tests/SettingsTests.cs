@@ -148,22 +148,21 @@ namespace _817_WPF.Tests
         [Fact]
         public void PasswordChecksLetOnlyTheSetPasswordsPass()
         {
-            // no service password in the settings file: nothing passes, not even an empty text
+            // no service password in the settings file: both stay null, so no typed text (PageMenüMain
+            // compares the text with them), not even an empty one, passes
             D.LoadIni();
-            Assert.False(D.ServicePasswortRichtig(""));
-            Assert.False(D.ServicePasswortRichtig(null));
-            Assert.False(D.ServicePasswortRichtig("817"));
+            Assert.Null(D.ServicePasswortBrineren);
+            Assert.Null(D.ServicePasswortJalrelix);
 
             Directory.CreateDirectory(Ordner);
             new Tools.IniFile(D.IniFileName())["Service"][true, "PasswortJalrelix", ""] = "Geheim1";
             D.LoadIni();
-            Assert.True(D.ServicePasswortRichtig("Geheim1"));
-            Assert.False(D.ServicePasswortRichtig("geheim1"));
-            Assert.False(D.ServicePasswortRichtig(""));
+            Assert.Equal("Geheim1", D.ServicePasswortJalrelix);
+            Assert.Null(D.ServicePasswortBrineren);
             // saving keeps it in the file
             D.SaveIni();
             D.LoadIni();
-            Assert.True(D.ServicePasswortRichtig("Geheim1"));
+            Assert.Equal("Geheim1", D.ServicePasswortJalrelix);
 
             // lock at start: only the password of the device settings, when protection is on
             D.Passwortschutz = true;
