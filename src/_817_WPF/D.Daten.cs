@@ -10,9 +10,6 @@ namespace _817_WPF
         public static string DataComPort = "COM1";
 
         //----- 2D ANFANG -----
-        /// <summary>One point of the 2D measurement, raw increments.</summary>
-        public struct sPunkt2D { public int X, Z; }
-
         // Bohrungsmittelpunkte in Lage 1 (ergeben Z) und nach Drehen um 90° in Lage 2 (ergeben X)
         public static List<int> Lst2DZ = new List<int>();
         public static List<int> Lst2DX = new List<int>();
@@ -37,17 +34,6 @@ namespace _817_WPF
             return true;
         }
 
-        /// <summary>
-        /// The n-th bore of position 1 and the n-th of position 2 are the same bore: its height in
-        /// position 1 is Z, its height after turning by 90° is X. Points only for bores measured in both.
-        /// </summary>
-        public static List<sPunkt2D> Punkte2D()
-        {
-            List<sPunkt2D> L = new List<sPunkt2D>();
-            for (int i = 0; i < Lst2DZ.Count && i < Lst2DX.Count; i++)
-                L.Add(new sPunkt2D { X = Lst2DX[i], Z = Lst2DZ[i] });
-            return L;
-        }
         //----- 2D ENDE -----
 
         //----- Messdaten ANFANG -----

@@ -118,16 +118,7 @@ namespace _817_WPF
                 File.Copy(Datei, Path.Combine(Ziel, Path.GetFileName(Datei)), true);
                 Cnt++;
             }
-            if (Directory.Exists(LogPath))
-            {
-                string ZielLog = Path.Combine(Ziel, "Log");
-                Directory.CreateDirectory(ZielLog);
-                foreach (string Datei in Directory.GetFiles(LogPath))
-                {
-                    File.Copy(Datei, Path.Combine(ZielLog, Path.GetFileName(Datei)), true);
-                    Cnt++;
-                }
-            }
+            if (Directory.Exists(LogPath)) Cnt += CopyFiles("*", LogPath, Path.Combine(Ziel, "Log"));
             return Cnt;
         }
 

@@ -58,21 +58,21 @@ namespace _817_WPF.Tests
         public void UsbStick_GetsTheValueLines_InBothDataModes_WithAndWithoutUnits()
         {
             string Stick = Path.Combine(D.UsbDrive, DataSend.UsbDateiName);
-            string Gespeichert = Path.Combine(D.MessDataPath, DataSend.SpeicherDateiName(DateTime.Now));
             D.DataVerbindung = D.tDataVerbindung.dvUSB;
 
             D.DataModus = D.tDataModus.dmSenden; D.EinheitSenden = false;
             DataSend.MesswertSenden(Ebene, false);
             DataSend.MesswertSenden(Bohrung, true);
             Assert.Equal(new[] { "12.35", "008\t20.00\t10.00" }, File.ReadAllLines(Stick));
-            Assert.False(File.Exists(Gespeichert));
+            Assert.Empty(Directory.Exists(D.MessDataPath) ? Directory.GetFiles(D.MessDataPath) : new string[0]);
 
             File.Delete(Stick);
             D.DataModus = D.tDataModus.dmSendenUndSpeichern; D.EinheitSenden = true;
             DataSend.MesswertSenden(Ebene, false);
             DataSend.MesswertSenden(Bohrung, false);
             Assert.Equal(new[] { "12.35 mm", "20.00 mm\t10.00 mm" }, File.ReadAllLines(Stick));
-            Assert.Equal(File.ReadAllLines(Stick), File.ReadAllLines(Gespeichert));
+            // the daily result file (its name holds the date)
+            Assert.Equal(File.ReadAllLines(Stick), File.ReadAllLines(Directory.GetFiles(D.MessDataPath).Single()));
 
             File.Delete(Stick);
             D.DataVerbindung = D.tDataVerbindung.dvOff;
@@ -172,7 +172,7 @@ namespace _817_WPF.Tests
             Assert.False(D.Add2DMesswert(Mw(D.tMesswertTyp.mtAntastenOben, 5)));
             Assert.True(D.Add2DMesswert(Mw(D.tMesswertTyp.mtBohrungMitte, 3000)));
             Assert.True(D.Add2DMesswert(Mw(D.tMesswertTyp.mtBohrungMitte, 5000)));
-            Assert.Empty(D.Punkte2D());
+            Assert.Empty(D.Lst2DX);
 
             // turned by 90°, the new zero point set 500 higher
             D.Lage2D = 2;
@@ -181,7 +181,9 @@ namespace _817_WPF.Tests
             D.Add2DMesswert(Mw(D.tMesswertTyp.mtBohrungMitte, 4500));
             Assert.Equal(3, D.Lst2DZ.Count);
             Assert.Equal(2, D.Lst2DX.Count);
-            Assert.Equal(new[] { (2000, 1000), (4000, 3000) }, D.Punkte2D().Select(p => (p.X, p.Z)));
+            // point n = n-th bore of each position: (X, Z) = (2000, 1000), (4000, 3000)
+            Assert.Equal(new[] { 1000, 3000, 5000 }, D.Lst2DZ);
+            Assert.Equal(new[] { 2000, 4000 }, D.Lst2DX);
 
             D.Reset2D();
             Assert.Equal(1, D.Lage2D);

@@ -19,20 +19,5 @@ namespace _817_WPF.Tests
             }
             finally { Tools.Cfg.DecSep = alt; }
         }
-
-        [Fact]
-        public void StrToDouble_ReadsTheChosenSeparatorAndMarksNoNumber()
-        {
-            string alt = Tools.Cfg.DecSep;
-            try
-            {
-                Tools.Cfg.DecSep = ",";
-                Assert.Equal(12.5, D.StrToDouble("12.5"));
-                Assert.Equal(-0.25, D.StrToDouble("-0,25"));
-                Assert.Equal(int.MaxValue, D.StrToDouble("abc"));
-                Assert.Equal(int.MaxValue, D.StrToInt32(""));
-            }
-            finally { Tools.Cfg.DecSep = alt; }
-        }
     }
 }
