@@ -22,8 +22,8 @@ namespace _817_WPF
         public static List<string> LstEmpfangen = new List<string>();
         //----- Simulierte Umgebung ENDE -----
 
-        public static int Channel = 0;
-        public static bool ECO = false;
+        static int Channel = 0;
+        static bool ECO = false;
         public static int DeviceNr = -1;
 
         /// <summary>Device number of the receiver found while pairing.</summary>

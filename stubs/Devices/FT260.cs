@@ -31,9 +31,9 @@ namespace _817_WPF
         /// <summary>Last brightness sent to the display (0..100).</summary>
         public static byte Brightness = 0;
         /// <summary>True: the unit drives the beeper itself.</summary>
-        public static bool BeeperControl = false;
+        static bool BeeperControl = false;
         /// <summary>True after SetBootLoader: the unit waits for new firmware.</summary>
-        public static bool BootLoader = false;
+        static bool BootLoader = false;
         /// <summary>Every UART command sent, with its parameter bytes, oldest first.</summary>
         public static List<byte[]> LstUartCmds = new List<byte[]>();
 
@@ -41,7 +41,7 @@ namespace _817_WPF
         public static event Action<int> FirmwareProgress;
         /// <summary>End of a firmware update: result (0 ok, -1 failure, -5 send exception) and the block reached.</summary>
         public static event Action<int, int> FirmwareReady;
-        public static bool FirmwareBusy = false;
+        static bool FirmwareBusy = false;
 
         const int BlockSize = 256;
         const string Kennung = "817DT";

@@ -36,7 +36,7 @@ namespace _817_WPF
             Task.Run(() => ConnectPrinter());
         }
 
-        public static bool ConnectPrinter()
+        static bool ConnectPrinter()
         {
             BluetoothActive = BluetoothStick;
             Info?.Invoke(1, BluetoothActive ? 1 : 0);

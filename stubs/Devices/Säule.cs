@@ -31,8 +31,8 @@ namespace _817_WPF
 
         // ----- Simulation (Test setzt sie) -----
         public static double KugelDurchm_mm = 5;        // Tastkugel
-        public static double ReferenzMarke_mm = 20;     // Höhe der Kugelmitte an der Referenzmarke
-        public static double Oben_mm = 1100;            // oberes Ende des Verfahrwegs
+        static double ReferenzMarke_mm = 20;     // Höhe der Kugelmitte an der Referenzmarke
+        static double Oben_mm = 1100;            // oberes Ende des Verfahrwegs
         public static double Pos_mm;                    // wahre Höhe der Kugelmitte über der Messplatte
         public static double X_mm;                      // seitliche Lage des Tasters im Werkstück
         public static double Temperatur = 20;           // Temperatur der Säule in °C
@@ -44,7 +44,7 @@ namespace _817_WPF
         public static uint SerialNo, ArticleNo;
         public static ushort HeatFact;                  // Ausdehnung des Maßstabs in 0,01 µm/(m·K)
         public static short[] HeatOffs = new short[2];  // Korrektur der Temperaturfühler in 1/16 °C
-        public static bool HeatKorr;
+        static bool HeatKorr;
         public static List<int[]>[] ZTab = new List<int[]>[2], XTab = new List<int[]>[2];   // [0] Werk, [1] Kunde; Zeile {Pos, Abweichung}
 
         // ----- Zustand -----
