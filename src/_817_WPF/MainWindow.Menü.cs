@@ -226,7 +226,6 @@ namespace _817_WPF
             TimerUhr.Start();
             KopfzeileAnzeigen();
             NavigateToMenü(D.StartConfig ? D.tMenü.mStartConfig : D.tMenü.mMain, true);
-            if (D.Passwortschutz) new PwSperre { Owner = this }.ShowDialog();
         }
 
         /// <summary>

@@ -51,6 +51,8 @@ namespace _817_WPF
         {
             App.AppWindowHandle = new WindowInteropHelper(this).Handle;
             Tools.Buttons.AppWindowHandle = App.AppWindowHandle;
+            // Einstellungen zuerst: Einheit und Auflösung gelten für die Anzeige der Liste
+            MenüStart();
             // Korrekturtabellen des Anwenders
             F.LoadLstZKorrBinData(1, D.ZKorrCustBinFileName);
             F.LoadLstXKorrBinData(1, D.XKorrCustBinFileName);
@@ -58,11 +60,12 @@ namespace _817_WPF
             D.LoadLstMesswerte();
             DataGridRefreshAndPosItem0();
             NullpunktAnzeigen();
-            MenüStart();
             SäuleStart();
             DatenübertragungStart();
             StartService();
             AnzeigeStart();
+            // Passwortschutz der Geräteeinstellungen: gesperrt bis zum richtigen Passwort
+            if (D.Passwortschutz) new PwSperre { Owner = this }.ShowDialog();
         }
 
         private void MainWin_PreviewLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
