@@ -196,7 +196,8 @@ namespace _817_WPF
             AntastPos = Extrem;
             if (Werte.Count < 2) aAntastPos[Werte.Count] = Extrem + D.TasterOffsetPlusDurchmesser(FährtAufwärts, false);
             Werte.Add(Extrem + D.TasterOffsetPlusDurchmesser(FährtAufwärts, false));
-            if (Quick && Folge.Length == 1 && Math.Abs(Folge[0]) == 1 && !Dauermessen)
+            // Quick gilt für die Messungen des Hauptbildschirms, nicht für die Abläufe der Seiten
+            if (Quick && D.ActMenü == D.tMenü.mMain && Folge.Length == 1 && Math.Abs(Folge[0]) == 1 && !Dauermessen)
             {
                 Ergebnis();
                 Ereignisse.Add(AufgabeFertig);

@@ -28,7 +28,7 @@ namespace _817_WPF
             new[] { "Protokoll", "ProtHeader1", "ProtHeader2", "ProtHeader3", "ProtArtikel", "ProtBezeichnung", "ProtKommentar", "ProtText1", "ProtText2", "ProtLogo" },
             new[] { "Programme", "ProgVerfahrGeschw", "ProgVerweilzeit" },
             new[] { "MinMax", "SaveMin", "SaveMax", "SaveMid", "SaveMinMax", "MinMaxAbsolut" },
-            new[] { "Anzeige", "AutoDistanz", "AutoKette", "TasterDurchmesser", "DoppeltasterAktiv", "DoppeltasterOben" },
+            new[] { "Anzeige", "AutoDistanz", "AutoKette", "TasterDurchmesser", "TasterDurchmesserUnten", "TasterOffset", "DoppeltasterAktiv", "DoppeltasterOben" },
             new[] { "Service", "MwRateLeerlauf", "MwRateMessen", "MiwMwCnt", "Abheben_mm", "AntastFakt", "KalibMwCnt", "KalibDAkkS",
                     "KalibDurchmBohrung", "KalibDurchmWelle", "QuickDeltaPos", "QuickDeltaTime", "DemoAblauf", "Demo", "DiagWin", "WerksKorrektur",
                     "TempFaktor", "TempOffset", "HellHyst", "HellHystProz", "HellSensorFast", "FeinAntasten", "FeinAntastGeschw", "DauerAntasten",
@@ -59,7 +59,7 @@ namespace _817_WPF
 
         static object Kopie(object Wert)
         {
-            return Wert is short[] ? ((short[])Wert).Clone() : Wert;
+            return Wert is Array ? ((Array)Wert).Clone() : Wert;
         }
 
         static void StandardMerken()
@@ -73,6 +73,7 @@ namespace _817_WPF
         static string IniText(object Wert)
         {
             if (Wert is short[]) return string.Join(";", (short[])Wert);
+            if (Wert is int[]) return string.Join(";", (int[])Wert);
             if (Wert is double) return ((double)Wert).ToString("R", CultureInfo.InvariantCulture);
             // Zeilenumbrüche (Kommentar des Protokollkopfs) als \n, da ein Wert eine Zeile ist
             if (Wert is string) return ((string)Wert).Replace("\r\n", "\\n").Replace("\n", "\\n");
@@ -82,6 +83,7 @@ namespace _817_WPF
         static object IniWert(Type Typ, string s)
         {
             if (Typ == typeof(short[])) return Array.ConvertAll(s.Split(';'), x => short.Parse(x, CultureInfo.InvariantCulture));
+            if (Typ == typeof(int[])) return Array.ConvertAll(s.Split(';'), x => int.Parse(x, CultureInfo.InvariantCulture));
             if (Typ == typeof(string)) return s.Replace("\\n", "\r\n");
             if (Typ.IsEnum)
             {
@@ -145,7 +147,8 @@ namespace _817_WPF
         {
         // Overwrites the live ini with the factory copy before reloading, so LoadIni below reads
         // factory values; the third argument allows replacing the existing file.
-        File.Copy(D.CommonDataPath + "\\" + D.ShortPrjName + "Factory.ini", D.CommonDataPath + "\\" + D.ShortPrjName + ".ini", true);
+        // Without a factory file ("save as factory" never used) the settings file goes, so the defaults apply.
+        if (File.Exists(D.CommonDataPath + "\\" + D.ShortPrjName + "Factory.ini")) File.Copy(D.CommonDataPath + "\\" + D.ShortPrjName + "Factory.ini", D.CommonDataPath + "\\" + D.ShortPrjName + ".ini", true); else File.Delete(IniFileName());
         // Device identity (article number, serial number, date correction, firmware-update flag)
         // is captured before LoadIni and written back afterwards, so a factory reset keeps these
         // values instead of taking them from the factory file.

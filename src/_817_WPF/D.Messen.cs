@@ -68,6 +68,13 @@ namespace _817_WPF
             LogZeile("Batt.log", BattLogCnt + "\t" + s);
         }
 
+        /// <summary>Temperaturprotokoll (LogPath\Temp.log, Temperatur der Säule), TempLogCnt zählt die Zeilen.</summary>
+        public static void LogTemp()
+        {
+            TempLogCnt++;
+            LogZeile("Temp.log", TempLogCnt + BattTemp(false, true));
+        }
+
         /// <summary>Messwertprotokoll (Diagnose): jede Position der Säule in eine neue Datei LogPath\Mw_Datum.log.</summary>
         public static void StartMwLog()
         {

@@ -245,6 +245,7 @@ namespace _817_WPF
         public static List<string> LogoDateien()
         {
             List<string> Lst = new List<string>();
+            GetUsbDrives();
             foreach (string Lw in LstUsbDrives) if (Directory.Exists(Lw)) Lst.AddRange(Directory.GetFiles(Lw, "*.bmp"));
             return Lst;
         }

@@ -97,7 +97,7 @@ namespace _817_WPF
             List<string> Lst = new List<string>
             {
                 Path.Combine(CommonDataPath, ShortPrjName + ".ini"), Path.Combine(CommonDataPath, ShortPrjName + "Factory.ini"),
-                ZKorrFactBinFileName, XKorrFactBinFileName, XKorrCustBinFileName, KalibBinFileName
+                ZKorrFactBinFileName, ZKorrCustBinFileName, XKorrFactBinFileName, XKorrCustBinFileName, KalibBinFileName
             };
             if (Directory.Exists(CommonDataPath)) Lst.AddRange(Directory.GetFiles(CommonDataPath, KalibWhFileName + "*.txt"));
             return Lst;
@@ -144,8 +144,12 @@ namespace _817_WPF
                 File.Copy(Q, Datei, true);
                 Cnt++;
             }
-            // die übernommenen Einstellungen gelten sofort
+            // die übernommenen Einstellungen und Tabellen gelten sofort
             LoadIni();
+            F.LoadLstZKorrBinData(1, ZKorrCustBinFileName);
+            F.LoadLstXKorrBinData(0, XKorrFactBinFileName);
+            F.LoadLstXKorrBinData(1, XKorrCustBinFileName);
+            F.LoadLstKalibBinData(KalibBinFileName);
             return Cnt;
         }
         //-------------------Service Import/Export ENDE--------------------------

@@ -11,6 +11,8 @@ namespace _817_WPF
             if (D.ShowHelp(sender, e)) return;
 
             if (!Abl.Ready()) return;
+            // vom Hauptbildschirm, aus der Kalibrierprüfung und aus der X-Korrektur (die Seiten schalten den Button frei)
+            if (D.ActMenü != D.tMenü.mMain && D.ActMenü != D.tMenü.mKalibWh && D.ActMenü != D.tMenü.mXKorrektur) return;
 
             DataGrid.Visibility = Visibility.Hidden;
 

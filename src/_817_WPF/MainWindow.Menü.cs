@@ -21,6 +21,11 @@ namespace _817_WPF
         /// </summary>
         D.tMenü MenüVor = D.tMenü.mMain;
         /// <summary>
+        /// Die Seite, aus der die Tasterkalibrierung gerufen wurde, und ihr Menü: zurück erscheint sie wieder.
+        /// </summary>
+        Page SeiteVorTasterKalib = null;
+        D.tMenü MenüVorTasterKalib = D.tMenü.mMain, CallMenüVorTasterKalib = D.tMenü.mMain;
+        /// <summary>
         /// Sekundentakt für die Uhrzeit der Seiten Geräteeinstellungen und Startkonfiguration.
         /// </summary>
         DispatcherTimer TimerUhr;
@@ -40,7 +45,8 @@ namespace _817_WPF
             // auf dem Hauptbildschirm gibt erst eine Messung OK und X frei (StartMessen)
             ButtonOk.IsEnabled = Menü != D.tMenü.mMain;
             ButtonAbbruch.IsEnabled = Menü != D.tMenü.mMain;
-            Page Seite = NeueSeite(Menü);
+            bool Zurück = !Vor && SeiteVorTasterKalib != null && Menü == MenüVorTasterKalib;
+            Page Seite = Zurück ? SeiteVorTasterKalib : NeueSeite(Menü);
             if (Seite == null && Menü != D.tMenü.mMain)
             {
                 // Menü ohne Seite: es bleibt beim bisherigen (ein Aufrufer kann die Messwertliste schon ausgeblendet haben)
@@ -52,11 +58,21 @@ namespace _817_WPF
                 return;
             }
             if (Vor) MenüVor = D.tMenü.mMain;
+            if (Menü == D.tMenü.mTasterKalib) { MenüVorTasterKalib = ActAlt; CallMenüVorTasterKalib = CallAlt; }
+            SeiteVorTasterKalib = Menü == D.tMenü.mTasterKalib ? AktSeite : null;
             AktSeite = Seite;
+            // die Knopfleisten des Hauptfensters: Messen auf dem Hauptbildschirm und in 2D, die obere
+            // (Doppeltaster) auch in der Tasterkalibrierung; über den übrigen Seiten bleiben sie aus
+            CanvasLowerMenüleiste.IsEnabled = Seite == null || Seite is Page2D;
+            CanvasUpperMenüleiste.Visibility = Seite == null || Seite is PageTasterKalib ? Visibility.Visible : Visibility.Hidden;
             if (Seite == null)
             {
                 MainFrame.Content = null;
                 DataGrid.Visibility = Visibility.Visible;
+                // Einheit, Auflösung oder Nullpunkte können sich geändert haben; die Seiten sperren die Tasterkalibrierung zeitweise
+                DataGridRefreshAndPosItem0();
+                CtrlButtonsEnabled();
+                ButtonTasterkalibrierung.IsEnabled = true;
             }
             else
             {
@@ -64,6 +80,8 @@ namespace _817_WPF
                 MainFrame.Navigate(Seite);
                 // die Kalibrierprüfung beginnt mit Init(true), auch zurück von der Tasterkalibrierung
                 if (Seite is PageKalibWh) (Seite as PageKalibWh).Init(true);
+                // zurück aus der Tasterkalibrierung: OK/X der Seite führen wieder zu ihrem Aufrufer
+                if (Zurück) D.CallMenü = CallMenüVorTasterKalib;
             }
         }
 
@@ -157,6 +175,7 @@ namespace _817_WPF
             if (D.ShowHelp(sender, e)) return;
             if (KonusMessung) { HandleKonusMessungOk(); return; }
             if (D.ActMenü == D.tMenü.mMain) { MessenOk(); return; }
+            if (D.ActMenü == D.tMenü.m2D && MessenOk()) return;
             SeiteVerlassen(true);
         }
 
@@ -191,6 +210,8 @@ namespace _817_WPF
         {
             if (D.ShowHelp(sender, e)) return;
             if (MenüVor == D.tMenü.mMain || D.Aufrufer(MenüVor) != D.ActMenü || KonusMessung) return;
+            // Seiten, die erst ihr Aufrufer lädt (Programm, Korrekturtabelle), nur über ihren Button
+            if (MenüVor == D.tMenü.mProgEdit || MenüVor == D.tMenü.mProgRun || MenüVor == D.tMenü.mZKorrektur || MenüVor == D.tMenü.mXKorrektur) return;
             if (D.ActMenü == D.tMenü.mMain && !Abl.Ready()) return;
             D.tMenü Menü = MenüVor;
             NavigateToMenü(Menü, true);

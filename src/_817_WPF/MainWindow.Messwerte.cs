@@ -62,7 +62,7 @@ namespace _817_WPF
         private void ButtonNullpunkte_Click(object sender, RoutedEventArgs e)
         {
             if (D.ShowHelp(sender, e)) return;
-            if (!Abl.Ready() || KonusMessung) return;
+            if (D.ActMenü != D.tMenü.mMain || !Abl.Ready() || KonusMessung) return;
             NavigateToMenü(D.tMenü.mNullpunkte, true);
             // Die Messwertliste bleibt sichtbar: aus ihr wird der Bezugswert gewählt
             DataGrid.UnselectAll();

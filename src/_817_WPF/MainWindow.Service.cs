@@ -71,6 +71,7 @@ namespace _817_WPF
             int BattProz;
             int Zustand = D.BattLesen(out BattProz);
             HandleBattProzent1(BattProz, Zustand);
+            if (D.DoLogTemp) D.LogTemp();
         }
         //-------------------Akku ENDE--------------------------
 

@@ -60,6 +60,7 @@ namespace _817_WPF
             D.LoadLstMesswerte();
             DataGridRefreshAndPosItem0();
             NullpunktAnzeigen();
+            CtrlButtonsEnabled();
             SäuleStart();
             DatenübertragungStart();
             StartService();

@@ -922,7 +922,7 @@ namespace _817_WPF
         {
 
 
-            KonusWinkelmessungEnterDelegate();
+            if (!KonusWinkelmessungEnterDelegate()) return;
             Tools.Buttons.EnableAllDisabledButtons();
             KonusMessung = false;
         }
@@ -1018,6 +1018,7 @@ namespace _817_WPF
                 if (iSelect2 > 100)
                 {
                     WPFMessageBox.MessageBox.Show(Tools.Translate.ButtonContents, LblMsgZuVieleProgSchritte.Content.ToString(), "", MessageBoxButton.OK, MessageBoxImage.Asterisk, MessageBoxResult.OK, MessageBoxOptions.None);
+                    DataGrid.Visibility = Visibility.Visible;
 
                 }
 

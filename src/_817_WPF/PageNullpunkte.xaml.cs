@@ -29,13 +29,6 @@ namespace _817_WPF
         private void Page_Loaded(object sender, RoutedEventArgs e)
         {
             Tools.Translate.TranslateChildControls(this);
-            // Die Seite liegt über der oberen Knopfleiste, darunter bleibt die Messwertliste
-            App.AppWindow.CanvasUpperMenüleiste.Visibility = Visibility.Hidden;
-        }
-
-        private void Page_Unloaded(object sender, RoutedEventArgs e)
-        {
-            App.AppWindow.CanvasUpperMenüleiste.Visibility = Visibility.Visible;
         }
 
         private void Anzeigen()

@@ -65,6 +65,8 @@ namespace _817_WPF
                 case ProgAblauf.tZustand.zFahren:
                 case ProgAblauf.tZustand.zMessen:
                     s = MT == D.tMesswertTyp.mtNullpunktFahrt ? LblTxtNullpunktFahrt.Content.ToString() : LblTxtMessen.Content + " " + MT.ToString().Substring(2);
+                    // Welle und Steg warten zwischen den Antastungen auf OK
+                    if (Ablauf.Zustand == ProgAblauf.tZustand.zMessen && Abl.MessaufgabeStepWait) s += " - " + LblTxtStop.Content;
                     break;
                 case ProgAblauf.tZustand.zStop: s = LblTxtStop.Content.ToString(); break;
                 case ProgAblauf.tZustand.zPause: s = LblTxtPause.Content.ToString(); break;

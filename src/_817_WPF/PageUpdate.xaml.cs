@@ -279,7 +279,7 @@ namespace _817_WPF
                 string strDest = @"C:\Users\Public\Setup.exe";
                 System.IO.File.Copy(strSource, strDest, true);
                 System.Security.SecureString pwd = new System.Security.SecureString();
-                for (int i = 0; i < D.ServicePasswortBrineren.Length; i++) pwd.AppendChar(D.ServicePasswortBrineren[i]);
+                for (int i = 0; i < (D.ServicePasswortBrineren ?? "").Length; i++) pwd.AppendChar(D.ServicePasswortBrineren[i]);
                 for (int i = 0; i < 3; i++)
                 {
                     Process process = new Process();

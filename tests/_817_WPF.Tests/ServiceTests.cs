@@ -121,12 +121,14 @@ namespace _817_WPF.Tests
         {
             string Tmp = Path.Combine(Path.GetTempPath(), "817svc" + Guid.NewGuid().ToString("N"));
             int Hyst = D.HellHystProz;
-            string Common = D.CommonDataPath, Log = D.LogPath, Z = D.ZKorrFactBinFileName, X = D.XKorrFactBinFileName, XC = D.XKorrCustBinFileName, K = D.KalibBinFileName;
+            string Common = D.CommonDataPath, Log = D.LogPath, Z = D.ZKorrFactBinFileName, ZC = D.ZKorrCustBinFileName, X = D.XKorrFactBinFileName, XC = D.XKorrCustBinFileName, K = D.KalibBinFileName;
+            List<XKorrZeile> XAlt = DM.LstXKorrektur[0], ZCAlt = DM.LstZKorr[1], KAlt = DM.LstKalib;
             try
             {
                 D.CommonDataPath = Path.Combine(Tmp, "data");
                 D.LogPath = Path.Combine(D.CommonDataPath, "Log");
                 D.ZKorrFactBinFileName = Path.Combine(D.CommonDataPath, "ZKorrFact.bin");
+                D.ZKorrCustBinFileName = Path.Combine(D.CommonDataPath, "ZKorrCust.bin");
                 D.XKorrFactBinFileName = Path.Combine(D.CommonDataPath, "XKorrFact.bin");
                 D.XKorrCustBinFileName = Path.Combine(D.CommonDataPath, "XKorrCust.bin");
                 D.KalibBinFileName = Path.Combine(D.CommonDataPath, "Kalib.bin");
@@ -136,8 +138,11 @@ namespace _817_WPF.Tests
                 D.HellHystProz = 37;
                 D.SaveIni();
                 File.WriteAllBytes(D.ZKorrFactBinFileName, new byte[] { 1, 2, 3 });
-                File.WriteAllBytes(D.XKorrFactBinFileName, new byte[] { 4, 5 });
-                File.WriteAllBytes(D.KalibBinFileName, new byte[] { 6 });
+                DM.LstXKorrektur[0] = new List<XKorrZeile> { new XKorrZeile { iMaschinenPosRoh = 1000000, iAbweichungRoh = 45 } };
+                F.SaveLstXKorrBinData(0, D.XKorrFactBinFileName);
+                DM.LstKalib = new List<XKorrZeile> { new XKorrZeile { iMaschinenPosRoh = 500000, iAbweichungRoh = -7 } };
+                F.SaveLstKalibBinData(D.KalibBinFileName);
+                byte[] XDatei = File.ReadAllBytes(D.XKorrFactBinFileName), KDatei = File.ReadAllBytes(D.KalibBinFileName);
                 File.WriteAllText(Path.Combine(D.CommonDataPath, D.KalibWhFileName + ".txt"), "Calibration Range");
                 File.WriteAllText(Path.Combine(D.LogPath, "Batt.log"), "050 %");
 
@@ -148,15 +153,20 @@ namespace _817_WPF.Tests
                 D.HellHystProz = 5;
                 D.SaveIni();
                 File.Delete(D.ZKorrFactBinFileName);
-                File.WriteAllBytes(D.XKorrFactBinFileName, new byte[] { 9 });
+                DM.LstXKorrektur[0] = new List<XKorrZeile>();
+                F.SaveLstXKorrBinData(0, D.XKorrFactBinFileName);
+                DM.LstKalib = new List<XKorrZeile>();
                 File.Delete(Path.Combine(D.CommonDataPath, D.KalibWhFileName + ".txt"));
                 File.Delete(Path.Combine(D.LogPath, "Batt.log"));
 
                 Assert.Equal(5, D.ServiceImport(Usb));
                 Assert.Equal(37, D.HellHystProz);
                 Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(D.ZKorrFactBinFileName));
-                Assert.Equal(new byte[] { 4, 5 }, File.ReadAllBytes(D.XKorrFactBinFileName));
-                Assert.Equal(new byte[] { 6 }, File.ReadAllBytes(D.KalibBinFileName));
+                Assert.Equal(XDatei, File.ReadAllBytes(D.XKorrFactBinFileName));
+                Assert.Equal(KDatei, File.ReadAllBytes(D.KalibBinFileName));
+                // the imported tables are in use at once
+                Assert.Equal(45, DM.LstXKorrektur[0].Single().iAbweichungRoh);
+                Assert.Equal(-7, DM.LstKalib.Single().iAbweichungRoh);
                 Assert.True(File.Exists(Path.Combine(D.CommonDataPath, D.KalibWhFileName + ".txt")));
                 // the logs stay on the stick
                 Assert.False(File.Exists(Path.Combine(D.LogPath, "Batt.log")));
@@ -164,7 +174,8 @@ namespace _817_WPF.Tests
             finally
             {
                 D.HellHystProz = Hyst;
-                D.CommonDataPath = Common; D.LogPath = Log; D.ZKorrFactBinFileName = Z; D.XKorrFactBinFileName = X; D.XKorrCustBinFileName = XC; D.KalibBinFileName = K;
+                D.CommonDataPath = Common; D.LogPath = Log; D.ZKorrFactBinFileName = Z; D.ZKorrCustBinFileName = ZC; D.XKorrFactBinFileName = X; D.XKorrCustBinFileName = XC; D.KalibBinFileName = K;
+                DM.LstXKorrektur[0] = XAlt; DM.LstZKorr[1] = ZCAlt; DM.LstKalib = KAlt;
                 if (Directory.Exists(Tmp)) Directory.Delete(Tmp, true);
             }
         }

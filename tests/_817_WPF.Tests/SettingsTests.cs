@@ -122,6 +122,14 @@ namespace _817_WPF.Tests
             D.LoadIni();
             Assert.Equal(4711u, D.SerialNo);
             Assert.Equal(D.tEinheit.eMm, D.Einheit);
+
+            // no factory file ("save as factory" never used): the defaults, the device data stays
+            File.Delete(Path.Combine(Ordner, D.ShortPrjName + "Factory.ini"));
+            D.Signalton = false;
+            D.SaveIni();
+            D.Werkseinstellungen();
+            Assert.True(D.Signalton);
+            Assert.Equal(4711u, D.SerialNo);
         }
 
         [Fact]
