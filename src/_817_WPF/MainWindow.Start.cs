@@ -59,7 +59,7 @@ namespace _817_WPF
             // Messwertliste und Nullpunkte vom letzten Lauf
             D.LoadLstMesswerte();
             DataGridRefreshAndPosItem0();
-            NullpunktAnzeigen();
+            // Buttons nach der Liste, mit dem Symbol des aktiven Nullpunkts
             CtrlButtonsEnabled();
             SäuleStart();
             DatenübertragungStart();
