@@ -27,6 +27,7 @@ namespace _817_WPF
             public int Nr;
             public D.tMesswertTyp MesswertTyp;
             public int Wert;
+            public int Roh;     // Maschinenposition (Distanz: die Länge) wie iValueZ1 des Messwerts
             public int Wert2 = int.MaxValue;
             public bool Geprüft, Geprüft2;
             public int Min, Max, Min2, Max2;
@@ -42,7 +43,6 @@ namespace _817_WPF
         public tZustand Zustand = tZustand.zBereit;
         public bool Speichern = true;
         public DateTime StartZeit = DateTime.Now;
-        public List<string> LstResultFiles = new List<string>();
         int Nr = 0;
         Messwert LetzterMw;
         DateTime WartenBis;
@@ -136,11 +136,16 @@ namespace _817_WPF
                 Prog.sEinMesspunktNeu P = (Prog.sEinMesspunktNeu)o;
                 Ergebnis E1 = LstErgebnis.Find(e => e.Nr == P.CalcIdx1);
                 Ergebnis E2 = LstErgebnis.Find(e => e.Nr == P.CalcIdx2);
-                int Wert = int.MaxValue;
-                // Distanz: späterer minus früherer Wert wie D.DistanzMesswert, Symmetrie: die Mitte
+                int Roh = int.MaxValue, Wert = int.MaxValue;
+                // aus den Maschinenpositionen wie D.DistanzMesswert/D.SymmetrieMesswert: Distanz späterer minus
+                // früherer Wert, Symmetrie die Mitte, gegen den aktiven Nullpunkt
                 if (E1 != null && E2 != null)
-                    Wert = MT == D.tMesswertTyp.mtDistanz ? E2.Wert - E1.Wert : (int)((E1.Wert + (long)E2.Wert) / 2);
+                {
+                    Roh = MT == D.tMesswertTyp.mtDistanz ? E2.Roh - E1.Roh : (int)((E1.Roh + (long)E2.Roh) / 2);
+                    Wert = MT == D.tMesswertTyp.mtDistanz ? Roh : Roh - D.Nullpunkt;
+                }
                 Ergebnis E = NeuesErgebnis(MT, Wert, int.MaxValue, P.Pos, new Prog.sToleranz());
+                E.Roh = Roh;
                 if (Header.SaveInMwList && E1 != null && E2 != null && E1.Mw != null && E2.Mw != null)
                 {
                     E.Mw = MT == D.tMesswertTyp.mtDistanz ? D.DistanzMesswert(E1.Mw, E2.Mw) : D.SymmetrieMesswert(E1.Mw, E2.Mw);
@@ -165,6 +170,7 @@ namespace _817_WPF
                 if (o is Prog.sZweiMesspunkte) { T = ((Prog.sZweiMesspunkte)o).Pos; T2 = ((Prog.sZweiMesspunkte)o).Abstand; }
                 else T = o is Prog.sEinMesspunktNeu ? ((Prog.sEinMesspunktNeu)o).Pos : ((Prog.sEinMesspunkt)o).Pos;
                 Ergebnis E = NeuesErgebnis(MT, mw.iValueZ1 - D.Nullpunkt, mw.iValueExt1, T, T2);
+                E.Roh = mw.iValueZ1;
                 if (Header.SaveInMwList)
                 {
                     mw.iId = D.NextMesswertId();
@@ -205,15 +211,9 @@ namespace _817_WPF
             string FileName = Path.Combine(D.ProgResultPath, ProgName + "_" + StartZeit.ToString("yyMMdd-HHmmss"));
             List<string> Lst = ErgebnisZeilen();
             if (Header.SaveAs == Prog.tSave.sTXT || Header.SaveAs == Prog.tSave.sTXTundPDF)
-            {
                 File.WriteAllLines(FileName + ".txt", Lst, Encoding.UTF8);
-                LstResultFiles.Add(FileName + ".txt");
-            }
             if (Header.SaveAs == Prog.tSave.sPDF || Header.SaveAs == Prog.tSave.sTXTundPDF)
-            {
                 ErgebnisPdf(FileName + ".pdf", Lst);
-                LstResultFiles.Add(FileName + ".pdf");
-            }
         }
         //----- Ablauf ENDE -----
 

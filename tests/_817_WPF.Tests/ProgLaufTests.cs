@@ -116,5 +116,31 @@ namespace _817_WPF.Tests
             Assert.Equal(new[] { "001\tAntastenOben\t30.000\t29.990\t30.010\ti.O.", "002\tAntastenUnten\t0.000\t0.020\t0.040\tn.i.O.", "003\tDistanz\t-30.000\t-30.005\t-29.995\ti.O.", "n.i.O." },
                 new[] { Zeilen[3], Zeilen[4], Zeilen[5], Zeilen[Zeilen.Length - 1] });
         }
+
+        [Fact]
+        public void ProgramRun_DistanceAndSymmetryAcrossAZeroStep_FromTheMachinePositions()
+        {
+            Säule.Ebene(10, true);
+            Säule.Ebene(40, false);
+            Prog.LstProg.Clear();
+            Prog.LstProg.AddRange(new object[]
+            {
+                new Prog.sHeader { SaveInMwList = true, SaveAs = Prog.tSave.sNone },
+                new Prog.sEinMesspunktNeu { MesswertTyp = D.tMesswertTyp.mtAntastenUnten, Pos = PlusMinus(10, 0.01) },     // gegen den Maschinennullpunkt
+                new Prog.sOhneWert { MesswertTyp = D.tMesswertTyp.mtNullpunkt },                                             // W01 auf die Auflage
+                new Prog.sEinMesspunktNeu { MesswertTyp = D.tMesswertTyp.mtAntastenOben, Pos = PlusMinus(30, 0.01) },      // 30 gegen W01
+                new Prog.sEinMesspunktNeu { MesswertTyp = D.tMesswertTyp.mtDistanz, Pos = PlusMinus(30, 0.005), CalcIdx1 = 1, CalcIdx2 = 2 },
+                new Prog.sEinMesspunktNeu { MesswertTyp = D.tMesswertTyp.mtSymmetrie, Pos = PlusMinus(15, 0.005), CalcIdx1 = 1, CalcIdx2 = 2 },
+            });
+            Prog.Save("Null");
+
+            ProgAblauf Lauf = new ProgAblauf("Null");
+            for (int i = 0; i < 20000 && Lauf.Zustand != ProgAblauf.tZustand.zFertig; i++) { Abl.Zyklus(); Lauf.Tick(); }
+            Assert.Equal(ProgAblauf.tZustand.zFertig, Lauf.Zustand);
+            // Distanz 30 wie in der Messwertliste, die Mitte (25 über dem Maschinennullpunkt) gegen W01
+            Assert.Equal(new[] { 100000, 300000, 300000, 150000 }, Lauf.LstErgebnis.ConvertAll(e => e.Wert));
+            Assert.True(Lauf.Ok);
+            Assert.Equal("30.000 mm", D.LstMesswerte[1].sValue1);
+        }
     }
 }
