@@ -75,10 +75,10 @@ namespace _817_WPF
             return s;
         }
 
-        public static void MesswertSenden(Messwert mw, bool Alle)
+        public static bool MesswertSenden(Messwert mw, bool Alle)
         {
-            if (D.DataVerbindung == D.tDataVerbindung.dvOff) return;
-            TextSenden(MesswertText(mw, SendDest(D.DataVerbindung), Alle));
+            if (D.DataVerbindung == D.tDataVerbindung.dvOff) return false;
+            return TextSenden(MesswertText(mw, SendDest(D.DataVerbindung), Alle));
         }
 
         /// <summary>Sends one line over D.DataVerbindung; false when the link is not ready.</summary>

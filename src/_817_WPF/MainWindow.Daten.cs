@@ -59,7 +59,10 @@ namespace _817_WPF
                 if (Result == MessageBoxResult.Yes) LstMwDataSend.AddRange(D.LstMesswerte);
             }
             LstMwDataSend.Sort();
-            foreach (Messwert mw in LstMwDataSend) DataSend.MesswertSenden(mw, true);
+            bool Gesendet = true;
+            foreach (Messwert mw in LstMwDataSend) Gesendet &= DataSend.MesswertSenden(mw, true);
+            if (!Gesendet && D.DataVerbindung == D.tDataVerbindung.dvDrucker)
+                WPFMessageBox.MessageBox.Show(Tools.Translate.ButtonContents, LblMsgErrorPrinting.Content.ToString(), "", WPFMessageBox.MessageBoxButton.OK, MessageBoxImage.Error, MessageBoxResult.OK, MessageBoxOptions.None);
 
             SetButtonDatenübertragung();
         }

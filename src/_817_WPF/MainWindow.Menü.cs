@@ -157,6 +157,7 @@ namespace _817_WPF
                 KopfzeileAnzeigen();
             }
             NavigateToMenü(D.Aufrufer(D.ActMenü), false);
+            SetButtonDatenübertragung();
             return true;
         }
         //-------------------Navigation ENDE--------------------------

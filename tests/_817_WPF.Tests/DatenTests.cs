@@ -128,7 +128,7 @@ namespace _817_WPF.Tests
         public void Printer_IsFoundAndPrintsTheLines_NoPrinterNoPrint()
         {
             D.DataVerbindung = D.tDataVerbindung.dvDrucker;
-            Assert.False(DataSend.TextSenden("1.000"));
+            Assert.False(DataSend.MesswertSenden(Ebene, true));      // the send button shows the printing error
             Assert.False(File.Exists(Star.DruckDatei));
 
             Star.DruckerInReichweite = "Star SM-L200 /00:11:62:00:00:01";
