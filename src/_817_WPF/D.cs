@@ -138,7 +138,7 @@ namespace _817_WPF
         // Vorkommastellen der Positionseingabe je Einheit (mm: 4, inch: 2)
         public static int[] bVkEinheit = { 4, 2 };
         public static char[] charsToTrim = { ' ', '\t', '\r', '\n' };
-        // Messungen je Kalibrierschritt: [0] Werksnorm, [1] DAkkS
+        // Messungen je Kalibrierschritt: [0] Werksnorm (es gilt D.KalibMwCnt), [1] DAkkS
         public static int[] KalibWhMwCnt = { 5, 10 };
         //-------------------Tabellen ENDE--------------------------
 

@@ -244,9 +244,11 @@ namespace _817_WPF
             AddNextAction(D.TempKomp > 0 ? tAction.aHeatCorrOn : tAction.aHeatCorrOff);
         }
 
-        /// <summary>Sendet die Z-Tabelle (false: Werk, true: Kunde) an die Säule.</summary>
+        /// <summary>Sendet die Z-Tabelle (false: Werk, mit dem Datum D.sDateKorr; true: Kunde) an die Säule.</summary>
         public static void SendZKorrData(bool Kunde)
         {
+            byte[] b = Encoding.ASCII.GetBytes(D.sDateKorr);
+            if (!Kunde) AddNextParamAction(tAction.aSetCalibDate, b, b.Length);
             TabelleSenden(tAction.aSetAllZCorrFacts, LstZKorr[Kunde ? 1 : 0], Kunde ? 1 : 0);
         }
 
@@ -302,7 +304,17 @@ namespace _817_WPF
             if (D.WerksKorrektur) k -= Abweichung(LstZKorr[0], Roh);
             if (D.AnwenderKorrektur == D.tAnwenderKorrektur.akZ || D.AnwenderKorrektur == D.tAnwenderKorrektur.akZX) k -= Abweichung(LstZKorr[1], Roh);
             if (D.TempKomp == D.tTempKomp.tkUmgebung) k /= 1 + 11.5e-6 * (Temperatur - 20);
-            if (D.TempKomp == D.tTempKomp.tkWerkstück) k /= 1 + D.AlphaWrkst * 1e-6 * (D.TempWrkst - 20);
+            // int.MaxValue: Wert nicht eingegeben (PageMenüTempKomp), dann ohne Faktor des Werkstücks
+            if (D.TempKomp == D.tTempKomp.tkWerkstück && D.AlphaWrkst != int.MaxValue && D.TempWrkst != int.MaxValue) k /= 1 + D.AlphaWrkst * 1e-6 * (D.TempWrkst - 20);
+            return (int)Math.Round(k);
+        }
+
+        /// <summary>Seitliche Abweichung AbwRoh an der Position nach den X-Tabellen ([0] Werk wenn D.WerksKorrektur, [1] Kunde bei akX/akZX), interpoliert wie die Z-Tabellen.</summary>
+        public static int XKorrigiert(int Roh, int AbwRoh)
+        {
+            double k = AbwRoh;
+            if (D.WerksKorrektur) k -= Abweichung(LstXKorrektur[0], Roh);
+            if (D.AnwenderKorrektur == D.tAnwenderKorrektur.akX || D.AnwenderKorrektur == D.tAnwenderKorrektur.akZX) k -= Abweichung(LstXKorrektur[1], Roh);
             return (int)Math.Round(k);
         }
 

@@ -84,7 +84,8 @@ namespace _817_WPF
             {
                 SW.WriteLine(FactCust == 1 ? "Perpendicularity correction (customer)" : "Perpendicularity correction (factory)");
                 SW.WriteLine("Serial number:\t" + D.SerialNo.ToString("00000000"));
-                SW.WriteLine("Date:\t" + D.sDateKorr);
+                // das Datum D.sDateKorr gehört zur Werkstabelle
+                if (FactCust == 0) SW.WriteLine("Date:\t" + D.sDateKorr);
                 SW.WriteLine("Position [mm]\tDeviation [mm]");
                 foreach (XKorrZeile Zeile in DM.LstXKorrektur[FactCust])
                     // Int32.MaxValue: Punkt ohne Abweichung

@@ -153,7 +153,8 @@ namespace _817_WPF
             if (Ok)
             {
                 if (D.ActMenü == D.tMenü.mStartConfig) D.StartConfig = false;
-                D.SaveIni();
+                // zurück aus der Tasterkalibrierung in ihre Seite: die hält noch vorläufige Werte (Auflösung, Korrektur)
+                if (SeiteVorTasterKalib == null) D.SaveIni();
                 KopfzeileAnzeigen();
             }
             NavigateToMenü(D.Aufrufer(D.ActMenü), false);

@@ -30,7 +30,10 @@ namespace _817_WPF
         /// <summary>Der Messtakt: alle DM.ZyklusMs ein Schritt von Abl (und damit der Säule), einmal je Sekunde TimerSek_Tick der Seite.</summary>
         void TimerMessen_Tick(object sender, EventArgs e)
         {
+            bool KorrState = DM.KorrState;
             Abl.Zyklus();
+            // die Säule meldet eine neue Korrekturtabelle erst im Status: die Kopfzeile zeigt es
+            if (DM.KorrState != KorrState) ShowKorr();
             DiagZyklus();
             if (DemoAblauf && Abl.Ready() && D.ActMenü == D.tMenü.mMain && StartMessen(ButtonDemoAblauf, Abl.tMessaufgabe.maDemoAblauf)) DemoAblaufStep++;
             if (++SekTakte < 1000 / DM.ZyklusMs) return;

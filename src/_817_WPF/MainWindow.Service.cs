@@ -105,6 +105,9 @@ namespace _817_WPF
                 TimerBatt.Stop();
                 BMC.StopTimerRead();
                 TimerMessen?.Stop();
+                // gespeichert werden die Einstellungen ohne die vorläufigen Werte der gezeigten Seite (und der, aus der die Tasterkalibrierung kam)
+                SeiteRufen("CloseCancel");
+                if (SeiteVorTasterKalib != null) { AktSeite = SeiteVorTasterKalib; SeiteRufen("CloseCancel"); }
                 D.SaveIni();
                 DM.Close();
                 DataSend.ClosePort();

@@ -128,7 +128,8 @@ namespace _817_WPF
             double Wert = D.StrToDouble(TextBox.Text);
             if (Wert != int.MaxValue)
             {
-                Aufnahme.Einfügen(Abl.AktPos, DM.UnitToRoh(Wert));
+                // vom Hauptbild gemessen: ohne die Abweichung der X-Tabellen an der Höhe
+                Aufnahme.Einfügen(Abl.AktPos, FactCust < 0 ? DM.XKorrigiert(Abl.AktPos, DM.UnitToRoh(Wert)) : DM.UnitToRoh(Wert));
                 ButtonAbweichung.Content = TextBox.Text;
             }
             ShowWerte();

@@ -242,7 +242,9 @@ namespace _817_WPF
         {
             D.PreventFocusLost = false;
             TextBox.Visibility = Visibility.Hidden;
-            int Roh = DM.UnitToRoh(D.StrToDouble(TextBox.Text));
+            int Roh = DM.UnitStringToRoh(TextBox.Text);
+            // leer oder ungültig: der alte Wert bleibt
+            if (Roh == int.MaxValue) return CancelDelegate();
             if (EditButton == ButtonSoll) Aufnahme.SollRoh = Roh;
             if (EditButton == ButtonSchritt) Aufnahme.SchrittRoh = SchrittRoh = Roh;
             if (EditButton == ButtonAbweichung && DataGrid.SelectedIndex > 0 && Lst[DataGrid.SelectedIndex].iAbweichungRoh != Roh)

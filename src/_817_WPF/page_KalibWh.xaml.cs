@@ -365,10 +365,10 @@ namespace _817_WPF
       }
       DataGridRefresh();
       MessIdx++;
-      // The number of probings per step depends on the standard: D.KalibWhMwCnt is indexed by
-      // D.KalibDAkkS, so that value must stay within the bounds of the array. Diameter steps
+      // The number of probings per step depends on the standard: the factory standard takes
+      // D.KalibMwCnt (test parameters), DAkkS D.KalibWhMwCnt[1]. Diameter steps
       // always end after one result.
-      if (KalibTypStep < tKalibTyp.ksBohrung && MessIdx < D.KalibWhMwCnt[(int)D.KalibDAkkS])
+      if (KalibTypStep < tKalibTyp.ksBohrung && MessIdx < (D.KalibDAkkS == 0 ? D.KalibMwCnt : D.KalibWhMwCnt[1]))
       {
         WaitAndSetNextMessaufgabe(aKalibTypPars[(int)KalibTypStep].Messaufgabe);
       }

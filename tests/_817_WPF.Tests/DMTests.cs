@@ -73,6 +73,10 @@ namespace _817_WPF.Tests
                 D.AnwenderKorrektur = D.tAnwenderKorrektur.akX;
                 Takte(1);
                 Assert.Equal(1000000, DM.Pos);
+                // the perpendicularity from the main screen loses the X tables' deviations at the height: factory 0.002, customer 0.001 mm
+                DM.LstXKorrektur[0] = new List<XKorrZeile> { new XKorrZeile { iMaschinenPosRoh = 0, iAbweichungRoh = 0 }, new XKorrZeile { iMaschinenPosRoh = 2000000, iAbweichungRoh = 40 } };
+                DM.LstXKorrektur[1] = new List<XKorrZeile> { new XKorrZeile { iMaschinenPosRoh = 0, iAbweichungRoh = 10 }, new XKorrZeile { iMaschinenPosRoh = 2000000, iAbweichungRoh = 10 } };
+                Assert.Equal(70, DM.XKorrigiert(1000000, 100));
                 D.AnwenderKorrektur = D.tAnwenderKorrektur.akZX;
                 Takte(1);
                 Assert.Equal(999950, DM.Pos);
@@ -81,7 +85,26 @@ namespace _817_WPF.Tests
                 DM.LstZKorr[0].RemoveAt(1);
                 Assert.Equal(1000000 - 50, DM.Korrigiert(1000000));
             }
-            finally { D.WerksKorrektur = W; D.AnwenderKorrektur = K; DM.LstZKorr[0].Clear(); DM.LstZKorr[1].Clear(); DM.Close(); }
+            finally { D.WerksKorrektur = W; D.AnwenderKorrektur = K; DM.LstZKorr[0].Clear(); DM.LstZKorr[1].Clear(); DM.LstXKorrektur[0].Clear(); DM.LstXKorrektur[1].Clear(); DM.Close(); }
+        }
+
+        [Fact]
+        public void WorkpieceTemperature_RefersTheHeightTo20Degrees_AnEmptyEntryLeavesItOut()
+        {
+            bool W = D.WerksKorrektur; D.tAnwenderKorrektur K = D.AnwenderKorrektur; D.tTempKomp T = D.TempKomp; double A = D.AlphaWrkst, Tw = D.TempWrkst;
+            try
+            {
+                D.WerksKorrektur = false; D.AnwenderKorrektur = D.tAnwenderKorrektur.akNone; D.TempKomp = D.tTempKomp.tkWerkstück;
+                // steel at 30 °C: 100 mm read 0.0115 mm long
+                D.AlphaWrkst = 11.5; D.TempWrkst = 30;
+                Assert.Equal(999885, DM.Korrigiert(1000000));
+                // int.MaxValue: an empty entry on PageMenüTempKomp
+                D.TempWrkst = int.MaxValue;
+                Assert.Equal(1000000, DM.Korrigiert(1000000));
+                D.TempWrkst = 30; D.AlphaWrkst = int.MaxValue;
+                Assert.Equal(1000000, DM.Korrigiert(1000000));
+            }
+            finally { D.WerksKorrektur = W; D.AnwenderKorrektur = K; D.TempKomp = T; D.AlphaWrkst = A; D.TempWrkst = Tw; }
         }
 
         [Fact]
@@ -96,11 +119,12 @@ namespace _817_WPF.Tests
                 Verbinden();
                 Assert.Equal("817 Pillar 1.00", DM.Version);
                 DM.AddNextUIntAction(DM.tAction.aSetSerialNo, 12345678);
-                DM.LstZKorr[0] = new List<XKorrZeile> { new XKorrZeile { iMaschinenPosRoh = 100000, iAbweichungRoh = -12 }, new XKorrZeile { iMaschinenPosRoh = 3000000, iAbweichungRoh = 34 } };
-                DM.SendZKorrData(false);
-                D.sDateKorr = "13.12.2026";
                 DM.LstXKorrektur[0] = new List<XKorrZeile> { new XKorrZeile { iMaschinenPosRoh = 5, iAbweichungRoh = 6 } };
                 DM.SendXKorrData(false);
+                // the factory Z table goes with its new date (PageZKorrektur.CloseOk), as the X table does
+                D.sDateKorr = "13.12.2026";
+                DM.LstZKorr[0] = new List<XKorrZeile> { new XKorrZeile { iMaschinenPosRoh = 100000, iAbweichungRoh = -12 }, new XKorrZeile { iMaschinenPosRoh = 3000000, iAbweichungRoh = 34 } };
+                DM.SendZKorrData(false);
                 Takte(1);
                 Assert.Equal(12345678u, Säule.SerialNo);
                 Assert.True(DM.KorrState);

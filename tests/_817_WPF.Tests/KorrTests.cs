@@ -97,7 +97,7 @@ namespace _817_WPF.Tests
                 DM.LstXKorrektur[1] = new List<XKorrZeile> { new XKorrZeile { iMaschinenPosRoh = 0, iAbweichungRoh = 0 }, new XKorrZeile { iMaschinenPosRoh = 1000000, iAbweichungRoh = 25 },
                     new XKorrZeile { iMaschinenPosRoh = 2500000, iAbweichungRoh = -130 }, new XKorrZeile { iMaschinenPosRoh = 3000000, iAbweichungRoh = Int32.MaxValue } };
                 F.ExportXKorrTxtFile(1);
-                Assert.Equal(new[] { "Perpendicularity correction (customer)", "Serial number:\t00001234", "Date:\t01.02.2026", "Position [mm]\tDeviation [mm]",
+                Assert.Equal(new[] { "Perpendicularity correction (customer)", "Serial number:\t00001234", "Position [mm]\tDeviation [mm]",
                     "0.0000\t0.0000", "100.0000\t0.0025", "250.0000\t-0.0130", "300.0000\t" }, File.ReadAllLines(Path.Combine(Dir, "XKorrCust.txt")));
             }
             finally { D.SerialNo = Sn; D.sDateKorr = Dat; }
@@ -112,7 +112,7 @@ namespace _817_WPF.Tests
                 D.KalibDAkkS = 0; D.SerialNo = 817;
                 // die Zeilen, wie PageKalibWh.RefreshKalibStep sie anlegt: neueste oben, Einzelwerte über KalibValIdx
                 for (tKalibTyp Typ = tKalibTyp.ksAntastVonOben; Typ <= tKalibTyp.ksBohrungOben; Typ++)
-                    for (int i = 0; i < D.KalibWhMwCnt[0]; i++)
+                    for (int i = 0; i < D.KalibMwCnt; i++)
                     {
                         int Roh = 1000000 * ((int)Typ + 1) + (i * 7) % 5;
                         if (i == 0) D.LstKalibWh.Insert(0, new KalWert { KalibTyp = Typ, KalibValIdx = 0, KalibEinzelMessValsRoh = Roh });
