@@ -32,7 +32,7 @@ namespace _817_WPF
             new[] { "Service", "MwRateLeerlauf", "MwRateMessen", "MiwMwCnt", "Abheben_mm", "AntastFakt", "KalibMwCnt", "KalibDAkkS",
                     "KalibDurchmBohrung", "KalibDurchmWelle", "QuickDeltaPos", "QuickDeltaTime", "DemoAblauf", "Demo", "DiagWin", "WerksKorrektur",
                     "TempFaktor", "TempOffset", "HellHyst", "HellHystProz", "HellSensorFast", "FeinAntasten", "FeinAntastGeschw", "DauerAntasten",
-                    "MotorAnlassen", "MesswerteSpeichern", "SerialNo", "ArticleNo", "MessZaehler", "NoShutDown", "WasFirmwareUpdate" },
+                    "MotorAnlassen", "MesswerteSpeichern", "SerialNo", "ArticleNo", "MessZaehler", "Ew", "NoShutDown", "WasFirmwareUpdate" },
             new[] { "Dauerlauf", "DauerlaufAnzahl", "DauerlaufAnzahlSelected", "DauerlaufDauerSelected", "DauerlaufDoLogBatt", "DauerlaufDoLogTemp",
                     "DauerlaufGeschw", "DauerlaufMinuten" },
             new[] { "Dauermessung", "DauermessAnzahl", "DauermessAnzahlSelected", "DauermessDauerSelected", "DauermessDoLogBatt", "DauermessDoLogMesswerte",
@@ -140,6 +140,17 @@ namespace _817_WPF
         }
 
         /// <summary>
+        /// Schreibt die Anfangswerte aller Felder in die Einstellungsdatei (andere Schlüssel bleiben).
+        /// </summary>
+        static void StandardSchreiben()
+        {
+            Tools.IniFile Ini = new Tools.IniFile(IniFileName());
+            foreach (string[] a in aIniFelder)
+                for (int i = 1; i < a.Length; i++) Ini[a[0]][true, a[i], ""] = IniText(IniStandard[a[i]]);
+            Ini["Geräteeinstellungen"][true, "DecSep", ""] = DecSepStandard;
+        }
+
+        /// <summary>
         /// Werkseinstellungen: kopiert &lt;ShortPrjName&gt;Factory.ini über die Einstellungsdatei und
         /// liest sie; Geräteangaben bleiben, danach folgt die Startkonfiguration.
         /// </summary>
@@ -147,8 +158,9 @@ namespace _817_WPF
         {
         // Overwrites the live ini with the factory copy before reloading, so LoadIni below reads
         // factory values; the third argument allows replacing the existing file.
-        // Without a factory file ("save as factory" never used) the settings file goes, so the defaults apply.
-        if (File.Exists(D.CommonDataPath + "\\" + D.ShortPrjName + "Factory.ini")) File.Copy(D.CommonDataPath + "\\" + D.ShortPrjName + "Factory.ini", D.CommonDataPath + "\\" + D.ShortPrjName + ".ini", true); else File.Delete(IniFileName());
+        // Without a factory file ("save as factory" never used) the settings in the file go back to their
+        // starting values, so the defaults apply; the [Service] passwords stay.
+        if (File.Exists(D.CommonDataPath + "\\" + D.ShortPrjName + "Factory.ini")) File.Copy(D.CommonDataPath + "\\" + D.ShortPrjName + "Factory.ini", D.CommonDataPath + "\\" + D.ShortPrjName + ".ini", true); else StandardSchreiben();
         // Device identity (article number, serial number, date correction, firmware-update flag)
         // is captured before LoadIni and written back afterwards, so a factory reset keeps these
         // values instead of taking them from the factory file.

@@ -55,6 +55,7 @@ namespace _817_WPF
         public static int BattProzSchwach = 10;
         public static int BattProzLeer = 3;
         public static int BattZustandAlt = BattNormal;
+        public static int BattProzAlt = 0;
 
         /// <summary>
         /// Zustand einer Akku-Messung: Lesefehler, leer (bis BattProzLeer %), schwach (bis
@@ -71,13 +72,13 @@ namespace _817_WPF
 
         /// <summary>
         /// Liest den Akku des Tischgeräts: Prozent (BattValAct von BattValMax) und Zustand. Ein
-        /// Lesefehler lässt den letzten Zustand für die nächste Messung stehen.
+        /// Lesefehler lässt den letzten Zustand für die nächste Messung und die letzten Prozent stehen.
         /// </summary>
         public static int BattLesen(out int BattProz)
         {
             int Fehler = FT260.ReadBattError;
             if (FT260.BattValMax <= 0 && Fehler == 0) Fehler = -1;
-            BattProz = Fehler != 0 ? 0 : Math.Max(0, Math.Min(100, FT260.BattValAct * 100 / FT260.BattValMax));
+            BattProz = BattProzAlt = Fehler != 0 ? BattProzAlt : Math.Max(0, Math.Min(100, FT260.BattValAct * 100 / FT260.BattValMax));
             int Zustand = BattZustand(BattProz, Fehler, BattZustandAlt);
             if (Zustand != BattFehler) BattZustandAlt = Zustand;
             return Zustand;

@@ -77,6 +77,13 @@ namespace _817_WPF
             return a;
         }
 
+        // Eintrag 0 (0 min) heißt "Aus", wie in den anderen Listen
+        static sLabel[] Aus(sLabel[] a)
+        {
+            a[0].Label = "Aus";
+            return a;
+        }
+
         static sAuflösung A(double mm, int NkMm, int NkInch)
         {
             return new sAuflösung
@@ -103,8 +110,8 @@ namespace _817_WPF
         public static sLabel[] aAntastFakt = L("", 1, 2, 3, 4);
         public static sLabel[] aDauerAntasten = L("", 0, 1, 2, 3, 5, 10, 20, 50);
         public static sLabel[] aDauermessInterval = L(" s", 1, 2, 5, 10, 30, 60, 300);
-        public static sLabel[] aDisplayAutoOff = L(" min", 0, 1, 5, 10, 30);
-        public static sLabel[] aPcAutoOff = L(" min", 0, 15, 30, 60, 120);
+        public static sLabel[] aDisplayAutoOff = Aus(L(" min", 0, 1, 5, 10, 30));
+        public static sLabel[] aPcAutoOff = Aus(L(" min", 0, 15, 30, 60, 120));
         public static sLabel[] aGeschw = L(" mm/s", 5, 10, 20, 30, 40, 50, 60);
         public static sLabel[] aMiwMwCnt = L("", 10, 20, 50, 100);
         public static sLabel[] aProgVerfahrGeschw = L(" mm/s", 5, 10, 20, 30, 40, 50, 60);

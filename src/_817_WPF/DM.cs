@@ -123,7 +123,7 @@ namespace _817_WPF
             foreach (string t in s.Split(new char[] { ' ', ',', ';' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 if (t.StartsWith("0x")) l.Add(byte.Parse(t.Substring(2), NumberStyles.HexNumber));
-                else l.Add((byte)int.Parse(t, CultureInfo.InvariantCulture));
+                else l.Add(byte.Parse(t, CultureInfo.InvariantCulture));
             }
             return l.ToArray();
         }

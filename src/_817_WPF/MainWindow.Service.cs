@@ -60,7 +60,7 @@ namespace _817_WPF
         {
             if (MessageBox.Show(Tools.Translate.ButtonContents, LblMsgHerunterfahren.Content.ToString(), "", MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No) == MessageBoxResult.Yes)
             {
-                if (!D.NoShutDown) D.WindowsShutDown();
+                D.UartCmdAndWindowsShutDown();
             }
         }
         //-------------------Nachrichten ENDE--------------------------

@@ -27,6 +27,8 @@ namespace _817_WPF.Tests
 
                 D.DisplayAutoOff = D.tDisplayAutoOff.doOff;
                 D.PcAutoOff = D.tPcAutoOff.poOff;
+                Assert.Equal("Aus", D.aDisplayAutoOff[(int)D.DisplayAutoOff].Label);
+                Assert.Equal("Aus", D.aPcAutoOff[(int)D.PcAutoOff].Label);
                 Assert.False(D.DisplayAutoOffErreicht(int.MaxValue));
                 Assert.False(D.PcAutoOffErreicht(int.MaxValue));
 

@@ -122,6 +122,13 @@ namespace _817_WPF.Tests
         }
 
         [Fact]
+        public void DiagnosticsParameters_DecimalOrHexBytes_LargerRefused()
+        {
+            Assert.Equal(new byte[] { 1, 16, 255 }, DM.TextToPars("1 0x10,255"));
+            Assert.Throws<System.OverflowException>(() => DM.TextToPars("300"));
+        }
+
+        [Fact]
         public void ActionSentWhileNotConnected_IsLostAndLogged()
         {
             List<string> Log = new List<string>();

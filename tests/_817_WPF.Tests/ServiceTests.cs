@@ -15,7 +15,7 @@ namespace _817_WPF.Tests
         public void Battery_LowThenEmptyWithoutAdapter_GivesTheStatesTheMainWindowActsOn()
         {
             bool Adapter = FT260.PowerAdapterPresent;
-            int Act = FT260.BattValAct, Max = FT260.BattValMax, Err = FT260.ReadBattError, Alt = D.BattZustandAlt;
+            int Act = FT260.BattValAct, Max = FT260.BattValMax, Err = FT260.ReadBattError, Alt = D.BattZustandAlt, ProzAlt = D.BattProzAlt;
             try
             {
                 FT260.PowerAdapterPresent = false;
@@ -34,9 +34,10 @@ namespace _817_WPF.Tests
                 Assert.Equal(-2, D.BattLesen(out Proz));
                 Assert.Equal(2, Proz);
 
-                // a read error is reported and does not end the empty state
+                // a read error is reported, keeps the last percentage and does not end the empty state
                 FT260.ReadBattError = 0x0102;
                 Assert.Equal(-1, D.BattLesen(out Proz));
+                Assert.Equal(2, Proz);
                 FT260.ReadBattError = 0;
                 Assert.Equal(-2, D.BattLesen(out Proz));
 
@@ -53,7 +54,7 @@ namespace _817_WPF.Tests
             finally
             {
                 FT260.PowerAdapterPresent = Adapter;
-                FT260.BattValAct = Act; FT260.BattValMax = Max; FT260.ReadBattError = Err; D.BattZustandAlt = Alt;
+                FT260.BattValAct = Act; FT260.BattValMax = Max; FT260.ReadBattError = Err; D.BattZustandAlt = Alt; D.BattProzAlt = ProzAlt;
             }
         }
 

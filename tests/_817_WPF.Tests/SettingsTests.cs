@@ -45,6 +45,7 @@ namespace _817_WPF.Tests
             D.SerialNo = 12345678;
             D.TempOffset = new short[] { 3, -4 };
             D.ProtKommentar = "Zeile 1\r\nZeile 2";
+            D.Ew = true;
             D.SaveIni();
             Assert.True(File.Exists(Path.Combine(Ordner, D.ShortPrjName + ".ini")));
 
@@ -54,6 +55,7 @@ namespace _817_WPF.Tests
             D.SerialNo = 0;
             D.TempOffset = new short[] { 0, 0 };
             D.ProtKommentar = "";
+            D.Ew = false;
             D.LoadIni();
 
             Assert.Equal(D.tEinheit.eInch, D.Einheit);
@@ -62,6 +64,7 @@ namespace _817_WPF.Tests
             Assert.Equal(12345678u, D.SerialNo);
             Assert.Equal(new short[] { 3, -4 }, D.TempOffset);
             Assert.Equal("Zeile 1\r\nZeile 2", D.ProtKommentar);
+            Assert.True(D.Ew);
         }
 
         [Fact]
@@ -123,13 +126,16 @@ namespace _817_WPF.Tests
             Assert.Equal(4711u, D.SerialNo);
             Assert.Equal(D.tEinheit.eMm, D.Einheit);
 
-            // no factory file ("save as factory" never used): the defaults, the device data stays
+            // no factory file ("save as factory" never used): the defaults, the device data and
+            // the service password stay
             File.Delete(Path.Combine(Ordner, D.ShortPrjName + "Factory.ini"));
             D.Signalton = false;
             D.SaveIni();
+            new Tools.IniFile(D.IniFileName())["Service"][true, "PasswortJalrelix", ""] = "Geheim1";
             D.Werkseinstellungen();
             Assert.True(D.Signalton);
             Assert.Equal(4711u, D.SerialNo);
+            Assert.Equal("Geheim1", D.ServicePasswortJalrelix);
         }
 
         [Fact]
