@@ -54,7 +54,7 @@ namespace _817_WPF
         // Antastungen der Aufgabe: Vorzeichen die Richtung (+ aufwärts), 1 Fläche, 2 Scheitel (Maximum), 3 Scheitel (Minimum), 0 warten auf den zweiten Druck
         static int[] Folge = new int[0];
         static List<int> Werte = new List<int>();
-        static Messwert Bezug;
+        public static Messwert Bezug;
         static List<Action> Ereignisse = new List<Action>();
 
         public static bool Ready()
@@ -73,6 +73,7 @@ namespace _817_WPF
         public static void Abort()
         {
             if (!Ready()) DM.AddNextAction(DM.tAction.aStopMotor);
+            if (!Ready()) DM.AddNextParamAction(DM.tAction.aMeasure, new byte[] { D.aMwRate[(int)D.MwRateLeerlauf].Rate }, 1);
             AktMessaufgabe = tMessaufgabe.maNone;
             NextMessaufgabe = tMessaufgabe.maNone;
             Schritt = tSchritt.sNone;
@@ -145,6 +146,7 @@ namespace _817_WPF
             NextMessaufgabe = tMessaufgabe.maNone;
             MessaufgabeStepWait = false;
             LetzterMesswert = null;
+            DM.AddNextParamAction(DM.tAction.aMeasure, new byte[] { D.aMwRate[(int)D.MwRateMessen].Rate }, 1);
             Werte.Clear();
             Idx = 0;
             switch (AktMessaufgabe)
@@ -194,6 +196,8 @@ namespace _817_WPF
         static void Angetastet()
         {
             AntastPos = Extrem;
+            D.MessZaehler++;
+            BMC.Beep(1, 100, 0);
             if (Werte.Count < 2) aAntastPos[Werte.Count] = Extrem + D.TasterOffsetPlusDurchmesser(FährtAufwärts, false);
             Werte.Add(Extrem + D.TasterOffsetPlusDurchmesser(FährtAufwärts, false));
             // Quick gilt für die Messungen des Hauptbildschirms, nicht für die Abläufe der Seiten
@@ -246,6 +250,7 @@ namespace _817_WPF
             AktMessaufgabe = tMessaufgabe.maNone;
             Schritt = tSchritt.sNone;
             MessaufgabeStepWait = false;
+            DM.AddNextParamAction(DM.tAction.aMeasure, new byte[] { D.aMwRate[(int)D.MwRateLeerlauf].Rate }, 1);
             Ereignisse.Add(Beendet);
         }
 
@@ -309,6 +314,7 @@ namespace _817_WPF
             {
                 Werte.Clear();
                 AntastPos = aAntastPos[0] = QuickWert = AktPos;
+                BMC.Beep(1, 100, 0);
                 Werte.Add(AktPos + D.TasterOffsetPlusDurchmesser(FährtAufwärts, false));
                 Ergebnis();
                 Ereignisse.Add(AufgabeFertig);

@@ -189,6 +189,7 @@ namespace _817_WPF
                 if (!Abl.Ready())
                 {
                     Abl.Abort();
+                    Tools.Buttons.ResetBlinkButton();
                     Tools.Buttons.ShowLastButtonInAktive();
                 }
                 else MesswerteLöschen();

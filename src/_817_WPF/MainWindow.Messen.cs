@@ -21,7 +21,7 @@ namespace _817_WPF
             Abl.StepWait += Abl_StepWait;
             Abl.Beendet += () =>
             {
-                if (D.ActMenü != D.tMenü.mMain) return;
+                if (D.ActMenü != D.tMenü.mMain && D.ActMenü != D.tMenü.m2D) return;
                 Tools.Buttons.ResetBlinkButton();
                 Tools.Buttons.ShowLastButtonInAktive();
             };

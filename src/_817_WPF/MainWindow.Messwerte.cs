@@ -39,6 +39,7 @@ namespace _817_WPF
         {
             if (D.ShowHelp(sender, e)) return;
             D.AutoDistanz = !D.AutoDistanz;
+            Abl.Bezug = null;   // der nächste Wert ist der neue Bezug
             ButtonAutoDistanz.Background = (D.AutoDistanz ? ImageAutoDistanzAktiv : ImageAutoDistanzInaktiv).OpacityMask;
         }
 
@@ -87,12 +88,13 @@ namespace _817_WPF
             }
             D.WertAnzeigeOben = WAO;
             WertAnzeigeOben(WAO);
-            if (WAO == D.tWertAnzeigeOben.waKonusWinkel) LblInValOben.Content = mw.sValue1Func(false, D.tSendDest.Anzeige, true, false);
+            if (WAO == D.tWertAnzeigeOben.waKonusWinkel || mw.IstPosition) LblInValOben.Content = mw.sValue1Func(false, D.tSendDest.Anzeige, true, false);
             D.WertAnzeigeUnten = WAU;
             WertAnzeigeUnten(WAU);
             switch (WAU)
             {
                 case D.tWertAnzeigeUnten.waNone: LblInValUnten.Content = ""; break;
+                case D.tWertAnzeigeUnten.waDistanz when mw.iValueExt1 != int.MaxValue:     // Nut, Steg: die Breite
                 case D.tWertAnzeigeUnten.waDurchmesser: LblInValUnten.Content = mw.sValue2Func(D.tSendDest.Anzeige, out bool Blk); break;
                 case D.tWertAnzeigeUnten.waDistanz:
                 case D.tWertAnzeigeUnten.waSymmetrie:

@@ -93,6 +93,7 @@ namespace _817_WPF
 
         public void CloseCancel()
         {
+            Abl.Abort();
             DM.AddNextParamAction(DM.tAction.aMeasure, new Byte[] { (byte)DM.tMeasureAction.maStop }, 1);
             DM.AddNextAction(DM.tAction.aStopMotor);
         }

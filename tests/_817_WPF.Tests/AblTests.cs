@@ -10,7 +10,7 @@ namespace _817_WPF.Tests
     public class AblTests : IDisposable
     {
         readonly object[] Alt = { D.TasterDurchmesser, D.Entprellzeit, D.AntastGeschw, D.Abhebung, D.Abheben_mm, D.WerksKorrektur, D.AnwenderKorrektur, D.TempKomp,
-            D.DoppeltasterAktiv, D.ArticleNo, D.DauerlaufGeschw, D.LogPath, D.DauerlaufCnt, D.Auflösung, D.Einheit, Tools.Cfg.DecSep };
+            D.DoppeltasterAktiv, D.ArticleNo, D.DauerlaufGeschw, D.LogPath, D.DauerlaufCnt, D.Auflösung, D.Einheit, Tools.Cfg.DecSep, D.Signalton, D.MessZaehler };
         int Fertige = 0;
         readonly Action Zähle;
 
@@ -18,7 +18,7 @@ namespace _817_WPF.Tests
         {
             D.TasterDurchmesser = 50000; D.Entprellzeit = D.tEntprellzeit.m05s; D.AntastGeschw = D.tAntastGeschw.a6; D.Abhebung = true;
             D.Abheben_mm = D.tAbheben_mm.a2mm; D.WerksKorrektur = true; D.AnwenderKorrektur = D.tAnwenderKorrektur.akNone; D.TempKomp = D.tTempKomp.tkNone;
-            D.DoppeltasterAktiv = false; D.Auflösung = D.tAuflösung.a001; D.Einheit = D.tEinheit.eMm; Tools.Cfg.DecSep = ".";
+            D.DoppeltasterAktiv = false; D.Auflösung = D.tAuflösung.a001; D.Einheit = D.tEinheit.eMm; Tools.Cfg.DecSep = "."; D.Signalton = true;
             Abl.Abort(); Abl.Quick = false; Abl.Dauermessen = false;
             Säule.Einschalten(100);
             DM.LstZKorr[0].Clear(); DM.LstZKorr[1].Clear();
@@ -39,6 +39,7 @@ namespace _817_WPF.Tests
             D.Abheben_mm = (D.tAbheben_mm)Alt[4]; D.WerksKorrektur = (bool)Alt[5]; D.AnwenderKorrektur = (D.tAnwenderKorrektur)Alt[6]; D.TempKomp = (D.tTempKomp)Alt[7];
             D.DoppeltasterAktiv = (bool)Alt[8]; D.ArticleNo = (D.tArticleNo)Alt[9]; D.DauerlaufGeschw = (D.tGeschw)Alt[10]; D.LogPath = (string)Alt[11];
             D.DauerlaufCnt = (int)Alt[12]; D.Auflösung = (D.tAuflösung)Alt[13]; D.Einheit = (D.tEinheit)Alt[14]; Tools.Cfg.DecSep = (string)Alt[15];
+            D.Signalton = (bool)Alt[16]; D.MessZaehler = (int)Alt[17];
         }
 
         /// <summary>Der Benutzer schiebt das Werkstück hin und her (Sägezahn über X 0), damit der Scheitel durchlaufen wird.</summary>
@@ -70,7 +71,14 @@ namespace _817_WPF.Tests
             Assert.Equal(100000, Abl.LetzterMesswert.iValueZ1);
             Assert.Equal(125000, Abl.AntastPos);
             Assert.Equal(14.5, Säule.Pos_mm, 6);       // 2 mm abgehoben
-            Messen(Abl.tMessaufgabe.maAntastenOben);
+            BMC.Init(); BMC.StopTimerRead();
+            Abl.NextMessaufgabe = Abl.tMessaufgabe.maAntastenOben;
+            Laufen(5000, () => !Abl.AbhebenReady());
+            Assert.False(BMC.State_GPIO3_Beeper);      // der Wert ist genommen: der Piepser (aktiv low) tönt
+            Laufen(5000, Abl.Ready);
+            Abl.Zyklus();
+            Assert.Equal(20, Säule.MwRate);            // Leerlauf
+            Assert.Equal((int)Alt[17] + 2, D.MessZaehler);
             Assert.Equal(D.tMesswertTyp.mtAntastenOben, Abl.LetzterMesswert.MesswertTyp);
             Assert.Equal(400000, Abl.LetzterMesswert.iValueZ1);
             Assert.Equal(int.MaxValue, Abl.LetzterMesswert.iValueExt1);
@@ -214,10 +222,12 @@ namespace _817_WPF.Tests
             Säule.Bohrung(20, 30);
             Abl.NextMessaufgabe = Abl.tMessaufgabe.maBohrungDurchm;
             Laufen(5000, () => Abl.AntastungNr == 1);
+            Assert.Equal(100, Säule.MwRate);           // D.MwRateMessen während der Aufgabe
             Abl.Abort();
             double p = Säule.Pos_mm;
             for (int i = 0; i < 300; i++) Abl.Zyklus();
             Assert.True(Abl.Ready());
+            Assert.Equal(20, Säule.MwRate);
             Assert.Null(Abl.LetzterMesswert);
             Assert.Equal(0, Fertige);
             Assert.Equal(p, Säule.Pos_mm, 1);      // der Motor steht
