@@ -73,8 +73,7 @@ namespace _817_WPF.Tests
             Assert.Equal(14.5, Säule.Pos_mm, 6);       // 2 mm abgehoben
             BMC.Init(); BMC.StopTimerRead();
             Abl.NextMessaufgabe = Abl.tMessaufgabe.maAntastenOben;
-            Laufen(5000, () => !Abl.AbhebenReady());
-            Assert.False(BMC.State_GPIO3_Beeper);      // der Wert ist genommen: der Piepser (aktiv low) tönt
+            Laufen(5000, () => !BMC.State_GPIO3_Beeper);     // der Wert ist genommen: der Piepser (aktiv low) tönt
             Laufen(5000, Abl.Ready);
             Abl.Zyklus();
             Assert.Equal(20, Säule.MwRate);            // Leerlauf
