@@ -72,8 +72,11 @@ namespace _817_WPF
         /// <summary>Bricht die Aufgabe ab: Motor steht, kein Wert.</summary>
         public static void Abort()
         {
-            if (!Ready()) DM.AddNextAction(DM.tAction.aStopMotor);
-            if (!Ready()) DM.AddNextParamAction(DM.tAction.aMeasure, new byte[] { D.aMwRate[(int)D.MwRateLeerlauf].Rate }, 1);
+            if (!Ready())
+            {
+                DM.AddNextAction(DM.tAction.aStopMotor);
+                DM.AddNextParamAction(DM.tAction.aMeasure, new byte[] { D.aMwRate[(int)D.MwRateLeerlauf].Rate }, 1);
+            }
             AktMessaufgabe = tMessaufgabe.maNone;
             NextMessaufgabe = tMessaufgabe.maNone;
             Schritt = tSchritt.sNone;
