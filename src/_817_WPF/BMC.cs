@@ -162,6 +162,7 @@ namespace _817_WPF
 					// A hold longer than 3000 ms leads to shutdown unless D.NoShutDown is set.
 					if (OnOffPushed && Environment.TickCount > OnOffStartTick + 3000)
 					{
+						OnOffPushed = false;
 						if (D.NoShutDown == false)
 						{
 							FT260.AddNextParamUartCmdAndWait(78, 0);

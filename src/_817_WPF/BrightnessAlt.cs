@@ -14,6 +14,7 @@ namespace _817_WPF
 		unsafe static private extern bool SetDeviceGammaRamp(int hdc, void* ramp);
 		private static bool initialized = false;
 		private static int hdc = 0;
+		private static Graphics pGraphics;
 
 		/// <summary>
 		///   Initializes the class by accessing the primary display adapter
@@ -24,7 +25,7 @@ namespace _817_WPF
 			// The screen device context is fetched once and reused by every later call.
 			if (initialized == false)
 			{
-				var pGraphics = Graphics.FromHwnd(IntPtr.Zero);
+				pGraphics = Graphics.FromHwnd(IntPtr.Zero);
 				IntPtr dc = pGraphics.GetHdc();
 				hdc = dc.ToInt32();
 				initialized = true;

@@ -36,7 +36,7 @@ namespace _817_WPF
         public static extern uint GetMSRRegisterEx(int iCPU, ushort usProccesorGroup, uint MSRAddress, ref uint MSRHigh, ref uint MSRLow);
 
         [DllImport("FTSHWAccess.dll", EntryPoint = "?HardwarePresent@@YAKXZ", CharSet = CharSet.Auto)]
-        public static extern ulong HardwarePresent();
+        public static extern uint HardwarePresent();
 
         /// <summary>
         /// Index selects the n-th match, so counting up from 0 lists all devices of a class. The
@@ -59,17 +59,17 @@ namespace _817_WPF
         /// function numbers; the other takes one packed BusDeviceFunction value.
         /// </summary>
         [DllImport("FTSHWAccess.dll", EntryPoint = "?PCIReadConfigByte@@YGGGGGGPAE@Z", CharSet = CharSet.Auto)]
-        public static extern ushort PCIReadConfigByte(ushort BusNumber, ushort DeviceNumber, ushort FunctionNumber, ushort RegisterNumber, ref char pValue);
+        public static extern ushort PCIReadConfigByte(ushort BusNumber, ushort DeviceNumber, ushort FunctionNumber, ushort RegisterNumber, ref byte pValue);
 
         [DllImport("FTSHWAccess.dll", EntryPoint = "?PCIReadConfigByte@@YGGGGPAE@Z", CharSet = CharSet.Auto)]
-        public static extern ushort PCIReadConfigByte(ushort BusDeviceFunction, ushort RegisterNumber, ref char pValue);
+        public static extern ushort PCIReadConfigByte(ushort BusDeviceFunction, ushort RegisterNumber, ref byte pValue);
 
         /// <summary>
         /// The Ex variants take a 32-bit value that also carries the segment number, next to bus,
         /// device and function.
         /// </summary>
         [DllImport("FTSHWAccess.dll", EntryPoint = "?PCIReadConfigByteEx@@YGGKGPAE@Z", CharSet = CharSet.Auto)]
-        public static extern ushort PCIReadConfigByteEx(uint SegmentBusDeviceFunction, ushort RegisterNumber, ref char pValue);
+        public static extern ushort PCIReadConfigByteEx(uint SegmentBusDeviceFunction, ushort RegisterNumber, ref byte pValue);
 
         [DllImport("FTSHWAccess.dll", EntryPoint = "?PCIReadConfigDWord@@YGGGGPAK@Z", CharSet = CharSet.Auto)]
         public static extern ushort PCIReadConfigDWord(ushort BusDeviceFunction, ushort RegisterNumber, ref uint pValue);
@@ -97,7 +97,7 @@ namespace _817_WPF
         public static extern ushort PCIReadConfigWord(ushort BusDeviceFunction, ushort RegisterNumber, ref ushort pValue);
 
         [DllImport("FTSHWAccess.dll", EntryPoint = "?PCIReadConfigWordEx@@YGGKGPAG@Z", CharSet = CharSet.Auto)]
-        public static extern ushort PCIReadConfigWordEx(uint SegmentBusDeviceFunction, ushort RegisterNumber, ref uint pValue);
+        public static extern ushort PCIReadConfigWordEx(uint SegmentBusDeviceFunction, ushort RegisterNumber, ref ushort pValue);
 
         [DllImport("FTSHWAccess.dll", EntryPoint = "?PCIWriteConfigByte@@YGGGGE@Z", CharSet = CharSet.Auto)]
         public static extern ushort PCIWriteConfigByte(ushort BusDeviceFunction, ushort RegisterNumber, char Value);
@@ -124,17 +124,17 @@ namespace _817_WPF
         public static extern ushort PCIWriteConfigWord(ushort BusDeviceFunction, ushort RegisterNumber, ushort Value);
 
         [DllImport("FTSHWAccess.dll", EntryPoint = "?PCIWriteConfigWordEx@@YGGKGG@Z", CharSet = CharSet.Auto)]
-        public static extern ushort PCIWriteConfigWordEx(ushort SegmentBusDeviceFunction, ushort RegisterNumber, ushort Value);
+        public static extern ushort PCIWriteConfigWordEx(uint SegmentBusDeviceFunction, ushort RegisterNumber, ushort Value);
 
         /// <summary>
         /// The one-argument overloads take only the low 32 bits of the physical address. The
         /// two-argument overloads add the high part.
         /// </summary>
         [DllImport("FTSHWAccess.dll", EntryPoint = "?ReadMemoryByte@@YGEK@Z", CharSet = CharSet.Auto)]
-        public static extern char ReadMemoryByte(uint phyAddressLow);
+        public static extern byte ReadMemoryByte(uint phyAddressLow);
 
         [DllImport("FTSHWAccess.dll", EntryPoint = "?ReadMemoryByte@@YGEKK@Z", CharSet = CharSet.Auto)]
-        public static extern char ReadMemoryByte(uint phyAddressHigh, uint phyAddressLow);
+        public static extern byte ReadMemoryByte(uint phyAddressHigh, uint phyAddressLow);
 
         [DllImport("FTSHWAccess.dll", EntryPoint = "?ReadMemoryDWord@@YGKK@Z", CharSet = CharSet.Auto)]
         public static extern uint ReadMemoryDWord(uint phyAddressLow);
@@ -152,7 +152,7 @@ namespace _817_WPF
         public static extern ushort ReadMemoryWord(uint phyAddressLow);
 
         [DllImport("FTSHWAccess.dll", EntryPoint = "?ReadMemoryWord@@YGGKK@Z", CharSet = CharSet.Auto)]
-        public static extern uint ReadMemoryWord(uint phyAddressHigh, uint phyAddressLow);
+        public static extern ushort ReadMemoryWord(uint phyAddressHigh, uint phyAddressLow);
 
         [DllImport("FTSHWAccess.dll", EntryPoint = "?SetMSRRegister@@YGKHKKK@Z", CharSet = CharSet.Auto)]
         public static extern uint SetMSRRegister(int iCPU, uint MSRAddress, uint MSRHigh, uint MSRLow);
@@ -161,10 +161,10 @@ namespace _817_WPF
         public static extern uint SetMSRRegisterEx(int iCPU, ushort usProcessorGroup, uint MSRAddress, uint MSRHigh, uint MSRLow);
 
         [DllImport("FTSHWAccess.dll", EntryPoint = "?WriteMemoryByte@@YGEKE@Z", CharSet = CharSet.Auto)]
-        public static extern char WriteMemoryByte(uint phyAddressLow, char Value);
+        public static extern byte WriteMemoryByte(uint phyAddressLow, char Value);
 
         [DllImport("FTSHWAccess.dll", EntryPoint = "?WriteMemoryByte@@YGEKKE@Z", CharSet = CharSet.Auto)]
-        public static extern char WriteMemoryByte(uint phyAddressHigh, uint phyAddressLow, char Value);
+        public static extern byte WriteMemoryByte(uint phyAddressHigh, uint phyAddressLow, char Value);
 
         [DllImport("FTSHWAccess.dll", EntryPoint = "?WriteMemoryDWord@@YGKKK@Z", CharSet = CharSet.Auto)]
         public static extern uint WriteMemoryDWord(uint phyAddressLow, uint Value);
@@ -179,14 +179,14 @@ namespace _817_WPF
         public static extern ushort WriteMemoryWord(uint phyAddressLow, ushort Value);
 
         [DllImport("FTSHWAccess.dll", EntryPoint = "?WriteMemoryWord@@YGGKKG@Z", CharSet = CharSet.Auto)]
-        public static extern uint WriteMemoryWord(uint phyAddressHigh, uint phyAddressLow, ushort Value);
+        public static extern ushort WriteMemoryWord(uint phyAddressHigh, uint phyAddressLow, ushort Value);
 
         /// <summary>
         /// These are raw I/O port accesses. The suffix gives the width: none for byte, w for 16
         /// bits, d for 32 bits.
         /// </summary>
         [DllImport("FTSHWAccess.dll", EntryPoint = "?_Inp@@YGEG@Z", CharSet = CharSet.Auto)]
-        public static extern char _Inp(ushort usPort);
+        public static extern byte _Inp(ushort usPort);
 
         [DllImport("FTSHWAccess.dll", EntryPoint = "?_Inpw@@YGGG@Z", CharSet = CharSet.Auto)]
         public static extern ushort _Inpw(ushort usPort);
@@ -195,7 +195,7 @@ namespace _817_WPF
         public static extern uint _Inpd(ushort usPort);
 
         [DllImport("FTSHWAccess.dll", EntryPoint = "?_Outp@@YGEGG@Z", CharSet = CharSet.Auto)]
-        public static extern char _Outp(ushort usPort, ushort databyte);
+        public static extern byte _Outp(ushort usPort, ushort databyte);
 
         [DllImport("FTSHWAccess.dll", EntryPoint = "?_Outpw@@YGGGG@Z", CharSet = CharSet.Auto)]
         public static extern ushort _Outpw(ushort usPort, ushort dataword);

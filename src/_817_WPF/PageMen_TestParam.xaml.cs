@@ -529,6 +529,7 @@ namespace _817_WPF
                 int i = D.StrToInt32(Edit.NT.TB.Text);
                 // A result of int.MaxValue from the conversion is treated as 0.
                 if (i == int.MaxValue) i = 0;
+                if (i > ushort.MaxValue) i = ushort.MaxValue;
                 Edit.TastCallButton.Content = i.ToString();
                 TempFaktor = (ushort)i;
             }

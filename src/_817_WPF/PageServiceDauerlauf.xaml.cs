@@ -292,8 +292,9 @@ namespace _817_WPF
                 int i = D.StrToInt32(Tools.Edit.NT.TB.Text);
                 // int.MaxValue is taken as the StrToInt32 failure value and stored as 0.
                 if (i == int.MaxValue) i = 0;
+                // The count is stored as UInt16, so larger entries are capped at 65535.
+                if (i > UInt16.MaxValue) i = UInt16.MaxValue;
                 Tools.Edit.TastCallButton.Content = i.ToString();
-                // Casting to UInt16 keeps only the low 16 bits, e.g. 70000 becomes 4464.
                 D.DauerlaufAnzahl = (UInt16)i;
             }
             else if (Tools.Edit.TastCallButton == ButtonDauerStunden)
@@ -396,9 +397,9 @@ namespace _817_WPF
         private void Stop()
         {
             CanvasEingabe.IsEnabled = true;
-            // Abort and the state reset only run while a move is in progress. Once the sequencer
-            // is ready, Action is left as is.
-            if (!Abl.Ready())
+            // Abort and the state reset run while a move is in progress or a run is driving or
+            // paused, so the next Start begins a fresh run.
+            if (!Abl.Ready() || Action != tAction.aNone)
             {
                 Abl.Abort();
                 Tools.Buttons.ShowLastButtonInAktive();

@@ -320,6 +320,7 @@ namespace _817_WPF
         int i = D.StrToInt32(Tools.Edit.NT.TB.Text);
         // A result of Int32.MaxValue from StrToInt32 is stored as 0.
         if (i == Int32.MaxValue) i = 0;
+        if (i > UInt16.MaxValue) i = UInt16.MaxValue;
         Tools.Edit.TastCallButton.Content = i.ToString();
         D.DauermessAnzahl = (UInt16)i;
       }

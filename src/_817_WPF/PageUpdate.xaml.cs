@@ -148,9 +148,12 @@ namespace _817_WPF
 
         public void PillarReady(int result, int Param)
         {
-            if (result < 0)
+            if (result != 0)
             {
-
+                ProgressBar.Visibility = Visibility.Hidden;
+                ShowFirmwareItems(Visibility.Visible);
+                MessageFirmware(result, Param);
+                return;
             }
             ProgressBar.IsIndeterminate = true;
             LblWarteAufSteuerung.Visibility = Visibility.Visible;
@@ -276,10 +279,11 @@ namespace _817_WPF
             if (WPFMessageBox.MessageBox.Show(Translate.ButtonContents, LblMsgUpdate.Content.ToString(), "", WPFMessageBox.MessageBoxButton.OKCancel, MessageBoxImage.Question, MessageBoxResult.Cancel) == MessageBoxResult.OK)
             {
                 string strSource = D.LstUsbDrives[D.UsbIdx] + ListBoxPanelSoftware.SelectedItem?.ToString();
-                string strDest = @"C:\Users\Public\Setup.exe";
+                string strDest = Path.Combine(Path.GetTempPath(), "Setup.exe");
                 System.IO.File.Copy(strSource, strDest, true);
                 System.Security.SecureString pwd = new System.Security.SecureString();
                 for (int i = 0; i < (D.ServicePasswortBrineren ?? "").Length; i++) pwd.AppendChar(D.ServicePasswortBrineren[i]);
+                Exception exStart = null;
                 for (int i = 0; i < 3; i++)
                 {
                     Process process = new Process();
@@ -309,18 +313,26 @@ namespace _817_WPF
                         bool b = process.Start();
                         if (b)
                         {
+                            exStart = null;
                             if (strSource.IndexOf("SelectCfg") < 0)
                                 App.AppWindow.CloseAll(true);
                             break;
                         }
                     }
-                    catch (System.ComponentModel.Win32Exception)
+                    catch (System.ComponentModel.Win32Exception ex)
                     {
+                        exStart = ex;
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        exStart = ex;
+                    }
+                    finally
+                    {
+                        process.Dispose();
                     }
                 }
+                if (exStart != null) WPFMessageBox.MessageBox.Show(Translate.ButtonContents, "ERROR START SETUP", exStart.Message, WPFMessageBox.MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 
@@ -407,12 +419,14 @@ namespace _817_WPF
                      * Desktop nicht verbunden...
                      */
                     WPFMessageBox.MessageBox.Show(Translate.ButtonContents, LblDesktopNichtVerbunden.Content.ToString(), "", WPFMessageBox.MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                    ShowFirmwareItems(Visibility.Visible);
                 }
                 else
                 {
                     UpdDeskTop();
                 }
             }
+            else ShowFirmwareItems(Visibility.Visible);
         }
 
         private void ShowFirmwareItems(Visibility Vis)
@@ -448,6 +462,11 @@ namespace _817_WPF
                 ProgressBar.Visibility = Visibility.Visible;
                 ProgressBar.Value = 0;
             }
+            else
+            {
+                ShowFirmwareItems(Visibility.Visible);
+                MessageFirmware(result, 0);
+            }
             return result;
         }
         public void XCorrFactsReaded()
@@ -472,6 +491,7 @@ namespace _817_WPF
             else
             {
                 ProgressBar.Visibility = Visibility.Hidden;
+                ShowFirmwareItems(Visibility.Visible);
                 MessageFirmware(result, 0);
             }
         }

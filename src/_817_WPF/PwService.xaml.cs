@@ -20,6 +20,7 @@ namespace _817_WPF
             InitializeComponent();
 
             WindowInteropHelper wndHelper = new WindowInteropHelper(this);
+            wndHelper.EnsureHandle();
             int exStyle = (int)D.GetWindowLong(wndHelper.Handle, GWL_EXSTYLE);
             exStyle = exStyle | WS_EX_NOACTIVATE;
             D.SetWindowLong(wndHelper.Handle, GWL_EXSTYLE, exStyle);
