@@ -55,6 +55,7 @@ namespace _817_WPF
             if (D.ShowHelp(sender, e)) return;
             if (D.FileCount(D.MessDataPath) >= 500)
             {
+                WPFMessageBox.MessageBox.Show(Tools.Translate.ButtonContents, LblMsgErgListeVoll.Content.ToString() + " " + LblMsgKeinSpeichern.Content.ToString(), "", WPFMessageBox.MessageBoxButton.OK, MessageBoxImage.Warning, MessageBoxResult.OK, MessageBoxOptions.None);
             }
             else
             {
@@ -281,17 +282,18 @@ namespace _817_WPF
         }
         public void WelleMouseWaitAsyncMethod()
         {
+            int Tick = MouseDownTick;
             do 
             {
-                // Polls every 100 ms on a worker thread and stops as soon as the mouse is released
-                // or 1000 ms have passed since the press.
+                // Polls every 100 ms on a worker thread and stops as soon as the mouse is released,
+                // a new press takes over or 1000 ms have passed since the press.
                 Task.Delay(100).Wait();
 
-            } while (!MouseCancel && Environment.TickCount < MouseDownTick + 1000);
+            } while (!MouseCancel && MouseDownTick == Tick && Environment.TickCount < MouseDownTick + 1000);
             // The direction toggles only if the button was held longer than 1000 ms. An earlier
             // release sets MouseCancel and leaves it unchanged. Example: pressed at tick 5000 and
             // still held at 6100, so it toggles.
-            if (Environment.TickCount > MouseDownTick + 1000)
+            if (MouseDownTick == Tick && Environment.TickCount > MouseDownTick + 1000)
             {
                 WelleVonOben = !WelleVonOben;
                 // The change is reported by posting to the main window instead of touching
@@ -331,12 +333,13 @@ namespace _817_WPF
         }
         public void BohrungMouseWaitAsyncMethod()
         {
+            int Tick = MouseDownTick;
             do
             {
                 Task.Delay(100).Wait();
 
-            } while (!MouseCancel && Environment.TickCount < MouseDownTick + 1000);
-            if (Environment.TickCount > MouseDownTick + 1000)
+            } while (!MouseCancel && MouseDownTick == Tick && Environment.TickCount < MouseDownTick + 1000);
+            if (MouseDownTick == Tick && Environment.TickCount > MouseDownTick + 1000)
             {
                 BohrungUnten = !BohrungUnten;
                 // wParam 2 marks the bore button. The message number is the same one the shaft

@@ -28,6 +28,7 @@ namespace _817_WPF
         public int BattLow = 0;
         public int BattLowShutDown = 0;
         public int BattLowShutDownStartTick = 0;
+        public int BattLowShutDownBoxTick = 0;
         public int BattLowStartTick = 0;
         public int BattProz5Alt = -1;
         public int BattProzAlt = -1;

@@ -541,6 +541,7 @@ namespace _817_WPF
             if (x == 0)
             {
                 yNull = RohVal;
+                yAlt = RohVal;
                 x = 1;
                 LstL.Add(new Line() { X1 = 0, Y1 = 270, X2 = 695, Y2 = 270, Stroke = System.Windows.Media.Brushes.DarkGray, StrokeThickness = 1 });
                 CanvasCurve.Children.Add(LstL[LstL.Count - 1]);
@@ -635,7 +636,7 @@ namespace _817_WPF
                         if (BattLowShutDown == 0)
                         {
                             BattLowShutDown = 1;
-                            BattLowShutDownStartTick = Environment.TickCount;
+                            BattLowShutDownStartTick = BattLowShutDownBoxTick = Environment.TickCount;
                         }
                     }
                     else
@@ -700,10 +701,8 @@ namespace _817_WPF
                 if (BattLowShutDown > 0)
                 {
 
-                    // The 30 s shutdown check runs before the 10 s check, and the 10 s branch
-                    // resets BattLowShutDownStartTick each time it shows the box. While the
-                    // warning box is being re-shown, the 30 s limit can therefore be reached only
-                    // if more than 30 s pass between two calls with BattLowShutDown at 1.
+                    // The 30 s shutdown counts from the start of the countdown; the 10 s branch
+                    // restarts only BattLowShutDownBoxTick, the tick of the box it re-shows.
                     // BattLowShutDown = 3 makes sure the UART command and Windows shutdown are
                     // issued only once.
                     if (Environment.TickCount > BattLowShutDownStartTick + 30 * 1000) //nach 30 s
@@ -715,10 +714,10 @@ namespace _817_WPF
                         }
                     }
                     // The 10 s step closes the battery-low box, shows the shutdown box, then sets
-                    // the state back to 1 and restarts the tick. The shutdown warning then comes
+                    // the state back to 1 and restarts the box tick. The shutdown warning then comes
                     // back about every 10 s for as long as State stays -2 and no power adapter is
                     // present.
-                    if (Environment.TickCount > BattLowShutDownStartTick + 10 * 1000) //nach 10s
+                    if (Environment.TickCount > BattLowShutDownBoxTick + 10 * 1000) //nach 10s
                     {
                         if (BattLowShutDown == 1) //alle 10 s neu das MessageBoxShutDown anzeigen
                         {
@@ -726,7 +725,7 @@ namespace _817_WPF
                             MessageBox.Close(ref MessageBoxBattLow);
                             MessageBoxBattLowShutDown = MessageBox.Create(Tools.Translate.ButtonContents, LblMsgBattLowShutDown.Content.ToString(), "", MessageBoxButton.OK, MessageBoxImage.Warning, MessageBoxResult.OK, MessageBoxOptions.None);
                             MessageBox.Show(MessageBoxBattLowShutDown);
-                            BattLowShutDownStartTick = Environment.TickCount;
+                            BattLowShutDownBoxTick = Environment.TickCount;
                             BattLowShutDown = 1;
                         }
 

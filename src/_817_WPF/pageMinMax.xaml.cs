@@ -66,6 +66,8 @@ namespace _817_WPF
             // The zero pixel for the range markers is the midpoint of their positions as laid out
             // in the XAML.
             ImgNullPix = (int)((marginMinus.Left + marginPlus.Left) / 2);
+            // The markers of a new page stand at their layout positions, those of Scaling 1.
+            ScalingAlt = 1;
 
             DM.AddNextParamAction(DM.tAction.aMeasure, new Byte[] { (byte)DM.tMeasureAction.maNewUnit }, 1);
             BalkenAnzeige(0);
@@ -158,8 +160,8 @@ namespace _817_WPF
 
             if (Action != tAction.aDown && Action != tAction.aUp) return;
             // The tracked value is the current position plus the probe correction, which depends
-            // on the direction of travel. ButtonNullen_Click uses the same expression, so the zero
-            // is on the same scale as the readings.
+            // on the direction of travel. ButtonNullen_Click uses the same correction (a paused
+            // run keeps its direction), so the zero is on the same scale as the readings.
             int AnzRohVal = Abl.AktPos + D.TasterOffsetPlusDurchmesser(Action == tAction.aUp, false);
 
             BalkenAnzeige(AnzRohVal);
@@ -350,7 +352,7 @@ namespace _817_WPF
         private void ButtonNullen_Click(object sender, RoutedEventArgs e)
         {
             if (D.ShowHelp(sender, e)) return;
-            Nullen(Abl.AktPos + D.TasterOffsetPlusDurchmesser(Action == tAction.aUp, false));
+            Nullen(Abl.AktPos + D.TasterOffsetPlusDurchmesser(Action == tAction.aUp || Action == tAction.aUpPause, false));
         }
 
         private void DemoValues()
@@ -368,13 +370,14 @@ namespace _817_WPF
         {
             if (D.ShowHelp(sender, e)) return;
             // A new upward run is accepted only when idle or when resuming an upward pause.
-            // Starting fresh clears the labels and the zero, so the operator has to zero again
-            // before Min and Max are collected.
+            // Starting fresh clears the labels, Min, Max and the zero, so the operator has to
+            // zero again before Min and Max are collected.
             if (Action != tAction.aNone && Action != tAction.aUpPause) return;
             if (Action != tAction.aUpPause )
             {
                 Reset();
                 NullDefined = false;
+                Min = Max = int.MaxValue;
                 Tools.Buttons.ShowButtonAktive(ButtonNachOben, true,true);
             }
             Action = tAction.aUp;
@@ -391,6 +394,7 @@ namespace _817_WPF
             {
                 Reset();
                 NullDefined = false;
+                Min = Max = int.MaxValue;
                 Tools.Buttons.ShowButtonAktive(ButtonNachUnten,true,true);
             }
             Action = tAction.aDown;
