@@ -27,9 +27,9 @@ namespace _817_WPF
 
         public PageMenüKorrekturen() {
             InitializeComponent();
-            // Coming back from Z correction recording: restore the unconfirmed edits saved before
-            // leaving, not the stored settings.
-            if (CallMenü == tMenü.mZKorrektur) {
+            // Coming back from Z or X correction or right-angle recording: restore the unconfirmed
+            // edits saved before leaving, not the stored settings.
+            if (CallMenü == tMenü.mZKorrektur || CallMenü == tMenü.mXKorrektur || CallMenü == tMenü.mRechtWink) {
                 AnwenderKorrektur = AnwenderKorrekturMem;
                 TempAnzeigeCelsius = TempAnzeigeCelsiusMem;
             }
@@ -101,7 +101,7 @@ namespace _817_WPF
             if (D.ShowHelp(sender, e)) return;
 
             // Saved so the constructor can restore them when navigation returns with CallMenü set
-            // to Z correction.
+            // to the recording page.
             AnwenderKorrekturMem = AnwenderKorrektur;
             TempAnzeigeCelsiusMem = TempAnzeigeCelsius;
 

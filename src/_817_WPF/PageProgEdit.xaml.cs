@@ -525,8 +525,8 @@ namespace _817_WPF
             CtrlStackPanelHeight();
 
             // Diff 1 shifts the calculation references that point at or beyond the insert position
-            // by one.
-            UpdateIds(InsertIndex, 1);
+            // by one; a zero-point or delay row gets no number and shifts nothing.
+            UpdateIds(InsertIndex, Prog.MesswertTypForIdx(NewMT) ? 1 : 0);
 
             // Scroll so the new row is visible: the top for zero-point travel, the bottom for an
             // appended step.
@@ -551,6 +551,13 @@ namespace _817_WPF
             System.Windows.Controls.Label LabelIdx;
 
             ChildrenCount = StackPanel.Children.Count;
+
+            // The references hold step numbers, which skip zero-point and delay rows, so the panel
+            // row FromIdx is turned into the step number it has or would have.
+            int Nr = 1;
+            for (i = 1; i < FromIdx; i++)
+                if (Prog.MesswertTypForIdx((D.tMesswertTyp)Convert.ToInt32(StackPanel.Children[i].Uid))) Nr++;
+            FromIdx = Nr;
 
             for (i = 1; i < ChildrenCount - 1; i++)
             {
@@ -1703,6 +1710,8 @@ namespace _817_WPF
         {
             string s = Tools.Edit.NT.TB.Text;
             double d = D.StrToDouble(s);
+            // A cleared field (no value) or a negative entry is no delay.
+            if (d == 0x7fffffff || d < 0) d = 0;
 
             // Delay is whole seconds, so for example 2.6 is shown as 3.
             s = System.Math.Round(d).ToString();
@@ -1884,7 +1893,8 @@ namespace _817_WPF
             }
 
             StackPanel.Children.Remove(C);
-            UpdateIds(Idx, -1);
+            CtrlStackPanelHeight();
+            UpdateIds(Idx, Prog.MesswertTypForIdx(MT) ? -1 : 0);
         }
 
 

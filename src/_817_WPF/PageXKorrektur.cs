@@ -347,7 +347,8 @@ namespace _817_WPF
 
         private void TextBox_KeyDown(object sender, KeyEventArgs e)
         {
-            e.Handled = Tools.Edit.PositionEditKeyDownHandled((TextBox)sender, e.Key, D.bVkEinheit[(int)D.Einheit], D.aAuflösung[(int)D.Auflösung].aAuflösungUnit[(int)D.Einheit].Nk);
+            // The boxes hold millimetres (see StartEdit), so the millimetre digit limits apply.
+            e.Handled = Tools.Edit.PositionEditKeyDownHandled((TextBox)sender, e.Key, D.bVkEinheit[(int)D.tEinheit.eMm], D.aAuflösung[(int)D.Auflösung].aAuflösungUnit[(int)D.tEinheit.eMm].Nk);
             // Only the box that got the last key counts as changed. The other one is reset, even
             // if it was changed earlier.
             TextBoxMaschinenposChanged = sender == TextBoxMaschinenpos;

@@ -15,6 +15,10 @@ namespace _817_WPF
     public bool Durchführen = false;
     public bool TasterKalibMsgShow = true;
     public bool Measuring = false;
+    /// <summary>
+    /// Counts cancelled steps, so a wait begun before a cancel is seen as stale.
+    /// </summary>
+    int MessAbbrüche = 0;
     public bool SollEdited = false;
     public int NullVal = 0;
     public D.tAuflösung AuflösungMem = D.Auflösung;
@@ -312,18 +316,16 @@ namespace _817_WPF
     }
     /// <summary>
     /// The delay gives the probe time to lift before the next probing is requested. The Measuring
-    /// check prevents a cancel made during the wait from starting another probing.
+    /// and MessAbbrüche checks prevent a cancel made during the wait, even if a step is started
+    /// again before it ends, from starting another probing.
     /// </summary>
     private async void WaitAndSetNextMessaufgabe(Abl.tMessaufgabe Ma)
     {
-      await Task.Run(() =>
-      {
-        // This blocks a thread-pool thread rather than the UI thread. Abl.NextMessaufgabe is
-        // therefore written from a background thread.
-        Task.Delay(2000).Wait();
-        if (Measuring)
-          Abl.NextMessaufgabe = Ma;
-      });
+      int Abbrüche = MessAbbrüche;
+      // The wait does not block the UI thread, and Abl.NextMessaufgabe is written on it afterwards.
+      await Task.Delay(2000);
+      if (Measuring && Abbrüche == MessAbbrüche)
+        Abl.NextMessaufgabe = Ma;
     }
     public int NextMesswertId()
     {
@@ -411,7 +413,7 @@ namespace _817_WPF
         {
           // Under the factory standard the sequence stops after the six repeatability steps, so
           // the bore and shaft diameter steps only run under DAkkS.
-          if (KalibTypStep > tKalibTyp.ksBohrungOben)
+          if (KalibTypStep > tKalibTyp.ksWelleVonUnten)
           //Ende
           {
             Stop = true;
@@ -530,6 +532,7 @@ namespace _817_WPF
       {
         this.CanvasMessen.Visibility = System.Windows.Visibility.Hidden;
         Measuring = false;
+        MessAbbrüche++;
         SollEdited = false;
         // A cancelled step removes its partial row. MessIdx greater than 0 means a row was already
         // inserted at index 0 for the current step.
@@ -712,7 +715,9 @@ namespace _817_WPF
       if (Measuring)
         return;
       MessStart();
-      Abl.NextMessaufgabe = Abl.tMessaufgabe.maAntastenUnten;
+      // No to the restart question leaves MessStart without starting the step.
+      if (Measuring)
+        Abl.NextMessaufgabe = Abl.tMessaufgabe.maAntastenUnten;
     }
     public void ButtonAntastungOben_Click(object sender, System.Windows.RoutedEventArgs e)
     {
