@@ -42,7 +42,8 @@ namespace Tools
             NT.TextOnStart = NT.TB.Text;
             NT.TB.Visibility = Visibility.Visible;
             NT.TB.Focus();
-            // The handler is added on each call, and nothing shown removes it again.
+            // The handler is added on each call; taken off first, so it runs once per key.
+            NT.TB.KeyDown -= TextBox_KeyDown;
             NT.TB.KeyDown += TextBox_KeyDown;
         }
         
@@ -136,6 +137,7 @@ namespace Tools
                 T.LblYEng.Content = "z";
                 T.LblZEng.Content = "y";
             }
+            T.TB.KeyDown -= TextBox_KeyDown;
             T.TB.KeyDown += TextBox_KeyDown;
         }
         

@@ -13,8 +13,8 @@ namespace Tools
         /// <summary>
         /// Flag values handed to keybd_event for key down and key up.
         /// </summary>
-        public const uint KEYEVENTF_EXTENDEDKEY = 0;
-        public const uint KEYEVENTF_KEYDOWN = 0x0001;
+        public const uint KEYEVENTF_EXTENDEDKEY = 0x0001;
+        public const uint KEYEVENTF_KEYDOWN = 0;
         public const uint KEYEVENTF_KEYUP = 0x0002;
 
         public const int GWL_EXSTYLE = (-20);
@@ -59,9 +59,9 @@ namespace Tools
             InitializeComponent();
             // Einmaliger Druck der rechten Strg-Taste beim Anzeigen des NumTast-Fensters soll irgendwie
             // die Shiff-Bestätigung beim ersten Tastendruck unterdrücken ...
-            keybd_event((byte)System.Windows.Forms.Keys.RControlKey, 0, KEYEVENTF_KEYDOWN, 0);
+            keybd_event((byte)System.Windows.Forms.Keys.RControlKey, 0, KEYEVENTF_EXTENDEDKEY, 0);
             // This is the release of the right Ctrl press above.
-            keybd_event((byte)System.Windows.Forms.Keys.RControlKey, 0, KEYEVENTF_KEYDOWN | KEYEVENTF_KEYUP, 0);
+            keybd_event((byte)System.Windows.Forms.Keys.RControlKey, 0, KEYEVENTF_EXTENDEDKEY | KEYEVENTF_KEYUP, 0);
 
             WindowInteropHelper wndHelper = new WindowInteropHelper(this);
 

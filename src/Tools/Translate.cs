@@ -157,7 +157,7 @@ namespace Tools
             string s;
             string NewTranslate;
             bool done = false;
-            Item.Trim();
+            Item = Item.Trim();
             if (Item.Length > 0)
             {
                 // A text that was shown before is turned back into its key here, so it can be
@@ -174,18 +174,27 @@ namespace Tools
                 if (Item.Length > 1) if ((Item[0] == '~') || (Item[1] == '~'))
                     {
                         // Record mode: the key is written with the text after the marker as its
-                        // German value, and that bare text is shown.
+                        // German value, and that bare text is shown. "~Qty #FIELD" writes the key
+                        // "~Qty " that the lookup below uses, and shows "Qty FIELD".
                         if (CreateLngFile && (ActLanguage.ToUpper() == "DEUTSCH"))
                         {
                             if (Item[0] == '~')
                             {
-                                NewTranslate = Item.Substring(1, Item.Length - 1);
-                                LngIni["_"][true, Item, ""] = NewTranslate;
+                                int DBFieldPos = Item.IndexOf("#");
+                                string ItemName = (DBFieldPos >= 0) ? Item.Substring(0, DBFieldPos) : Item;
+                                NewTranslate = ItemName.Substring(1, ItemName.Length - 1);
+                                LngIni["_"][true, ItemName, ""] = NewTranslate;
+                                if (DBFieldPos >= 0) NewTranslate += Item.Substring(DBFieldPos + 1);
                             }
                             else
                             {
                                 NewTranslate = Item.Substring(2, Item.Length - 2);
                                 LngIni[Item.Substring(0, 1)][true, Item.Substring(1, Item.Length - 1), ""] = NewTranslate;
+                            }
+                            // the shown text finds its key again after a language change
+                            if (!LngTmp.TryGetValue(NewTranslate, out s))
+                            {
+                                LngTmp.Add(NewTranslate, Item);
                             }
                             Item = NewTranslate;
                             done = true;

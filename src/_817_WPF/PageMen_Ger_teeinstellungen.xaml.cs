@@ -195,6 +195,8 @@ namespace _817_WPF {
       D.Brightness = BrightnessOld;
       D.BrightnessAuto = BrightnessAutoOld;
       FT260.SetBrightness(D.Brightness);
+      // a language picked here was applied at once: the window goes back to the stored one
+      if(Sprache != D.Sprache) Tools.Translate.ChangeLng(App.AppWindow, D.Sprache, D.TranslateContents);
     } // public void CloseCancel() {
 
 
@@ -204,7 +206,7 @@ namespace _817_WPF {
     public void CloseOk() {
       D.Passwortschutz = Passwortschutz;
       D.Passwort = Passwort;
-      D.Sprache = ComboBoxSprache.SelectedValue.ToString();
+      D.Sprache = Sprache;
       D.PcAutoOff = (D.tPcAutoOff)ComboBoxAutoOff.SelectedIndex;
       D.DisplayAutoOff = (D.tDisplayAutoOff)ComboBoxDisplayOff.SelectedIndex;
       D.Brightness = (byte)SliderHelligkeit.Value;
@@ -363,7 +365,8 @@ namespace _817_WPF {
     public void SetzeSystemzeit() {
       D.str_Zeit zeit;
       // Year, month and day come from the picker; hours, minutes and seconds come from the combo
-      // box indices, which equal their values.
+      // box indices, which equal their values. A cleared picker gives today's date, as on opening.
+      if(DatePicker.SelectedDate == null) DatePicker.SelectedDate = DateTime.Now.Date;
       zeit.Jahr = (short)DatePicker.SelectedDate.Value.Year;
       zeit.Monat = (short)DatePicker.SelectedDate.Value.Month;
       zeit.TagInDerWoche = (short)DatePicker.SelectedDate.Value.DayOfWeek;

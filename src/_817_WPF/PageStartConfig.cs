@@ -16,6 +16,7 @@ namespace _817_WPF
         private bool Started = false;
         private byte BrightnessOld = D.Brightness;
         private bool BrightnessAutoOld = D.BrightnessAuto;
+        private D.tEinheitAllowed EinheitAllowedOld = D.EinheitAllowed;
         private bool TimeChanged = false;
 
         /// <summary>
@@ -79,14 +80,16 @@ namespace _817_WPF
 
         public void CloseCancel()
         {
-            
+            // The unit button and a picked language took effect at once; both go back.
+            D.EinheitAllowed = EinheitAllowedOld;
+            if (Sprache != D.Sprache) Tools.Translate.ChangeLng(App.AppWindow, D.Sprache, D.TranslateContents);
         }
 
         // Seite wird verlassen
         public void CloseOk()
         {
-            // Throws if no language is selected, since SelectedValue is then null.
-            D.Sprache = ComboBoxSprache.SelectedValue.ToString();
+            // With no language selected the stored one stays.
+            D.Sprache = Sprache;
             // When only millimetres are allowed, the active unit is forced to millimetres so it
             // never stays on a unit the user just disallowed.
             if (D.EinheitAllowed == D.tEinheitAllowed.eMm) D.Einheit = D.tEinheit.eMm;
@@ -140,7 +143,8 @@ namespace _817_WPF
         {
             D.str_Zeit Zeit;
             Zeit = default(D.str_Zeit);
-            // Throws if the date picker was cleared, because SelectedDate is then null.
+            // A cleared date picker gives today's date, as on opening.
+            if (DatePicker.SelectedDate == null) DatePicker.SelectedDate = DateTime.Now.Date;
             Zeit.Jahr = (short)DatePicker.SelectedDate.Value.Year;
             Zeit.Monat = (short)DatePicker.SelectedDate.Value.Month;
             // DayOfWeek counts from Sunday = 0, so a Monday gives 1.
