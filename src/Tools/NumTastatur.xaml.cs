@@ -64,6 +64,7 @@ namespace Tools
             keybd_event((byte)System.Windows.Forms.Keys.RControlKey, 0, KEYEVENTF_EXTENDEDKEY | KEYEVENTF_KEYUP, 0);
 
             WindowInteropHelper wndHelper = new WindowInteropHelper(this);
+            wndHelper.EnsureHandle();
 
             // The style is set again on every activation in NumTast_Activated.
             SetWindowLong(wndHelper.Handle, GWL_EXSTYLE, GetWindowLong(wndHelper.Handle, GWL_EXSTYLE) | WS_EX_NOACTIVATE);

@@ -25,8 +25,8 @@ namespace Tools
         [DllImport("user32.dll")]
         public static extern uint MapVirtualKey(uint uCode, uint uMapType);
 
-        public const uint KEYEVENTF_EXTENDEDKEY = 0x0000;
-        public const uint KEYEVENTF_KEYDOWN = 0x0001;
+        public const uint KEYEVENTF_EXTENDEDKEY = 0x0001;
+        public const uint KEYEVENTF_KEYDOWN = 0x0000;
         public const uint KEYEVENTF_KEYUP = 0x0002;
         private const byte vkShift = 0x10;
         private const byte vkControl = 0x11;
@@ -53,12 +53,13 @@ namespace Tools
             InitializeComponent();
 
             // Um beim ersten Start den Focus korrekt zu setzen
-            keybd_event(0xA3, 0, KEYEVENTF_KEYDOWN, 0);
-            keybd_event(0xA3, 0, KEYEVENTF_KEYDOWN | KEYEVENTF_KEYUP, 0);
+            keybd_event(0xA3, 0, KEYEVENTF_EXTENDEDKEY, 0);
+            keybd_event(0xA3, 0, KEYEVENTF_EXTENDEDKEY | KEYEVENTF_KEYUP, 0);
 
             // Setting WS_EX_NOACTIVATE stops clicks on the keyboard from taking activation away
             // from the window that owns the text box.
             var windowInteropHelper = new System.Windows.Interop.WindowInteropHelper(this);
+            windowInteropHelper.EnsureHandle();
             SetWindowLong(windowInteropHelper.Handle, GWL_EXSTYLE,
                           GetWindowLong(windowInteropHelper.Handle, GWL_EXSTYLE) | WS_EX_NOACTIVATE);
             Topmost = true;
