@@ -319,10 +319,6 @@ namespace _817_WPF
                             break;
                         }
                     }
-                    catch (System.ComponentModel.Win32Exception ex)
-                    {
-                        exStart = ex;
-                    }
                     catch (Exception ex)
                     {
                         exStart = ex;

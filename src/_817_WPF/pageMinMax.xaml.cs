@@ -226,6 +226,7 @@ namespace _817_WPF
         private void Reset()
         {
             MessungBeendet = false;
+            Min = Max = int.MaxValue;
             LblMin.Content = DM.RohToUnitString(int.MaxValue);
             LblMax.Content = DM.RohToUnitString(int.MaxValue);
             LblMid.Content = DM.RohToUnitString(int.MaxValue);
@@ -377,7 +378,6 @@ namespace _817_WPF
             {
                 Reset();
                 NullDefined = false;
-                Min = Max = int.MaxValue;
                 Tools.Buttons.ShowButtonAktive(ButtonNachOben, true,true);
             }
             Action = tAction.aUp;
@@ -394,7 +394,6 @@ namespace _817_WPF
             {
                 Reset();
                 NullDefined = false;
-                Min = Max = int.MaxValue;
                 Tools.Buttons.ShowButtonAktive(ButtonNachUnten,true,true);
             }
             Action = tAction.aDown;
