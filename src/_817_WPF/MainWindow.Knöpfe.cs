@@ -358,7 +358,7 @@ namespace _817_WPF
         #region Ausschalter Menü
         private void BtnAusschalter_Click(object sender, RoutedEventArgs e)
         {
-            D.PostMessage(App.AppWindowHandle, 45000, 0, 0);
+            D.PostMessage(App.AppWindowHandle, BMC.WM_BMC_GPIO_0, 0, 0);
         }
 
         #endregion

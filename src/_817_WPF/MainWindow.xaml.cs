@@ -322,8 +322,7 @@ namespace _817_WPF
             // once it is shown.
             if (!D.Ew && !D.DiagWin && CanvasDiag.Visibility == Visibility.Hidden) return;
 
-            // Comparing with 0 checks for Visibility.Visible, the enum's zero value.
-            if (CanvasDiag.Visibility != 0)
+            if (CanvasDiag.Visibility != Visibility.Visible)
             {
                 CanvasDiag.Visibility = Visibility.Visible;
 
