@@ -138,7 +138,7 @@ namespace _817_WPF
                 // reused.
                 Pdf= new Pdf();
                 Pdf.LstContents.Clear();
-                Pdf.LstContents.Add(Pdf.CreateDocument(false, FileName)); ;
+                Pdf.LstContents.Add(Pdf.CreateDocument(false, FileName));
                 // The graphics state is saved and restored around the header so its settings do
                 // not carry over into the grid.
                 Pdf.Contents.SaveGraphicsState();

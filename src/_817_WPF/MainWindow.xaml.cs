@@ -39,7 +39,7 @@ namespace _817_WPF
             // A demo sequence always starts at its first target point, because -1 comes before
             // index 0.
             if (Button == ButtonDemoAblauf) Abl.DemoZielPunktPosIdx = -1;  // DemoAblaufMessungen beginnen immer mit dem 1 Punkt ..!!!
-            Abl.NextMessaufgabe = Messaufgabe; ;        //Messaufgabe für die Ablaufsteuerung aufrufen
+            Abl.NextMessaufgabe = Messaufgabe;        //Messaufgabe für die Ablaufsteuerung aufrufen
 
 
             Tools.Buttons.ShowButtonAktive(Button, true, true);  //Active Button blinken lassen
@@ -329,9 +329,8 @@ namespace _817_WPF
                 D.WertAnzeigeOben = D.tWertAnzeigeOben.waMassstab;
                 WertAnzeigeOben(D.tWertAnzeigeOben.waMassstab);
 
-                List<string> l = new List<string>();
                 ListBoxComPorts.Items.Clear();
-                l = D.GetAllComPorts();
+                List<string> l = D.GetAllComPorts();
                 for (int i = 0; i < l.Count; i++)
                 {
                     ListBoxComPorts.Items.Add(l[i]);

@@ -21,7 +21,7 @@ namespace _817_WPF
 
             WindowInteropHelper wndHelper = new WindowInteropHelper(this);
             wndHelper.EnsureHandle();
-            int exStyle = (int)D.GetWindowLong(wndHelper.Handle, GWL_EXSTYLE);
+            int exStyle = D.GetWindowLong(wndHelper.Handle, GWL_EXSTYLE);
             exStyle = exStyle | WS_EX_NOACTIVATE;
             D.SetWindowLong(wndHelper.Handle, GWL_EXSTYLE, exStyle);
         }
@@ -34,7 +34,7 @@ namespace _817_WPF
         private void PwService_Activated(object sender, EventArgs e)
         {
             WindowInteropHelper wndHelper = new WindowInteropHelper(this);
-            int exStyle = (int)D.GetWindowLong(wndHelper.Handle, GWL_EXSTYLE);
+            int exStyle = D.GetWindowLong(wndHelper.Handle, GWL_EXSTYLE);
             // OR keeps the other extended style bits; the style is reapplied on every activation.
             exStyle = exStyle | WS_EX_NOACTIVATE;
             D.SetWindowLong(wndHelper.Handle, GWL_EXSTYLE, exStyle);
