@@ -190,8 +190,7 @@ namespace _817_WPF
                 {
                     Pdf.DrawImagefromUri(100, Zeile, 10, 10, LstMwDataSend[i].Image2);
                 }
-                bool Blk=false;
-                string val = LstMwDataSend[i].sValue2Func(D.tSendDest.PDF, out Blk);
+                string val = LstMwDataSend[i].sValue2Func(D.tSendDest.PDF, out bool Blk);
                 if (val != "")
                 {
                     Pdf.DrawText(150, Zeile + 3, 15, Pdf.FontNormal, Color.Black, TextJustify.Right, val);
