@@ -123,11 +123,11 @@ namespace _817_WPF
         /// Die zwei im DataGrid gewählten Messwerte (nach Nummer): ihre Indizes in LstMesswerte,
         /// Nummern und Positionen. false, wenn nicht genau zwei Positionen gewählt sind.
         /// </summary>
-        public static bool GetSelectedMesswertBerechnungsIdxsAndIdsAndValues(out int iSelGridIdx, out int iSelCanvasIdx, out string sKoord1, out string sKoord2, out int iXKeglwinkel, out int iXKegel)
+        public static bool GetSelectedMesswertBerechnungsIdxsAndIdsAndValues(out int Idx1, out int Idx2, out string sId1, out string sId2, out int Wert1, out int Wert2)
         {
             List<Messwert> Sel = new List<Messwert>();
             foreach (object o in App.AppWindow.DataGrid.SelectedItems) Sel.Add((Messwert)o);
-            return MesswertBerechnungsWerte(Sel, out iSelGridIdx, out iSelCanvasIdx, out sKoord1, out sKoord2, out iXKeglwinkel, out iXKegel);
+            return MesswertBerechnungsWerte(Sel, out Idx1, out Idx2, out sId1, out sId2, out Wert1, out Wert2);
         }
 
         public static bool MesswertBerechnungsWerte(List<Messwert> Sel, out int Idx1, out int Idx2, out string sId1, out string sId2, out int Wert1, out int Wert2)
