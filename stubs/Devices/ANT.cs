@@ -79,11 +79,11 @@ namespace _817_WPF
 
         static void Log(string s)
         {
-            if (TextBoxLog != null) LogIn(TextBoxLog, s);
+            if (TextBoxLog != null) LogToTextBox(TextBoxLog, s);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void LogIn(TextBox T, string s)
+        static void LogToTextBox(TextBox T, string s)
         {
             T.Dispatcher.BeginInvoke(new Action(() => T.AppendText(s + "\r\n")));
         }
