@@ -164,12 +164,12 @@ namespace _817_WPF
         // Device identity (article number, serial number, date correction, firmware-update flag)
         // is captured before LoadIni and written back afterwards, so a factory reset keeps these
         // values instead of taking them from the factory file.
-        D.tArticleNo dDetektorMode = D.ArticleNo;
+        D.tArticleNo dArticleNo = D.ArticleNo;
         uint dSerialNo = D.SerialNo;
         string dsDateKorr = D.sDateKorr;
         bool WasFirmwareUpdate = D.WasFirmwareUpdate;
         D.LoadIni();
-        D.ArticleNo = dDetektorMode;
+        D.ArticleNo = dArticleNo;
         D.SerialNo = dSerialNo;
         D.sDateKorr = dsDateKorr;
         D.WasFirmwareUpdate = WasFirmwareUpdate;
