@@ -80,7 +80,7 @@ namespace _817_WPF
         /// <summary>
         /// true, wenn die Zeile Index des DataGrid ganz im sichtbaren Bereich liegt.
         /// </summary>
-        public static bool DataGridRowVisble(DataGrid Grid, int Index)
+        public static bool DataGridRowVisible(DataGrid Grid, int Index)
         {
             DataGridRow Row = Index < 0 ? null : Grid.ItemContainerGenerator.ContainerFromIndex(Index) as DataGridRow;
             if (Row == null || !Row.IsVisible) return false;

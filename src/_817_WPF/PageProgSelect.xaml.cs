@@ -566,7 +566,7 @@ namespace _817_WPF
             {
                 // A single selected row is asked about only when it is scrolled out of view; it is
                 // scrolled in first. A visible single row is deleted without a prompt.
-                if (!D.DataGridRowVisble(DataGrid, DataGrid.SelectedIndex))
+                if (!D.DataGridRowVisible(DataGrid, DataGrid.SelectedIndex))
                 {
                     DataGrid.ScrollIntoView(DataGrid.SelectedItems[0]);
                     if (ResultsVisible) Result = WPFMessageBox.MessageBox.Show(Translate.ButtonContents, LblMsgErgebnisLöschen.Content.ToString(), "", WPFMessageBox.MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No);
