@@ -81,7 +81,7 @@ namespace _817_WPF.Tests
             Gleich(Soll[3], DM.LstXKorrektur[1]);
             Gleich(Soll[4], DM.LstKalib);
 
-            // PageMen_Service lädt die Kalibriertabelle immer neu: ohne Datei ist sie leer
+            // PageMenüService lädt die Kalibriertabelle immer neu: ohne Datei ist sie leer
             File.Delete(D.KalibBinFileName);
             F.LoadLstKalibBinData(D.KalibBinFileName);
             Assert.Empty(DM.LstKalib);
