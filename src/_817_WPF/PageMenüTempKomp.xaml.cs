@@ -112,7 +112,7 @@ namespace _817_WPF
             }
         }
 
-        private void ButtonEntprellzeit_Click( object sender, RoutedEventArgs e )
+        private void ButtonTempKomp_Click( object sender, RoutedEventArgs e )
         {
             if ( D.ShowHelp( sender, e ) ) return;
             TempKomp = TempKomp + 1;
