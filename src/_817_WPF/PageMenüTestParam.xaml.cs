@@ -507,7 +507,7 @@ namespace _817_WPF
             Tools.Buttons.ToggleOkButton(ButtonDiag, ref DiagWin);
         }
 
-        private void MouseDown(object sender, MouseButtonEventArgs e)
+        private void Grid_MouseDown(object sender, MouseButtonEventArgs e)
         {
             if(D.ShowHelp(sender, e)) return;
         }
