@@ -190,9 +190,9 @@ namespace _817_WPF {
 
                     // Cuts off an appended " /..." part; the check is > 0 rather than >= 0 so a
                     // name starting with " /" stays whole.
-                    Int32 StarName = PrinterName.IndexOf (" /");            //  Test, if Mac Address is appended
-                    if (StarName > 0)
-                        PrinterName = PrinterName.Substring (0, StarName);
+                    Int32 MacPos = PrinterName.IndexOf (" /");            //  Test, if Mac Address is appended
+                    if (MacPos > 0)
+                        PrinterName = PrinterName.Substring (0, MacPos);
                     LblPrinter.Content = PrinterName;
                   
                     InvalidateVisual ();
