@@ -131,7 +131,7 @@ namespace _817_WPF
         D.LogDauermess(AntastPos);
 
       D.DauermessCnt++;
-      bool Flag = false;
+      bool StopExec = false;
 
       // The limits are checked only here, when a new measurement arrives, not in the second timer.
       // A duration limit therefore ends the test at the next probe after the time runs out, not at
@@ -142,7 +142,7 @@ namespace _817_WPF
         // on the call that raises the count to 11.
         if (D.DauermessCnt > D.DauermessAnzahl)
         {
-          Flag = true;
+          StopExec = true;
         }
       }
       if (D.DauermessDauerSelected)
@@ -151,15 +151,15 @@ namespace _817_WPF
         // DauermessSekCnt reaches 5401.
         if (D.DauermessSekCnt / 60.0 > D.DauermessMinuten)
         {
-          Flag = true;
+          StopExec = true;
         }
       }
       // Low battery always ends the run, whichever limits are selected.
       if (App.AppWindow.BattLow > 0)
       {
-        Flag = true;
+        StopExec = true;
       }
-      if (Flag)
+      if (StopExec)
       {
         Stop();
       }
