@@ -311,11 +311,11 @@ namespace _817_WPF {
         if(Sprache != "") {
           // Changing the language rebuilds the translated item lists, which loses the selection;
           // the enum values are saved first and then selected again.
-          D.tPcAutoOff en1 = (D.tPcAutoOff)ComboBoxAutoOff.SelectedIndex;
-          D.tDisplayAutoOff en2 = (D.tDisplayAutoOff)ComboBoxDisplayOff.SelectedIndex;
+          D.tPcAutoOff AutoOff = (D.tPcAutoOff)ComboBoxAutoOff.SelectedIndex;
+          D.tDisplayAutoOff DisplayOff = (D.tDisplayAutoOff)ComboBoxDisplayOff.SelectedIndex;
           Tools.Translate.ChangeLng(App.AppWindow, Sprache, D.TranslateContents);
-          ComboBoxAutoOff.SelectedIndex = (int)en1;
-          ComboBoxDisplayOff.SelectedIndex = (int)en2;
+          ComboBoxAutoOff.SelectedIndex = (int)AutoOff;
+          ComboBoxDisplayOff.SelectedIndex = (int)DisplayOff;
         } // if(Sprache!="") {
       } // if(Started) {
     } // private void ComboBoxSprache_SelectionChanged(object sender, SelectionChangedEventArgs e) {
