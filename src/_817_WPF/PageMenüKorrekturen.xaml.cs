@@ -84,7 +84,7 @@ namespace _817_WPF
             if (D.ShowHelp(sender, e)) return;
             // Cycles none, Z, X, ZX and wraps at 4 back to none; this relies on the four values
             // being 0 to 3 in that order.
-            AnwenderKorrektur = (tAnwenderKorrektur)(int)AnwenderKorrektur + 1;
+            AnwenderKorrektur = AnwenderKorrektur + 1;
             if ((int)AnwenderKorrektur >= 4) AnwenderKorrektur = tAnwenderKorrektur.akNone;
             ShowAnwenderKorrektur();
         }

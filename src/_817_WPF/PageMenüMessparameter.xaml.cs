@@ -55,7 +55,7 @@ namespace _817_WPF
             if (D.ShowHelp(sender, e)) return;
 
             // Cycles through five values and wraps to m05s, assumed to be value 0.
-            Entprellzeit = (tEntprellzeit)(int)Entprellzeit + 1; 
+            Entprellzeit = Entprellzeit + 1; 
             if ((int)Entprellzeit >= 5) Entprellzeit = tEntprellzeit.m05s;
             ButtonEntprellzeit.Content = aEntprellzeit[(int)Entprellzeit].Label;
 
@@ -76,7 +76,7 @@ namespace _817_WPF
         private void ButtonAntastGeschw_Click(object sender, RoutedEventArgs e) {
             if (D.ShowHelp(sender, e)) return;
 
-            AntastGeschw = (tAntastGeschw)(int)AntastGeschw + 1;
+            AntastGeschw = AntastGeschw + 1;
             // Six speeds, wrapping back to a0.
             if ((int)AntastGeschw >= 6) AntastGeschw = tAntastGeschw.a0;
             ButtonAntastGeschw.Content = aAntastGeschw[(int)AntastGeschw].Label;
@@ -86,7 +86,7 @@ namespace _817_WPF
         private void ButtonAuflösung_Click(object sender, RoutedEventArgs e) {
             if (D.ShowHelp(sender, e)) return;
 
-            Auflösung = (tAuflösung)(int)Auflösung + 1; 
+            Auflösung = Auflösung + 1; 
             // Five resolutions, wrapping back to a01.
             if ((int)Auflösung >= 5) Auflösung = tAuflösung.a01;
             ButtonAuflösung.Content = aAuflösung[(int)Auflösung].aAuflösungUnit[(int)Einheit].Label;
