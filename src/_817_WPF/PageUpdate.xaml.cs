@@ -141,9 +141,9 @@ namespace _817_WPF
             }
         }
 
-        public void SetProgressBar(int lParam)
+        public void SetProgressBar(int Prozent)
         {
-            ProgressBar.Value = lParam;
+            ProgressBar.Value = Prozent;
         }
 
         public void PillarReady(int result, int Param)
@@ -467,8 +467,7 @@ namespace _817_WPF
         }
         public void XCorrFactsReaded()
         {
-            string strFileNameFileName = D.XKorrFactBinFileName;
-            F.SaveLstXKorrBinData(0, strFileNameFileName);
+            F.SaveLstXKorrBinData(0, D.XKorrFactBinFileName);
         }
         public void ZCorrFactsReaded()
         {
