@@ -157,12 +157,12 @@ namespace _817_WPF
             if (D.ShowHelp(sender, e)) return;
 
             // Ctrl held down (VK_LCONTROL), so each touch toggles a row, as in PageProgSelect.
-            D.keybd_event(0xA2, 0, 0x0001, 0);
+            D.keybd_event((byte)System.Windows.Forms.Keys.LControlKey, 0, NumTastatur.KEYEVENTF_EXTENDEDKEY, 0);
         }
 
         private void DataGrid_MouseUp(object sender, MouseButtonEventArgs e)
         {
-            D.keybd_event(0xA2, 0, 0x0002, 0);
+            D.keybd_event((byte)System.Windows.Forms.Keys.LControlKey, 0, NumTastatur.KEYEVENTF_KEYUP, 0);
             EnabButtons();
         }
 
