@@ -324,7 +324,7 @@ namespace _817_WPF
             Tools.Buttons.ToggleOkButton(ButtonFeinAntasten, ref FeinAntasten);
         }
 
-        private void ButtonAntastGeschw_Click(object sender, RoutedEventArgs e)
+        private void ButtonFeinAntastGeschw_Click(object sender, RoutedEventArgs e)
         {
             if (D.ShowHelp(sender, e)) return;
 
