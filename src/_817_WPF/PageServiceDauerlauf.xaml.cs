@@ -127,7 +127,7 @@ namespace _817_WPF
             {
                 // Seconds are compared as fractional minutes, so a limit of 5 minutes stops at the
                 // first move ending after 300 seconds, not at exactly 300.
-                if ((double)D.DauerlaufSekCnt / 60.0 > D.DauerlaufMinuten)
+                if (D.DauerlaufSekCnt / 60.0 > D.DauerlaufMinuten)
                 {
                     StopExec = true;
                 }
