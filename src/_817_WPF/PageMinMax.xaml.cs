@@ -131,23 +131,23 @@ namespace _817_WPF
                 if (D.SaveMax) D.MesswertSpeichernUndSenden(new Messwert
                 {
                     MesswertTyp = D.tMesswertTyp.mtMax, NullpunktTyp = NullpunktTyp, ImageNull = ImageNullId,
-                    iId = D.NextMesswertId(), iValueZ1 = AnzeigeMax, Image1 = D.aMesswertTypImage1[31], iValueExt1 = int.MaxValue, Comment = ""
+                    iId = D.NextMesswertId(), iValueZ1 = AnzeigeMax, Image1 = D.aMesswertTypImage1[(int)D.tMesswertTyp.mtMax], iValueExt1 = int.MaxValue, Comment = ""
                 });
                 if (D.SaveMin) D.MesswertSpeichernUndSenden(new Messwert
                 {
                     MesswertTyp = D.tMesswertTyp.mtMin, NullpunktTyp = NullpunktTyp, ImageNull = ImageNullId,
-                    iId = D.NextMesswertId(), iValueZ1 = AnzeigeMin, Image1 = D.aMesswertTypImage1[30], iValueExt1 = int.MaxValue, Comment = ""
+                    iId = D.NextMesswertId(), iValueZ1 = AnzeigeMin, Image1 = D.aMesswertTypImage1[(int)D.tMesswertTyp.mtMin], iValueExt1 = int.MaxValue, Comment = ""
                 });
                 if (D.SaveMin && D.SaveMax) CommentId = "[" + D.IdString(maxId) + "/" + D.IdString(maxId + 1) + "]"; else CommentId = "";
                 if (D.SaveMid) D.MesswertSpeichernUndSenden(new Messwert
                 {
                     MesswertTyp = D.tMesswertTyp.mtSymmetrieMinMax, NullpunktTyp = NullpunktTyp, ImageNull = ImageNullId,
-                    iId = D.NextMesswertId(), iValueZ1 = AnzeigeMid, Image1 = D.aMesswertTypImage1[26], iValueExt1 = int.MaxValue, Comment = CommentId
+                    iId = D.NextMesswertId(), iValueZ1 = AnzeigeMid, Image1 = D.aMesswertTypImage1[(int)D.tMesswertTyp.mtSymmetrieMinMax], iValueExt1 = int.MaxValue, Comment = CommentId
                 });
                 if (D.SaveMinMax) D.MesswertSpeichernUndSenden(new Messwert
                 {
                     MesswertTyp = D.tMesswertTyp.mtDistanzMinMax, NullpunktTyp = -5, ImageNull = "",
-                    iId = D.NextMesswertId(), iValueZ1 = AnzeigeMinMax, Image1 = D.aMesswertTypImage1[25], iValueExt1 = int.MaxValue, Comment = CommentId
+                    iId = D.NextMesswertId(), iValueZ1 = AnzeigeMinMax, Image1 = D.aMesswertTypImage1[(int)D.tMesswertTyp.mtDistanzMinMax], iValueExt1 = int.MaxValue, Comment = CommentId
                 });
                 App.AppWindow.DataGridRefreshAndPosItem0();
                 D.SaveLstMesswerte(false);
