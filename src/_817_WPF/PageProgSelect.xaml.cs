@@ -519,7 +519,7 @@ namespace _817_WPF
             EnabButtons();
         }
 
-        private void ButtonResultProg_Click(object sender, RoutedEventArgs e)
+        private void ButtonHeaderProgs_Click(object sender, RoutedEventArgs e)
         {
             if (D.ShowHelp(sender, e)) return;
             if (ResultsVisible)
@@ -539,12 +539,12 @@ namespace _817_WPF
             }
         }
 
-        private void TextBoxPw_GotFocus(object sender, RoutedEventArgs e)
+        private void TextBoxEingabe_GotFocus(object sender, RoutedEventArgs e)
         {
 
         }
 
-        private void TextBoxPw_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+        private void TextBoxEingabe_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
         {
             
         }
