@@ -2011,7 +2011,7 @@ namespace _817_WPF
         }
 
 
-        private void ButtoNamen_Click(object sender, System.Windows.RoutedEventArgs e)
+        private void ButtonNamen_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             if (D.ShowHelp(sender, e)) return;
             if (Tools.Edit.NumTastActive) return;
