@@ -53,8 +53,7 @@ namespace _817_WPF
       SetNorm();
       CanvasTexte.Visibility = System.Windows.Visibility.Hidden;
       this.CanvasEingabe.Visibility = System.Windows.Visibility.Hidden;
-      System.Windows.Thickness ThickNess = new System.Windows.Thickness();
-      ThickNess = this.CanvasEingabe.Margin;
+      System.Windows.Thickness ThickNess = this.CanvasEingabe.Margin;
       ThickNess.Top = 160;
       this.CanvasEingabe.Margin = ThickNess;
       this.CanvasMessen.Visibility = System.Windows.Visibility.Hidden;
@@ -213,8 +212,7 @@ namespace _817_WPF
       // confirms. Answering No leaves the list and the step state unchanged.
       if (KalibTypStep == tKalibTyp.ksAntastVonOben && D.LstKalibWh.Count > 0)
       {
-        System.Windows.MessageBoxResult result = System.Windows.MessageBoxResult.Yes;
-        result = WPFMessageBox.MessageBox.Show(Translate.ButtonContents, LblMsgNeustart.Content.ToString(), LblMsgDelKalib.Content.ToString(), WPFMessageBox.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Question, System.Windows.MessageBoxResult.No, System.Windows.MessageBoxOptions.None); ;
+        System.Windows.MessageBoxResult result = WPFMessageBox.MessageBox.Show(Translate.ButtonContents, LblMsgNeustart.Content.ToString(), LblMsgDelKalib.Content.ToString(), WPFMessageBox.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Question, System.Windows.MessageBoxResult.No, System.Windows.MessageBoxOptions.None);
         if (result == System.Windows.MessageBoxResult.Yes)
         {
           D.LstKalibWh.Clear();
@@ -421,8 +419,7 @@ namespace _817_WPF
         }
         if (Stop)
         {
-          System.Windows.MessageBoxResult result = System.Windows.MessageBoxResult.OK;
-          result = WPFMessageBox.MessageBox.Show(Tools.Translate.ButtonContents, LblMsgEnde.Content.ToString(), "", WPFMessageBox.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk, System.Windows.MessageBoxResult.OK, System.Windows.MessageBoxOptions.None);
+          WPFMessageBox.MessageBox.Show(Tools.Translate.ButtonContents, LblMsgEnde.Content.ToString(), "", WPFMessageBox.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk, System.Windows.MessageBoxResult.OK, System.Windows.MessageBoxOptions.None);
           // After the end message the sequence wraps to the first step. Starting that step again
           // asks before clearing the existing results.
           KalibTypStep = tKalibTyp.ksAntastVonOben;
