@@ -778,7 +778,7 @@ namespace _817_WPF
 
             var s = System.Windows.Markup.XamlWriter.Save(C);
             CanvasProgZeileCopy = System.Windows.Markup.XamlReader.Parse(s) as System.Windows.Controls.Canvas;
-            (CanvasProgZeileCopy as System.Windows.Controls.Canvas).Uid = ((int)MT).ToString();
+            CanvasProgZeileCopy.Uid = ((int)MT).ToString();
 
             switch (MT)
             {

@@ -83,7 +83,6 @@ namespace _817_WPF
             FactCust = factCust;
             DM.AddNextAction(DM.tAction.aGetCalibDate);
             Thickness thickness = DataGrid.Margin;
-            double top = thickness.Top;
             thickness.Top = 291;
             DataGrid.Margin = thickness;
             DataGrid.Height = 434;
