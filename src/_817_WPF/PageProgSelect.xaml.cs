@@ -493,7 +493,6 @@ namespace _817_WPF
 
         private void DataGrid_LoadingRow(object sender, DataGridRowEventArgs e)
         {
-            int i = e.Row.GetIndex();
         }
 
         private void DataGrid_GotFocus(object sender, RoutedEventArgs e)

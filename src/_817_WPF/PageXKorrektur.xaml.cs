@@ -254,7 +254,6 @@ namespace _817_WPF
 
         private void DataGrid_LoadingRow(object sender, DataGridRowEventArgs e)
         {
-            int index = e.Row.GetIndex();
         }
 
         private void DataGrid_GotFocus(object sender, RoutedEventArgs e)
