@@ -83,7 +83,6 @@ namespace _817_WPF
             FactCust = factCust;
             DM.AddNextAction(DM.tAction.aGetCalibDate);
             Thickness thickness = DataGrid.Margin;
-            double top = thickness.Top;
             thickness.Top = 291;
             DataGrid.Margin = thickness;
             DataGrid.Height = 434;
@@ -255,7 +254,6 @@ namespace _817_WPF
 
         private void DataGrid_LoadingRow(object sender, DataGridRowEventArgs e)
         {
-            int index = e.Row.GetIndex();
         }
 
         private void DataGrid_GotFocus(object sender, RoutedEventArgs e)
