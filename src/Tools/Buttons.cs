@@ -72,7 +72,7 @@ namespace Tools
           TimerBlinkButton.Start();
       }
 
-      public static void StopTimerTimerBlinkButton()
+      public static void StopTimerBlinkButton()
       {
           TimerBlinkButton.Stop();
       }
@@ -83,7 +83,7 @@ namespace Tools
       private static void TimerBlinkButton_Tick(object sender, EventArgs e)
       {
  // hier wird die Applikation gezwungen, stets zu arbeiten. Hier wird sonstige Abarbeitungen losgetreten:
-PostMessage(AppWindowHandle, 35000, 0, 0);
+PostMessage(AppWindowHandle, Cfg.WM_BlinkTick, 0, 0);
 
           if (BlinkButton != null)
           {
@@ -353,7 +353,7 @@ PostMessage(AppWindowHandle, 35000, 0, 0);
       }
 
       // liefert den nächsten Wert des Uid, nach Count-1 wieder 0
-      public static int SetNextButtonValueUid(Button B, int Count)
+      public static int GetNextButtonValueUid(Button B, int Count)
       {
           // Only computes the next value and does not write it back. For example, Uid "2" with
           // Count 3 gives 0. Any Count of 1 or less always gives 0.

@@ -1525,7 +1525,7 @@ namespace _817_WPF
             if (D.ShowHelp(sender, e)) return;
 
             // The position tolerance cycles through three kinds and never reaches ISO.
-            D.tTolArt TolArt = (D.tTolArt)Tools.Buttons.SetNextButtonValueUid(sender as System.Windows.Controls.Button, 3);
+            D.tTolArt TolArt = (D.tTolArt)Tools.Buttons.GetNextButtonValueUid(sender as System.Windows.Controls.Button, 3);
             SetTolArt(sender, TolArt);
         }
 
@@ -1535,7 +1535,7 @@ namespace _817_WPF
             if (D.ShowHelp(sender, e)) return;
 
             // The distance tolerance cycles through 4 - D.TolartDiff kinds and can include ISO.
-            D.tTolArt TolArt = (D.tTolArt)Tools.Buttons.SetNextButtonValueUid(sender as System.Windows.Controls.Button, 4 - D.TolartDiff);
+            D.tTolArt TolArt = (D.tTolArt)Tools.Buttons.GetNextButtonValueUid(sender as System.Windows.Controls.Button, 4 - D.TolartDiff);
             SetTolArt(sender, TolArt);
         }
 
