@@ -186,7 +186,7 @@ namespace Tools
             if (VorzPos == -1) VorzPos = Contents.IndexOf("+");
             if (VorzPos>=0) Vk++;
 
-            int T = Contents.Length;
+            int Len = Contents.Length;
             // When the whole text is selected, the key replaces it, so no length limit applies.
             if (Contents == TB.SelectedText) return false;
 
@@ -207,7 +207,7 @@ namespace Tools
             }
             if ((key != Key.OemComma) && (key != Key.OemPeriod))
                 if (DecSepPos < 0)
-                    if (T >= Vk) return true;
+                    if (Len >= Vk) return true;
 
             if (DecSepPos >= 0)
             {
@@ -215,13 +215,13 @@ namespace Tools
                 {
                     // This gives the count of decimals already typed; for example, with "12,34"
                     // and the separator at index 2, 5 - 2 - 1 = 2.
-                    int TestP = T - DecSepPos - 1;
-                    if (TestP >= Nk) return true;
+                    int NkCount = Len - DecSepPos - 1;
+                    if (NkCount >= Nk) return true;
                 }
             }
             else // ZahlenInteger
             {
-                if (T < Vk) return false;
+                if (Len < Vk) return false;
             }
 
             return false;
