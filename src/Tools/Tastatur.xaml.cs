@@ -107,7 +107,7 @@ namespace Tools
         /// The no-activate style is set again on each activation, since the handle may not exist
         /// yet when the constructor runs.
         /// </summary>
-        private void NumTast_Activated(object sender, EventArgs e)
+        private void Tastatur_Activated(object sender, EventArgs e)
         {
             var windowInteropHelper = new System.Windows.Interop.WindowInteropHelper(this);
             SetWindowLong(windowInteropHelper.Handle, GWL_EXSTYLE,
@@ -127,7 +127,7 @@ namespace Tools
 
             // Virtual-key codes for letters are the uppercase ASCII values, so a lowercase letter
             // is shifted down by 32 before sending; e.g. 'q' (113) becomes 81.
-            if ((Key >= 'a') && (Key <= 'z')) Key = (char)((long)Key - 32);
+            if ((Key >= 'a') && (Key <= 'z')) Key = (char)(Key - 32);
             if (isShift) keybd_event(vkShift, 0, 0, 0);
             keybd_event((byte)Key, 158, KEYEVENTF_KEYDOWN, 0);
             keybd_event((byte)Key, 158, KEYEVENTF_KEYUP, 0);
@@ -141,9 +141,8 @@ namespace Tools
             uint ScanCode = MapVirtualKey((uint)(VkKey & 0xff), 0);
 
             // VkKeyScan returns the virtual key in the low byte and the needed modifiers in the
-            // high byte: 0x100 Shift, 0x200 Control, 0x400 Alt. WM_KEYDOWN equals 0x100, so it
-            // serves as the Shift mask here.
-            bool isShift = ((VkKey & WM_KEYDOWN) != 0);
+            // high byte: 0x100 Shift, 0x200 Control, 0x400 Alt.
+            bool isShift = ((VkKey & 0x100) != 0);
             bool isControl = ((VkKey & 0x200) != 0);
             bool isAlt = ((VkKey & 0x400) != 0);
 
@@ -207,7 +206,7 @@ namespace Tools
             }
             else
             {
-                KeyPress((sender as Button).Content.ToString()[0]);
+                KeyPress(b.Content.ToString()[0]);
             }
 
             // Shift lasts for a single key press; after that, the labels go back to the Caps Lock
@@ -245,7 +244,7 @@ namespace Tools
                 if (v is Button)
                 {
                     Button v_button = v as Button;
-                    if ((v as Button).Uid == "Alpha")
+                    if (v_button.Uid == "Alpha")
                     {
                         if (v_button.Content is Grid)
                         {
