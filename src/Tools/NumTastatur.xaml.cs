@@ -124,8 +124,8 @@ namespace Tools
             //virtuellen keycode  in scancode umwandeln
             scanCode = MapVirtualKey((uint)(vKey & 0xff), 0);
 
-            keybd_event((byte)(vKey), (byte)(0), KEYEVENTF_KEYDOWN, 0);
-            keybd_event((byte)(vKey), (byte)(0), KEYEVENTF_KEYUP, 0);
+            keybd_event((byte)vKey, 0, KEYEVENTF_KEYDOWN, 0);
+            keybd_event((byte)vKey, 0, KEYEVENTF_KEYUP, 0);
         }
 
         private void ButtonNumBS_Click(object sender, RoutedEventArgs e)
