@@ -80,7 +80,7 @@ namespace Tools
             for (int nChild = 0; nChild <= nChildNum - 1; nChild++)
             {
                 Visual vChild = (Visual)VisualTreeHelper.GetChild(p_vParent, nChild);
-                if ((vChild as Label) is Label)
+                if (vChild is Label)
                 {
                     if ((vChild as Label).Content != null)
                     {
@@ -89,7 +89,7 @@ namespace Tools
                         if (done) (vChild as Label).Content = Text;
                     }
                 }
-                else if ((vChild as TextBlock) is TextBlock)
+                else if (vChild is TextBlock)
                 {
                     if ((vChild as TextBlock).Text != null)
                     {
@@ -98,7 +98,7 @@ namespace Tools
                         if (done) (vChild as TextBlock).Text = Text;
                     }
                 }
-                else if ((vChild as ComboBox) is ComboBox)
+                else if (vChild is ComboBox)
                 {
                     for (int i = 0; i < (vChild as ComboBox).Items.Count; i++)
                     {
@@ -153,7 +153,6 @@ namespace Tools
 
         public static bool TranslateItem(ref string Item)
         {
-            string item = Item;
             string s;
             string NewTranslate;
             bool done = false;
