@@ -36,7 +36,7 @@ namespace Tools
         protected string IniReadValue(string Section, string Key, string Default)
         {
             StringBuilder temp = new StringBuilder(255);
-            int i = GetPrivateProfileString(Section, Key, Default, temp, 255, this.path);
+            GetPrivateProfileString(Section, Key, Default, temp, 255, this.path);
             return temp.ToString();
         }
         #endregion
@@ -51,7 +51,7 @@ namespace Tools
         protected string IniReadUnicodeValue(string Section, string Key, string Default)
         {
             StringBuilder temp = new StringBuilder(255);
-            int i = GetPrivateProfileString(Section, Key, Default, temp, 255, this.path);
+            GetPrivateProfileString(Section, Key, Default, temp, 255, this.path);
             return temp.ToString();
         }
 
@@ -74,8 +74,7 @@ namespace Tools
                 {
                     if (Unicode)
                     {
-                        string val = File.IniReadUnicodeValue(Name, Key, Default);
-                        return val;
+                        return File.IniReadUnicodeValue(Name, Key, Default);
                     }
                     else
                         return File.IniReadValue(Name, Key, Default);
