@@ -24,7 +24,7 @@ namespace Tools
       /// Stays zero until the main window stores its handle here, so ticks posted before that carry
       /// no window handle.
       /// </summary>
-      public static IntPtr AppWindowHandle = (IntPtr)0;     // Window Handle um im Appmain Window eine Tick-Message auszuloesen
+      public static IntPtr AppWindowHandle = IntPtr.Zero;     // Window Handle um im Appmain Window eine Tick-Message auszuloesen
 
 
       public static Button ActiveButton = null;                     // zuletzt aktiver button 
@@ -160,7 +160,7 @@ PostMessage(AppWindowHandle, Cfg.WM_BlinkTick, 0, 0);
 
         // Set only when the Uid actually changed. A repeated request for the current state leaves
         // the colours untouched.
-        bool b = false;
+        bool changed = false;
 
         if (B == null)
         {
@@ -171,7 +171,7 @@ PostMessage(AppWindowHandle, Cfg.WM_BlinkTick, 0, 0);
             // Is ist AKTIVIERT, soll aber DEAKTIVIERT werden
             if (IsButtonActive(B) && !Activ)
             {
-                b = true;
+                changed = true;
                 B.Uid = "";
                 if (RememberForDeaktivate)
                     ActiveButton = null;
@@ -179,14 +179,14 @@ PostMessage(AppWindowHandle, Cfg.WM_BlinkTick, 0, 0);
             // Is ist DEAKTIVIERT, soll aber AKTIVIERT werden
             else if (!IsButtonActive(B) & Activ)
             {
-                b = true;
+                changed = true;
                 B.Uid = "1";
                 if (RememberForDeaktivate)
                     ActiveButton = B;
             }
 
             // umschalten der Color erforderlich
-            if (b)
+            if (changed)
             {
                 // Only a SolidColorBrush gets the fixed colours. Any other brush has its
                 // background and foreground swapped, so each real state change swaps them once
