@@ -53,8 +53,8 @@ namespace Tools
             InitializeComponent();
 
             // Um beim ersten Start den Focus korrekt zu setzen
-            keybd_event(0xA3, 0, KEYEVENTF_EXTENDEDKEY, 0);
-            keybd_event(0xA3, 0, KEYEVENTF_EXTENDEDKEY | KEYEVENTF_KEYUP, 0);
+            keybd_event((byte)System.Windows.Forms.Keys.RControlKey, 0, KEYEVENTF_EXTENDEDKEY, 0);
+            keybd_event((byte)System.Windows.Forms.Keys.RControlKey, 0, KEYEVENTF_EXTENDEDKEY | KEYEVENTF_KEYUP, 0);
 
             // Setting WS_EX_NOACTIVATE stops clicks on the keyboard from taking activation away
             // from the window that owns the text box.
