@@ -24,7 +24,7 @@ namespace Tools
       /// Stays zero until the main window stores its handle here, so ticks posted before that carry
       /// no window handle.
       /// </summary>
-      public static IntPtr AppWindowHandle = (IntPtr)0;     // Window Handle um im Appmain Window eine Tick-Message auszuloesen
+      public static IntPtr AppWindowHandle = IntPtr.Zero;     // Window Handle um im Appmain Window eine Tick-Message auszuloesen
 
 
       public static Button ActiveButton = null;                     // zuletzt aktiver button 
@@ -72,7 +72,7 @@ namespace Tools
           TimerBlinkButton.Start();
       }
 
-      public static void StopTimerTimerBlinkButton()
+      public static void StopTimerBlinkButton()
       {
           TimerBlinkButton.Stop();
       }
@@ -83,7 +83,7 @@ namespace Tools
       private static void TimerBlinkButton_Tick(object sender, EventArgs e)
       {
  // hier wird die Applikation gezwungen, stets zu arbeiten. Hier wird sonstige Abarbeitungen losgetreten:
-PostMessage(AppWindowHandle, 35000, 0, 0);
+PostMessage(AppWindowHandle, Cfg.WM_BlinkTick, 0, 0);
 
           if (BlinkButton != null)
           {
@@ -160,7 +160,7 @@ PostMessage(AppWindowHandle, 35000, 0, 0);
 
         // Set only when the Uid actually changed. A repeated request for the current state leaves
         // the colours untouched.
-        bool b = false;
+        bool changed = false;
 
         if (B == null)
         {
@@ -171,7 +171,7 @@ PostMessage(AppWindowHandle, 35000, 0, 0);
             // Is ist AKTIVIERT, soll aber DEAKTIVIERT werden
             if (IsButtonActive(B) && !Activ)
             {
-                b = true;
+                changed = true;
                 B.Uid = "";
                 if (RememberForDeaktivate)
                     ActiveButton = null;
@@ -179,14 +179,14 @@ PostMessage(AppWindowHandle, 35000, 0, 0);
             // Is ist DEAKTIVIERT, soll aber AKTIVIERT werden
             else if (!IsButtonActive(B) & Activ)
             {
-                b = true;
+                changed = true;
                 B.Uid = "1";
                 if (RememberForDeaktivate)
                     ActiveButton = B;
             }
 
             // umschalten der Color erforderlich
-            if (b)
+            if (changed)
             {
                 // Only a SolidColorBrush gets the fixed colours. Any other brush has its
                 // background and foreground swapped, so each real state change swaps them once
@@ -353,7 +353,7 @@ PostMessage(AppWindowHandle, 35000, 0, 0);
       }
 
       // liefert den nächsten Wert des Uid, nach Count-1 wieder 0
-      public static int SetNextButtonValueUid(Button B, int Count)
+      public static int GetNextButtonValueUid(Button B, int Count)
       {
           // Only computes the next value and does not write it back. For example, Uid "2" with
           // Count 3 gives 0. Any Count of 1 or less always gives 0.
