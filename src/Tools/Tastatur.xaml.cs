@@ -32,8 +32,6 @@ namespace Tools
         private const byte vkControl = 0x11;
         private const byte vkMenu = 0x12;
         private const byte vkReturn = 0x0D;
-        private const int WM_KEYDOWN = 0x0100;
-        private const int WM_KEYUP = 0x0101;
 
         public TextBox TB;
         public delegate bool TastEnterDelegate();

@@ -245,7 +245,7 @@ namespace _817_WPF
                 // Releasing the mouse sends a Ctrl key-up (virtual key 162, flag 2) to end the
                 // Ctrl-held multi-select. That key-down is sent in PreviewMouseDown.
                 case D.tMenü.mMain: //Ctrl-Taste loslassen
-                    D.keybd_event(162, 0, 2, 0);
+                    D.keybd_event((byte)System.Windows.Forms.Keys.LControlKey, 0, Tools.NumTastatur.KEYEVENTF_KEYUP, 0);
                     CtrlButtonsEnabled(); //Freischaltung des "+" & "-" Button
                     break;
                 case D.tMenü.mNullpunkte:
@@ -270,7 +270,7 @@ namespace _817_WPF
             {
                 // Ctrl is held down synthetically, so touches in the main table add rows to the
                 // selection instead of replacing it.
-                case D.tMenü.mMain: D.keybd_event(162, 0, 1, 0); break;//Ctrl-Taste gedrückt
+                case D.tMenü.mMain: D.keybd_event((byte)System.Windows.Forms.Keys.LControlKey, 0, Tools.NumTastatur.KEYEVENTF_EXTENDEDKEY, 0); break;//Ctrl-Taste gedrückt
                 case D.tMenü.mNullpunkte: DataGrid.UnselectAll(); break;  //immer Selection löschen
                 default: break;
             }

@@ -463,13 +463,13 @@ namespace _817_WPF
             // Sends a key-down of VK_LCONTROL (0xA2) so each tap on the touch screen acts like a
             // Ctrl-click and toggles rows in the Extended selection. The matching key-up is sent
             // in DataGrid_MouseUp.
-            D.keybd_event(0xA2, 0, 0x0001, 0);
+            D.keybd_event((byte)System.Windows.Forms.Keys.LControlKey, 0, Tools.NumTastatur.KEYEVENTF_EXTENDEDKEY, 0);
         }
 
         private void DataGrid_MouseUp(object sender, MouseButtonEventArgs e)
         {
-            // Key-up flag 0x0002 releases the Ctrl pressed in PreviewMouseDown.
-            D.keybd_event(0xA2, 0, 0x0002, 0);
+            // The key-up releases the Ctrl pressed in PreviewMouseDown.
+            D.keybd_event((byte)System.Windows.Forms.Keys.LControlKey, 0, Tools.NumTastatur.KEYEVENTF_KEYUP, 0);
 
             EnabButtons();
         }
