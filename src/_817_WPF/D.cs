@@ -21,7 +21,7 @@ namespace _817_WPF
             mMenüTestParam, mServiceLog, mServiceDauerlauf, mServiceDauermess, mMenüTestFkt, mTasterKalib
         }
 
-        // Die Werte 25, 26, 30 und 31 sind durch die Bildtabelle aMesswertTypImage1 festgelegt (pageMinMax).
+        // Die Werte 25, 26, 30 und 31 sind durch die Bildtabelle aMesswertTypImage1 festgelegt (PageMinMax).
         public enum tMesswertTyp
         {
             mtNone_ = 0, mtAntastenOben = 1, mtAntastenUnten = 2, mtBohrungOben = 3, mtBohrungUnten = 4,

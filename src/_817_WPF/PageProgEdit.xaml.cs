@@ -7,7 +7,7 @@ using MessageBox = System.Windows.MessageBox;
 namespace _817_WPF
 {
     /// <summary>
-    /// PageProgEdit.xaml 的交互逻辑
+    /// Interaktionslogik für PageProgEdit.xaml
     /// </summary>
     public partial class PageProgEdit : Page
     {
@@ -1597,7 +1597,7 @@ namespace _817_WPF
             TB.Focus();
             App.AppWindow.ButtonOk.IsEnabled = true;
 
-            bool HitBottom = false;
+            bool PadShiftedLeft = false;
             Editing = false;
             NumEditing = true;
 
@@ -1611,7 +1611,7 @@ namespace _817_WPF
                 if (x >= 494)
                 {
                     x = x - 494;
-                    HitBottom = true;
+                    PadShiftedLeft = true;
                 }
                 if (x > 195)
                     x = 195;
@@ -1621,7 +1621,7 @@ namespace _817_WPF
                 if (x >= 374)
                 {
                     x = x - 374;
-                    HitBottom = true;
+                    PadShiftedLeft = true;
                 }
                 if (x > 315)
                     x = 315;
@@ -1631,12 +1631,12 @@ namespace _817_WPF
             // 600 on.
             if (y < 600)
             {
-                if (!HitBottom) y = y + (sender as System.Windows.Controls.Button).Height + 2;
+                if (!PadShiftedLeft) y = y + (sender as System.Windows.Controls.Button).Height + 2;
             }
             else if (y >= 600)
             {
                 y = y - 494;
-                if (HitBottom) y = y + (sender as System.Windows.Controls.Button).Height;
+                if (PadShiftedLeft) y = y + (sender as System.Windows.Controls.Button).Height;
             }
 
             Tools.Edit.ShowNumTast(App.AppWindow, (int)x, (int)y, Minus, (sender as System.Windows.Controls.Button).Tag as System.Windows.Controls.TextBox);
